@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class AOEBuffToughenUp : AOEBuffBase
+{
+    public int healthBuff = 20;
+
+    /// <summary>
+    /// Only BarrackUnit targets get the health modifier; removal subtracts the same healthBuff.
+    /// </summary>
+    protected override void AddBuffToTower()
+    {
+        BarrackUnit barrackunit = target as BarrackUnit;
+
+        if (barrackunit == null)
+            return;
+
+        barrackunit.AddToModifierHealth(healthBuff);
+    }
+
+    protected override void RemoveBuffFromTower()
+    {
+        base.RemoveBuffFromTower();
+
+        BarrackUnit barrackunit = target as BarrackUnit;
+
+        if (barrackunit == null)
+            return;
+
+        barrackunit.AddToModifierHealth(0-healthBuff);
+    }
+}

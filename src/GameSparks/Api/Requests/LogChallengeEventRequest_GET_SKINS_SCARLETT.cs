@@ -1,0 +1,33 @@
+using GameSparks.Core;
+using GameSparks.Api.Requests;
+using GameSparks.Api.Responses;
+
+namespace GameSparks.Api.Requests{
+		/// <summary>
+		/// Challenge variant of "GET_SKINS_SCARLETT"; the key spelling must stay in step with the
+		/// backend.
+		/// </summary>
+		public class LogChallengeEventRequest_GET_SKINS_SCARLETT : GSTypedRequest<LogChallengeEventRequest_GET_SKINS_SCARLETT,LogChallengeEventResponse>
+		{
+			public LogChallengeEventRequest_GET_SKINS_SCARLETT() : base("LogChallengeEventRequest")
+			{
+				request.AddString("eventKey", "GET_SKINS_SCARLETT");
+			}
+			
+			/// <summary>
+			/// Sets the challenge instance id and returns this for chaining.
+			/// </summary>
+			public LogChallengeEventRequest_GET_SKINS_SCARLETT SetChallengeInstanceId(string challengeInstanceId)
+			{
+				request.AddString("challengeInstanceId", challengeInstanceId);
+				return this;
+			}
+			
+			protected override GSTypedResponse BuildResponse(GSObject response)
+			{
+				// The reply is wrapped as a LogChallengeEventResponse.
+				return new LogChallengeEventResponse((GSData)response);
+			}
+					
+		}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using GameSparks.Api.Requests;
+using GameSparks.Core;
+
+namespace GameSparksModules
+{
+    public class Team : MonoBehaviour
+    {
+
+    }
+
+}

@@ -1,0 +1,59 @@
+using UnityEngine;
+using System.IO;
+using System;
+using UnityEngine.UI;
+using SmartLocalization;
+using System.Net.Mail;
+
+
+public class GuiBugReport : MonoBehaviour {
+	
+	public InputField summaryText;
+	public InputField detailedText;
+	
+	public string systemInfo;
+	private string sendingAddress = "bugreport@mail.example";
+    
+    private string receivingAddress = "bugreport@mail.example";
+    
+    private string emailPassword = "YOUR_EMAIL_PASSWORD";
+
+	/// <summary>
+	/// Writes the device info and report text to a relative path, which resolves against the
+	/// working directory, then mails only the summary and details.
+	/// </summary>
+	public void CreateFile(){
+		StreamWriter myWriter = new StreamWriter("Assets/logfile.txt");
+		myWriter.WriteLine("Device Type: "+ SystemInfo.deviceType);
+		myWriter.WriteLine("Device Model: " + SystemInfo.deviceModel);
+		myWriter.WriteLine("Graphics Version: "+ SystemInfo.graphicsDeviceVersion);
+		myWriter.WriteLine("Graphics Device Name: "+ SystemInfo.graphicsDeviceName);
+		myWriter.WriteLine("VRAM:" + SystemInfo.graphicsMemorySize);
+		myWriter.WriteLine("Summary: " + summaryText.text);
+		myWriter.WriteLine("Explaination: " + detailedText.text);
+		myWriter.Close();
+		SendNudes();
+	}
+	public void SendNudes(){
+		
+		Debug.Log("SendMail()");
+		
+		MailMessage mail = new MailMessage();
+        mail.From = new MailAddress(sendingAddress);
+        mail.To.Add(new MailAddress(receivingAddress));
+        mail.Subject = summaryText.text;
+        mail.Body = detailedText.text;
+		
+		// Port 587 with EnableSsl uses STARTTLS. Send is synchronous and blocks the main thread,
+		// and any SMTP failure throws before "success" is logged.
+		SmtpClient smtpServer = new SmtpClient("smtp.gmail.com");
+        smtpServer.Port = 587;
+        smtpServer.Credentials = new System.Net.NetworkCredential(sendingAddress , emailPassword ) as System.Net.ICredentialsByHost;
+        smtpServer.EnableSsl = true;
+        
+        smtpServer.Send(mail);
+		Debug.Log("success");
+		
+        
+	}
+}

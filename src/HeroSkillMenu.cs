@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it holds no data or behaviour.
+/// </summary>
+public class HeroSkillMenu : MonoBehaviour
+{
+
+}

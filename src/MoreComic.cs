@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class MoreComic : MonoBehaviour {
+
+    public GameObject[] mySprites;
+
+	// Use this for initialization
+	void Start () 
+    {
+        foreach (GameObject i in mySprites)
+        {
+            Destroy(this.gameObject);
+        }
+	}
+	
+	// Update is called once per frame
+	void Update () 
+    {
+        
+	}
+}

@@ -1,0 +1,368 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Turret that fires rockets at ground targets only, with optional burn and a stun chance at tier 4
+/// variant B.
+/// </summary>
+public class RocketTower : TowerBase
+{
+    public float allowedDegreeBeforeShooting = 20f;
+
+    [Header("RocketTower")]
+    public GameObject objectGunhead;
+
+    public GameObject objectRocket;
+
+    public GameObject objectRange;
+
+    public GameObject rocketSpawnPoint;
+
+    public TowerTargetting towerTargetting;
+
+    public Transform tower;
+
+    private int dmgLow;
+
+    private int dmgHigh;
+
+    private int dmgLowAOE;
+
+    private int dmgHighAOE;
+
+    private int modifierAOE;
+
+    private float angleDegreeToTarget;
+
+    private bool itBurns;
+
+    private float stunchance;
+
+    private Coroutine currentShootRocketCooldownCoroutine;
+
+    public bool ItBurns
+    {
+        get
+        {
+            return itBurns;
+        }
+        set
+        {
+            itBurns = value;
+        }
+    }
+
+    protected override void Awake()
+    {
+        Type = TowerType.RocketTower;
+        base.Awake();
+        towerTargetting = base.gameObject.GetComponent<TowerTargetting>();
+        // Rocket turrets can't target flying enemies.
+        towerTargetting.canHitFlying = false;
+    }
+
+    private void Start()
+    {
+        storedProjectileSpeed = stats.projectileSpeed;
+    }
+
+    protected override void OnDisable()
+    {
+        base.OnDisable();
+        itBurns = false;
+        angleDegreeToTarget = 0f;
+        if (currentShootRocketCooldownCoroutine != null)
+        {
+            StopCoroutine(currentShootRocketCooldownCoroutine);
+            currentShootRocketCooldownCoroutine = null;
+        }
+    }
+
+    public override void SetReady(TowerPlacement _towerSpot, float _interfaceX, float _interfaceY, bool _descriptionBoxRight)
+    {
+        base.SetReady(_towerSpot, _interfaceX, _interfaceY, _descriptionBoxRight);
+        ApplyUpgrades();
+    }
+
+    private void ApplyUpgrades()
+    {
+        UpgradeType[] upgradeTypesPrGroup = UpgradeFunctions.GetUpgradeTypesPrGroup(UpgradeGroupType.RocketTower);
+        foreach (UpgradeType type in upgradeTypesPrGroup)
+        {
+            UpgradeFunctions.ApplyTowerUpgrade(type, this);
+        }
+    }
+
+    private void Update()
+    {
+        if (towerTargetting.target != null && !m_towerStuned)
+        {
+            RotateHead();
+            if (angleDegreeToTarget < allowedDegreeBeforeShooting)
+            {
+                DoAction();
+            }
+        }
+    }
+
+    private void RotateHead()
+    {
+        Quaternion to = Quaternion.LookRotation(towerTargetting.target.transform.position - objectGunhead.transform.position, Vector3.up);
+        // Subtracts 90 degrees of yaw because the head model faces sideways to its forward axis.
+        to.eulerAngles = new Vector3(to.eulerAngles.x, to.eulerAngles.y - 90f, to.eulerAngles.z);
+        to.z = 0f;
+        objectGunhead.transform.rotation = Quaternion.Slerp(objectGunhead.transform.rotation, to, Time.deltaTime * 10f * TimeManager.instance.GetSet_ScaleTimeGame);
+        angleDegreeToTarget = Quaternion.Angle(objectGunhead.transform.rotation, to);
+    }
+
+    public override void Shoot()
+    {
+        if (!(towerTargetting.target == null))
+        {
+            ShootRocket();
+            // Child index 4 depends on the prefab's hierarchy order; reordering the children
+            // breaks this.
+            tower = base.gameObject.transform.GetChild(4);
+            GameGlobals.AudioManager.PlaySoundOnce(currentTowerShot);
+            if (itBurns)
+            {
+                ApplyItBurns();
+            }
+            // Checks shotVFX but spawns currentTowerVFX.
+            if (shotVFX != null)
+            {
+                PoolingManager.spawn(currentTowerVFX, rocketSpawnPoint.transform.position, Quaternion.identity);
+            }
+        }
+    }
+
+    private void ShootRocket()
+    {
+        // Only one cooldown runs at a time; a newer shot restarts it so readyToShoot can't be set
+        // early by an older one.
+        if (currentShootRocketCooldownCoroutine != null)
+        {
+            StopCoroutine(currentShootRocketCooldownCoroutine);
+        }
+        currentShootRocketCooldownCoroutine = StartCoroutine(coolDown());
+        Rocket component = UnityEngine.Object.Instantiate(currentTowerProjectile, rocketSpawnPoint.transform.position, rocketSpawnPoint.transform.rotation).GetComponent<Rocket>();
+        // Only the newest rocket is told when the target leaves range; earlier rockets lose this
+        // callback.
+        towerTargetting.onOutOfRange = component.TargetOutOfRange;
+        component.speed = storedProjectileSpeed;
+        component.stunChance = stunchance;
+        component.SetReady(towerTargetting.target, effectiveDamage);
+    }
+
+    private IEnumerator coolDown()
+    {
+        readyToShoot = false;
+        yield return new WaitForSecondsTimeManager(effectiveAttackFrequency);
+        readyToShoot = true;
+        currentShootRocketCooldownCoroutine = null;
+    }
+
+    /// <summary>
+    /// Save level 6 or above also sets a +30% AOE bonus. Variant B at level 3 or more sets a 20
+    /// stun chance, which is passed to rockets unchanged.
+    /// </summary>
+    public override void CheckTowerLevelAndUpgrade()
+    {
+        switch (lvl)
+        {
+            case 1:
+                if (mySave.save.TowerLevel[15] >= 6)
+                {
+                    AddToModifierRange(20);
+                    modifierAOE = 30;
+                }
+                else if (mySave.save.TowerLevel[15] >= 3)
+                {
+                    AddToModifierRange(20);
+                }
+                break;
+            case 2:
+                if (mySave.save.TowerLevel[16] >= 6)
+                {
+                    AddToModifierRange(20);
+                    modifierAOE = 30;
+                }
+                else if (mySave.save.TowerLevel[16] >= 3)
+                {
+                    AddToModifierRange(20);
+                }
+                break;
+            case 3:
+                if (mySave.save.TowerLevel[17] >= 6)
+                {
+                    AddToModifierRange(20);
+                    modifierAOE = 30;
+                }
+                else if (mySave.save.TowerLevel[17] >= 3)
+                {
+                    AddToModifierRange(20);
+                }
+                break;
+            case 4:
+                switch (lvl4Type)
+                {
+                    case Lvl4Type.A:
+                        if (mySave.save.TowerLevel[18] >= 3)
+                        {
+                            AddToModifierRange(20);
+                        }
+                        break;
+                    case Lvl4Type.B:
+                        if (mySave.save.TowerLevel[19] >= 3)
+                        {
+                            stunchance = 20f;
+                        }
+                        break;
+                }
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Variant B's stun chance is not reset here, so it stays after the upgrades are removed.
+    /// </summary>
+    public override void RemoveTowerUpgrades()
+    {
+        switch (lvl)
+        {
+            case 1:
+                if (mySave.save.TowerLevel[15] >= 6)
+                {
+                    AddToModifierRange(-20);
+                    modifierAOE = 0;
+                }
+                else if (mySave.save.TowerLevel[15] >= 3)
+                {
+                    AddToModifierRange(-20);
+                }
+                break;
+            case 2:
+                if (mySave.save.TowerLevel[16] >= 6)
+                {
+                    AddToModifierRange(-20);
+                    modifierAOE = 0;
+                }
+                else if (mySave.save.TowerLevel[16] >= 3)
+                {
+                    AddToModifierRange(-20);
+                }
+                break;
+            case 3:
+                if (mySave.save.TowerLevel[17] >= 6)
+                {
+                    AddToModifierRange(-20);
+                    modifierAOE = 0;
+                }
+                else if (mySave.save.TowerLevel[17] >= 3)
+                {
+                    AddToModifierRange(-20);
+                }
+                break;
+            case 4:
+                switch (lvl4Type)
+                {
+                    case Lvl4Type.A:
+                        if (mySave.save.TowerLevel[18] >= 3)
+                        {
+                            AddToModifierRange(-20);
+                        }
+                        break;
+                }
+                break;
+        }
+    }
+
+    private void ApplyItBurns()
+    {
+        if (towerTargetting.target != null)
+        {
+            acquiredSkills[TowerSkillNumber.Skill1].GetComponent<ItBurns>().ApplyBurn(towerTargetting.target);
+        }
+    }
+
+    public override void ChangeModel(Lvl4Type lvl4Type)
+    {
+        base.ChangeModel(lvl4Type);
+        SetupTower();
+    }
+
+    protected override void ChangeModel()
+    {
+        base.ChangeModel();
+        SetupTower();
+    }
+
+    private void SetupTower()
+    {
+        // Upgrades are applied before the damage calculation so that AOE and damage modifiers are
+        // in place when it runs.
+        ApplyUpgrades();
+        AdjustDamage();
+        objectGunhead = currentTowerObject.GetComponent<TowerModel>().towerHead;
+        rocketSpawnPoint = currentTowerObject.GetComponent<TowerModel>().bulletSpawnPoint;
+    }
+
+    private void AdjustDamage()
+    {
+        dmgLow = stats.damage.damageLow;
+        dmgHigh = stats.damage.damageHigh;
+        dmgLowAOE = stats.damage.damageAOELow;
+        dmgHighAOE = stats.damage.damageAOEHigh;
+        int num = 1;
+        if (lvl == 1)
+        {
+            num = mySave.save.TowerLevel[15];
+        }
+        if (lvl == 2)
+        {
+            num = mySave.save.TowerLevel[16];
+        }
+        if (lvl == 3)
+        {
+            num = mySave.save.TowerLevel[17];
+        }
+        if (lvl == 4 && lvl4Type == Lvl4Type.A)
+        {
+            num = mySave.save.TowerLevel[18];
+        }
+        if (lvl == 4 && lvl4Type == Lvl4Type.B)
+        {
+            num = mySave.save.TowerLevel[19];
+        }
+        if (num <= 1)
+        {
+            return;
+        }
+        float num2 = dmgLow;
+        float num3 = dmgHigh;
+        float num4 = dmgLowAOE;
+        float num5 = dmgHighAOE;
+        for (int i = 1; i < num; i++)
+        {
+            float num6 = num2 * mySave.save.TowerLevelUpMultiplyer;
+            float num7 = num3 * mySave.save.TowerLevelUpMultiplyer;
+            float num8 = num4 * mySave.save.TowerLevelUpMultiplyer;
+            float num9 = num5 * mySave.save.TowerLevelUpMultiplyer;
+            num2 = num6;
+            num3 = num7;
+            num4 = num8;
+            num5 = num9;
+        }
+        dmgLow = Mathf.CeilToInt(num2);
+        dmgHigh = Mathf.CeilToInt(num3);
+        dmgLowAOE = Mathf.CeilToInt(num4);
+        dmgHighAOE = Mathf.CeilToInt(num5);
+        effectiveDamage.damageLow = dmgLow + (int)Math.Round((double)(dmgLow / 100f) * (double)modifierDamage);
+        effectiveDamage.damageHigh = dmgHigh + (int)Math.Round((double)(dmgHigh / 100f) * (double)modifierDamage);
+        // AOE damage gets both the damage modifier and the AOE modifier as separate percentages of
+        // the base: 100 at +20 and +30 gives 100 + 20 + 30 = 150.
+        effectiveDamage.damageAOELow = dmgLowAOE + (int)Math.Round((double)(dmgLowAOE / 100f) * (double)modifierDamage) + (int)Math.Round((double)(dmgLowAOE / 100f) * (double)modifierAOE);
+        effectiveDamage.damageAOEHigh = dmgHighAOE + (int)Math.Round((double)(dmgHighAOE / 100f) * (double)modifierDamage) + (int)Math.Round((double)(dmgHighAOE / 100f) * (double)modifierAOE);
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SpendAnimationReference : Singleton<SpendAnimationReference>
+{
+    public GameObject m_spendPointAnimation;
+    
+}

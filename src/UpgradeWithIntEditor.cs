@@ -1,0 +1,28 @@
+#if UNITY_EDITOR
+using UnityEditor;
+using UnityEditorInternal;
+#endif
+using UnityEngine;
+
+public class UpgradeWithIntEditor
+{
+    public void CreateGUI(UpgradeWithInt upgrade)
+    {
+#if UNITY_EDITOR
+        for (int i = 0; i < upgrade.maxTier; i++)
+        {
+            EditorGUILayout.BeginHorizontal();
+
+            EditorGUILayout.LabelField("Value", GUILayout.Width(UpgradeEditorBase.GUIWidth));
+            upgrade.amountPrTier[i] = EditorGUILayout.DelayedIntField(upgrade.amountPrTier[i]);
+
+            EditorGUILayout.LabelField("Price", GUILayout.Width(UpgradeEditorBase.GUIWidth));
+            upgrade.pricePrTier[i] = EditorGUILayout.DelayedIntField(upgrade.pricePrTier[i]);
+
+            EditorGUILayout.EndHorizontal();
+
+            EditorGUILayout.Space();
+        }
+#endif
+    }
+}
