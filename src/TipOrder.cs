@@ -1,0 +1,6 @@
+public enum TipOrder
+{
+    None,
+    Before,
+    After
+}

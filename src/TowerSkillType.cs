@@ -1,0 +1,23 @@
+public enum TowerSkillType
+{
+    None,
+    Massacre,
+    VoidfireMunition,
+    OverpoweredShot,
+    PainMaker,
+    ItsNuclear,
+    HellfireRockets,
+    ItBurns,
+    PlasmaExplosion,
+    VoidStorm,
+    VoidChain,
+    VoidBeam,
+    FireRing,
+    Incinerate,
+    Melt,
+    Ignite,
+    SelfDestruct,
+    Scavenger,
+    DrunkenFrenzy,
+    MolotovCocktails
+}

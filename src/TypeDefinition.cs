@@ -1,0 +1,6 @@
+public enum TypeDefinition
+{
+    Tower,
+    Hero,
+    Enemy
+}

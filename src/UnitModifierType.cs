@@ -1,0 +1,9 @@
+public enum UnitModifierType
+{
+    AttackFrequency,
+    Damage,
+    Range,
+    MaxHealth,
+    CritChance,
+    CritDamage
+}

@@ -1,0 +1,9 @@
+public enum UnitState
+{
+    Idle,
+    MovingToDestination,
+    MeleeTargetAcquired,
+    EngagedInMelee,
+    Shooting,
+    SpecialAttackPhase
+}

@@ -1,0 +1,10 @@
+public enum UpgradeGroupType
+{
+    GunTower,
+    RocketTower,
+    Technomancer,
+    Barracks,
+    GamePlay,
+    Reinforcements,
+    Laser
+}

@@ -1,0 +1,72 @@
+/// <summary>
+/// Upgrades of the upgrade menu; UpgradeEnumExtensions.ToUpgrade maps each to its saved profile key.
+/// </summary>
+public enum UpgradeType
+{
+    GTUp_Damage,
+    GTUp_Range,
+    GTUp_PirateDeal,
+    GTUp_CritChance,
+    GTUp_CritDamage,
+    GTUp_AttackSpeed,
+    GTUp_MoreMassacre,
+    GTUp_MassascreMadness,
+    GTUp_ImprovedPowerCoils,
+    GTUp_GaussTermination,
+
+    RTUp_Damage,
+    RTUp_Range,
+    RTUp_StunChance,
+    RTUp_StunVulnerability,
+    RTUp_PirateDeal,
+    RTUp_HellfireMissiles,
+    RTUp_JudgementDay,
+    RTUp_PlasmaAgony,
+    RTUp_PlasmaExlosion,
+
+    BKUp_Life,
+    BKUp_DeploymentRange,
+    BKUp_QuickRespawn,
+    BKUp_RegenerationPacks,
+    BKUp_QuickInjection,
+    BKUp_AttackSpeed,
+    BKUp_AutomaticScavenger,
+    BKUp_ExplosiveDesign,
+    BKUp_StrongerBrew,
+    BKUp_MolotovMadness,
+
+    TMUp_Damage,
+    TMUp_Range,
+    TMUp_AttackSpeed,
+    TMUp_SlowChance,
+    TMUp_SlowTimeIncrease,
+    TMUp_ArmorDegeneration,
+    TMUp_VoidStormRange,
+    TMUp_VoidBeamDamage,
+    TMUp_CoreCremation,
+    TMUp_DeepIgnition,
+
+    GPUp_EnergyHoarders,
+    GPUp_EnergyThieves,
+    GPUp_BountyHunters,
+    GPUp_TimeStormDuration,
+    GPUp_TimeStormForce,
+    GPUp_MegaBombCooldown,
+    GPUp_MegaBombEnergyChain,
+
+    REUp_Life,
+    REUp_FastRecall,
+    REUp_ThirdUnit,
+    REUp_Damage,
+    REUp_Armor,
+    REUp_ExtendedTime,
+    REUp_FourthUnit,
+
+    LAUp_Damage,
+    LAUp_EffectArea,
+    LAUp_ImprovedEmitters,
+    LAUp_ImprovedCoolingSystems,
+    LAUp_OverCharged,
+    LAUp_OverPowered,
+    LAUp_DevestatorTargettingSystem
+}
