@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Assertions;
-using GlobalFunctions.Enemies;
 
 /// <summary>
 /// Final boss: fires volleys, stuns towers, teleports away, and winning the level depends on its

@@ -38,6 +38,7 @@ public class createScores : MonoBehaviour {
 
 	void Start () {
 
+		GameGlobals.ScoreManager = this;
 		achievmentIcon = achievementPanel.GetComponent<Image>();
 		gc = GameGlobals.levelSession.GameController;
 		myText.text = myString;

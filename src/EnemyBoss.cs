@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GlobalFunctions.Enemies;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Assertions;

@@ -94,9 +94,9 @@ public class GSPlayerData
 
             currentLevel = mySave.save.currentLevel,
             currentInt = mySave.save.currentInt,
-            starsForLevelDictEasy = mySave.save.starsForLevelDictEasy.ToString(),
-            starsForLevelDictMed = mySave.save.starsForLevelDictMed.ToString(),
-            starsForLevelDictHard = mySave.save.starsForLevelDictHard.ToString(),
+            starsForLevelDictEasy = string.Join(";", mySave.save.starsForLevelDictEasy.Select(kv => kv.Key + ":" + kv.Value)),
+            starsForLevelDictMed = string.Join(";", mySave.save.starsForLevelDictMed.Select(kv => kv.Key + ":" + kv.Value)),
+            starsForLevelDictHard = string.Join(";", mySave.save.starsForLevelDictHard.Select(kv => kv.Key + ":" + kv.Value)),
 
             heroNameOne = mySave.save.heroNameOne,
             heroNameTwo = mySave.save.heroNameTwo,

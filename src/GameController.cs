@@ -1,6 +1,5 @@
 using System.Collections;
 using Colorful;
-using Nortezo;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;

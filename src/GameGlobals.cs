@@ -17,7 +17,7 @@ public class GameGlobals : IOnApplicationQuitSubscriber, IEventSubscriber, IOnSc
     public static SpriteAtlasResourceDatabase SpriteAtlasResourceDatabase { get; private set; }
     public static PlayerProfile PlayerProfile { get; private set; }
     public static AudioManager AudioManager { get; private set; }
-    public static createScores ScoreManager { get; private set; }
+    public static createScores ScoreManager { get; internal set; }
     public static Platform.Platform<Platform.GameSparksPlatform, Platform.GameSparksAuthentication,
         Platform.GameSparksShop> Platform { get; private set; }
     public static GameSession GameSession { get; private set; }

@@ -12,6 +12,8 @@ public class GuiBugReport : MonoBehaviour {
 	public InputField detailedText;
 	
 	public string systemInfo;
+	public string smtpHost = "smtp.gmail.com";
+	public int smtpPort = 587;
 	private string sendingAddress = "bugreport@mail.example";
     
     private string receivingAddress = "bugreport@mail.example";
@@ -46,8 +48,8 @@ public class GuiBugReport : MonoBehaviour {
 		
 		// Port 587 with EnableSsl uses STARTTLS. Send is synchronous and blocks the main thread,
 		// and any SMTP failure throws before "success" is logged.
-		SmtpClient smtpServer = new SmtpClient("smtp.gmail.com");
-        smtpServer.Port = 587;
+		SmtpClient smtpServer = new SmtpClient(smtpHost);
+        smtpServer.Port = smtpPort;
         smtpServer.Credentials = new System.Net.NetworkCredential(sendingAddress , emailPassword ) as System.Net.ICredentialsByHost;
         smtpServer.EnableSsl = true;
         

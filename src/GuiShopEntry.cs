@@ -1,5 +1,4 @@
 using System;
-using Platforms.GameSparksConfiguration;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;

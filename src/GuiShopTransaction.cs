@@ -51,7 +51,63 @@ public sealed class GuiShopTransaction : MonoBehaviour
 		guiShopNotEnoughCurrencyPopup.SetShopCategory(shopCategory);
 	}
 
+	/// <summary>
+	/// Pays the entry's currency cost (nothing when free) from the player profile, then hands over its bundled goods:
+	/// virtual currencies to the balances, items to the inventory, and saves the profile.
+	/// </summary>
 	private void OnBuyConfirmButtonPressed(ShopEntry shopEntry)
 	{
+		PlayerProfileData.UniqueGameData uniqueGameData = GameGlobals.PlayerProfile.uniqueGameData;
+
+		if (!shopEntry.isFree)
+		{
+			uint cost = shopEntry.currencyCost.amount;
+			switch (shopEntry.currencyCost.currencyType)
+			{
+				case ShopEntry.CurrencyCost.CurrencyType.Standard:
+					if (uniqueGameData.StandardCurrency < cost)
+					{
+						Debug.LogWarning("Not enough standard currency for '" + shopEntry.id + "'");
+						return;
+					}
+					uniqueGameData.StandardCurrency -= cost;
+					break;
+				case ShopEntry.CurrencyCost.CurrencyType.Premium:
+					if (uniqueGameData.PremiumCurrency < cost)
+					{
+						Debug.LogWarning("Not enough premium currency for '" + shopEntry.id + "'");
+						return;
+					}
+					uniqueGameData.PremiumCurrency -= cost;
+					break;
+				default:
+					// Real-money entries are bought through the store, not here.
+					return;
+			}
+		}
+
+		ShopEntry.BundledGood[] bundledGoods = shopEntry.bundledGoods ?? new ShopEntry.BundledGood[0];
+		for (int i = 0; i < bundledGoods.Length; i++)
+		{
+			HashedIdentifier goodId = (HashedIdentifier)bundledGoods[i].goodId;
+			uint amount = bundledGoods[i].amount;
+			if (ShopSettings.ShopVirtualCurrencyDictionary.TryGetValue(goodId, out ShopSettings.ShopVirtualCurrency currency))
+			{
+				if (currency.GameCurrency == ShopSettings.ShopVirtualCurrency.GameCurrencyType.StandardCurrency)
+				{
+					uniqueGameData.StandardCurrency += amount;
+				}
+				else if (currency.GameCurrency == ShopSettings.ShopVirtualCurrency.GameCurrencyType.PremiumCurrency)
+				{
+					uniqueGameData.PremiumCurrency += amount;
+				}
+			}
+			else
+			{
+				uniqueGameData.inventory.AddItem(goodId, amount);
+			}
+		}
+
+		GameGlobals.PlayerProfile.SaveProfile();
 	}
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GlobalFunctions.Towers;
 using JetBrains.Annotations;
 
 /// <summary>

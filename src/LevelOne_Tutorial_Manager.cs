@@ -11,7 +11,7 @@ public class LevelOne_Tutorial_Manager : MonoBehaviour {
 	/// GameObject in place.
 	/// </summary>
 	void Start () {
-		if(GameGlobals.GameSession.selectedLevelDifficulty != LevelSettings.DifficultyType.Easy)
+		if(GameGlobals.GameSession.selectedLevelDifficulty != PlayerProfileData.UniqueGameData.CampaignProgress.LevelDifficulty.One)
 		{
 			Destroy(this);
 		}

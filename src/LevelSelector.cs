@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using PlayerProfileData.UniqueGameData;
+using static PlayerProfileData.UniqueGameData;
 using UnityEngine;
 using UnityEngine.UI;
 

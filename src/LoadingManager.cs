@@ -308,7 +308,7 @@ public class LoadingManager : MonoBehaviour {
         LoadingScreen[currentRatio].SetActive(false);
         cam.gameObject.SetActive(false);
 
-        yield return new WaitWhile(() => m_currentScene.name != SceneManager.GetActiveScene().name);
+        yield return new WaitWhile(() => levelString != SceneManager.GetActiveScene().name);
         FadeIn();
     }
 

@@ -15,6 +15,12 @@ public class MyIAPManager : IStoreListener
             {"100_gold_coins_google", GooglePlay.Name},
             {"100_gold_coins_mac", MacAppStore.Name}
         });
+        // The rest of Purchaser's products.
+        for (int i = 1; i < Purchaser.PirateCoinProducts.Length; i++)
+        {
+            builder.AddProduct(Purchaser.PirateCoinProducts[i].productId, ProductType.Consumable);
+        }
+        builder.AddProduct(Purchaser.NoAdsProductId, ProductType.NonConsumable);
 
         UnityPurchasing.Initialize(this, builder);
     }
@@ -29,8 +35,19 @@ public class MyIAPManager : IStoreListener
     {
     }
 
+    public void Buy(string productId)
+    {
+        if (controller == null)
+        {
+            Debug.LogWarning("The store is not initialized yet: cannot buy " + productId);
+            return;
+        }
+        controller.InitiatePurchase(productId);
+    }
+
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
     {
+        Purchaser.purchaser.OnPurchasePaid(e.purchasedProduct);
         return PurchaseProcessingResult.Complete;
     }
 

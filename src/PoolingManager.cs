@@ -38,6 +38,11 @@ public class PoolingManager : MonoBehaviour
         }
     }
 
+    public static GameObject spawn(GameObject prefab)
+    {
+        return spawn(prefab, prefab.transform.position, prefab.transform.rotation);
+    }
+
     public static GameObject spawn(GameObject prefab, Vector3 position, Quaternion rotation)
     {
         return Instance.Spawn(prefab, position, rotation);

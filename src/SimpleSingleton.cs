@@ -11,7 +11,6 @@ public abstract class SimpleSingleton<T> : IGameGlobalsMemeber, IOnApplicationQu
     where T : SimpleSingleton<T>
 {
     private readonly int cachedHashCode;
-    private bool destroyed;
 
     protected SimpleSingleton()
     {
@@ -48,11 +47,6 @@ public abstract class SimpleSingleton<T> : IGameGlobalsMemeber, IOnApplicationQu
 
     void IOnApplicationQuitSubscriber.OnApplicationQuit()
     {
-        // A cancelled quit may be followed by another one; the service is torn down once.
-        if (destroyed)
-            return;
-
-        destroyed = true;
         OnDestroy();
     }
 }

@@ -30,7 +30,7 @@ public class TutorialTriggerOnWave : MonoBehaviour
 
     void Update()
     {
-        if (IsTriggered == false && GameGlobals.levelSession.LevelSettings.m_currentDifficult == LevelDifficult.EASY)
+        if (IsTriggered == false && GameGlobals.levelSession.LevelSettings.m_currentDifficult == DifficultEnum.Easy)
         {
             if(WaitForComicToEnd)
             {

@@ -40,7 +40,7 @@ public class UnitRange : MonoBehaviour {
         if (coll.gameObject.CompareTag(targetTag)) {
             // The stay callback fires every physics step, so the owner is notified repeatedly for
             // the same target and has to tolerate repeats.
-            if (type == RangeType.ShootingRange) {
+            if (type == RangeType.Ranged) {
                 var newTarget = coll.GetComponent<UnitBase>();
                 if (newTarget != null && newTarget.IsAlive) {
                     unit.OnNewTargetInShootingRange(newTarget);
@@ -66,7 +66,7 @@ public class UnitRange : MonoBehaviour {
 
     private void OnTriggerExit(Collider other) {
         if (other.gameObject.CompareTag(targetTag)) {
-            if (type == RangeType.ShootingRange) {
+            if (type == RangeType.Ranged) {
                 UnitBase oldTarget = other.GetComponent<UnitBase>();
                 if (oldTarget != null && oldTarget.IsAlive) {
                     // Only the current shooting target leaving the range clears it. Other targets
@@ -94,7 +94,7 @@ public class UnitRange : MonoBehaviour {
     public void SetUnit(UnitBase _unit) {
         unit = _unit;
         if (unit.stats.isRanged) {
-            if (type == RangeType.ShootingRange) {
+            if (type == RangeType.Ranged) {
                 GetComponent<SphereCollider>().radius = unit.stats.range;
             }
             else if (type == RangeType.Melee) {

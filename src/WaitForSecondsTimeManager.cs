@@ -19,7 +19,8 @@ public class WaitForSecondsTimeManager : CustomYieldInstruction
             {
                 return true;
             }
-            m_timeWaited += Time.deltaTime * Time.timeScale * TimeManager.instance.GetSet_ScaleTimeGame;
+            // Time.deltaTime already carries Unity's timeScale.
+            m_timeWaited += Time.deltaTime * TimeManager.instance.GetSet_ScaleTimeGame;
             return (m_timeWaited < m_waitTime);
         }
     }

@@ -544,11 +544,12 @@ public class mySave : MonoBehaviour
             UnlockedHeroes[i] = false;
         }
 
-        if (currentLevel >= 1) { UnlockedHeroes[(int)HeroName.Scarlett] = true; }
-        if (currentLevel >= 6) { UnlockedHeroes[(int)HeroName.Ragnar] = true; }
-        if (currentLevel >= 11) { UnlockedHeroes[(int)HeroName.Alari] = true; }
-        if (currentLevel >= 16) { UnlockedHeroes[(int)HeroName.Xterminate] = true; }
-        if (currentLevel >= 21) { UnlockedHeroes[(int)HeroName.Larry] = true; }
+        // Indexed in HeroMaxLevel's order, Scarlett 0 to Larry 4: HeroName's values are bit flags.
+        if (currentLevel >= 1) { UnlockedHeroes[0] = true; }
+        if (currentLevel >= 6) { UnlockedHeroes[1] = true; }
+        if (currentLevel >= 11) { UnlockedHeroes[2] = true; }
+        if (currentLevel >= 16) { UnlockedHeroes[3] = true; }
+        if (currentLevel >= 21) { UnlockedHeroes[4] = true; }
     }
 
     //unlock towers depending on current level

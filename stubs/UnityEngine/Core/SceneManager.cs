@@ -29,6 +29,14 @@ namespace UnityEngine.SceneManagement
         public override int GetHashCode() { return m_handle; }
     }
 
+    public static class SceneUtility
+    {
+        public static int GetBuildIndexByScenePath(string scenePath)
+        {
+            return Array.IndexOf(SceneManager.s_buildScenes, System.IO.Path.GetFileNameWithoutExtension(scenePath));
+        }
+    }
+
     public static class SceneManager
     {
         internal static readonly List<Scene> s_loaded = new List<Scene>();
@@ -131,6 +139,7 @@ namespace UnityEngine.SceneManagement
         {
             foreach (GameObject go in scene.GetRootGameObjects()) go.DestroyNow();
             s_loaded.RemoveAll(s => s.m_handle == scene.m_handle);
+            if (s_active == scene && s_loaded.Count > 0) s_active = s_loaded[0];
             sceneUnloaded?.Invoke(scene);
         }
 

@@ -110,3 +110,11 @@ namespace UnityEngine
         public static void Vibrate() { }
     }
 }
+
+namespace UnityEngine
+{
+    public static class RectTransformUtility
+    {
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) { return cam.WorldToScreenPoint(worldPoint); }
+    }
+}

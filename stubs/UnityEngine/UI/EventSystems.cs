@@ -88,6 +88,17 @@ namespace UnityEngine.EventSystems
         }
 
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
+
+        // True when the mouse, or the touch with this finger id, is over a raycast-target Graphic.
+        public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
+        public bool IsPointerOverGameObject(int pointerId)
+        {
+            Vector2 position = Input.mousePosition;
+            foreach (Touch t in Input.touches) if (t.fingerId == pointerId) position = t.position;
+            var results = new List<RaycastResult>();
+            RaycastAll(new PointerEventData(this) { position = position }, results);
+            return results.Count > 0;
+        }
         public bool alreadySelecting { get { return m_SelectionGuard; } }
 
         public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }

@@ -19,6 +19,13 @@ namespace UnityEngine
     }
 
     // Keeps what the UI would draw with: the cross-faded alpha and tint.
+    public sealed class CanvasGroup : Behaviour
+    {
+        public float alpha = 1f;
+        public bool interactable = true;
+        public bool blocksRaycasts = true;
+    }
+
     public sealed class CanvasRenderer : Component
     {
         private Color m_Color = Color.white;

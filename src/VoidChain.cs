@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// Technomancer skill (branch A, skill 2): a shot that hits jumps on to the closest enemy within
+/// range (TechnomancerShot).
+/// </summary>
+public class VoidChain : MonoBehaviour
+{
+    public float range = 4f;
+
+    public float GetRange()
+    {
+        return range;
+    }
+
+    public void SetReady(TowerBase tower)
+    {
+        Technomancer technomancer = tower as Technomancer;
+        if (technomancer != null)
+        {
+            technomancer.ActivateVoidChain(this);
+        }
+    }
+}
