@@ -1,10 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// A burn parented to an enemy: deals its damage once per second of game time for the duration,
-/// then clears its buff from the enemy so a new burn of the same kind can be applied, and goes back
-/// to the pool. It also ends when the enemy dies or is despawned.
-/// </summary>
+/// <summary>A burn on an enemy: its damage once a second of game time, then its buff is cleared and it returns to the pool.</summary>
 public class DamageOverTimeDebuff : MonoBehaviour
 {
     /// <summary>The buff that marks the enemy as burning from this kind of source.</summary>

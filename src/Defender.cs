@@ -3,11 +3,7 @@ using GlobalFunctions.Units;
 using UnityEngine;
 using UnityEngine.AI;
 
-/// <summary>
-/// A unit fighting for the player (hero, barracks soldier, reinforcement, clone). Each frame it
-/// acts by state: idle, walking back to its destination (Reposition), walking to the enemy it
-/// picked in its melee range, or fighting it / shooting with one attack per action cooldown.
-/// </summary>
+/// <summary>A unit fighting for the player; each frame it acts by state, one attack per action cooldown.</summary>
 public abstract class Defender : UnitBase
 {
     /// <summary>The enemy this unit walks to or fights.</summary>
@@ -74,10 +70,7 @@ public abstract class Defender : UnitBase
         }
     }
 
-    /// <summary>
-    /// One normal attack on the current target, then the attack cooldown (effectiveAttackFrequency
-    /// seconds of game time) before the next action.
-    /// </summary>
+    /// <summary>One normal attack, then effectiveAttackFrequency seconds of game time before the next action.</summary>
     protected virtual void DoAction()
     {
         switch (state)
@@ -98,9 +91,7 @@ public abstract class Defender : UnitBase
     {
     }
 
-    /// <summary>
-    /// Walks back toward the unit's own destination; without one the unit has arrived.
-    /// </summary>
+    /// <summary>Walks back to the unit's destination; without one it has arrived.</summary>
     protected virtual void Reposition()
     {
         ArrivedAtDestination();
@@ -120,9 +111,7 @@ public abstract class Defender : UnitBase
         SetStateIdle();
     }
 
-    /// <summary>
-    /// A later stun replaces the running one.
-    /// </summary>
+    /// <summary>A later stun replaces the running one.</summary>
     public void StunHero(float time)
     {
         if (!gameObject.activeInHierarchy)
@@ -144,10 +133,7 @@ public abstract class Defender : UnitBase
         currentStunCoroutine = null;
     }
 
-    /// <summary>
-    /// The melee target died (the enemy reports it to every unit fighting it): take the next enemy
-    /// in melee range, or go back to the destination.
-    /// </summary>
+    /// <summary>The melee target died: take the next enemy in melee range, or go back to the destination.</summary>
     public void TargetKilled()
     {
         meleeTarget = null;
@@ -203,11 +189,7 @@ public abstract class Defender : UnitBase
     #endregion
 
     #region Targets
-    /// <summary>
-    /// Keeps the target it is already walking to or fighting; otherwise picks the closest living
-    /// enemy inside the melee range, tells it it is about to be attacked (it stops and waits) and
-    /// walks to it. False when there is none.
-    /// </summary>
+    /// <summary>Keeps its current target, else walks to the closest living enemy in its melee range (which stops to wait).</summary>
     public override bool CheckForMeleeTargets()
     {
         if (meleeTarget != null && meleeTarget.IsAlive &&
@@ -258,9 +240,7 @@ public abstract class Defender : UnitBase
         SetStateMoveToMeleeTarget();
     }
 
-    /// <summary>
-    /// Only an idle or shooting unit takes up a fight, so a unit sent somewhere walks on.
-    /// </summary>
+    /// <summary>Only an idle or shooting unit takes up a fight, so a unit sent somewhere walks on.</summary>
     public override void OnNewTargetInMeleeRange(UnitBase target)
     {
         EnemyAI enemy = target as EnemyAI;
@@ -301,9 +281,6 @@ public abstract class Defender : UnitBase
         }
     }
 
-    /// <summary>
-    /// The melee target left the melee range: drop it and look for the next one.
-    /// </summary>
     public override void OnUnitDisengaged(UnitBase attacker)
     {
         if (attacker == null || attacker != meleeTarget)
@@ -336,10 +313,7 @@ public abstract class Defender : UnitBase
         meleeTarget = null;
     }
 
-    /// <summary>
-    /// Walks (with the NavMeshAgent when the unit has one) until within meleeDistance on the
-    /// ground, then starts the fight.
-    /// </summary>
+    /// <summary>Walks (by NavMeshAgent if the unit has one) to within meleeDistance, then starts the fight.</summary>
     private void MoveToMeleeTarget()
     {
         if (meleeTarget == null || !meleeTarget.IsAlive)

@@ -1,6 +1,4 @@
-/// <summary>
-/// Barracks branch A soldier; the droid manager lets living droids scavenge parts from kills.
-/// </summary>
+/// <summary>Barracks branch A soldier; living droids scavenge parts from kills.</summary>
 public class DroidUnit : BarrackUnit
 {
 }

@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Technomancer ignite effect: a hit sets the enemy burning for a share of the shot's damage each
-/// second. An enemy already burning from it is not ignited again until the burn ends.
-/// </summary>
+/// <summary>Technomancer ignite: a hit burns the enemy for a share of the shot's damage; no second burn while one runs.</summary>
 public class Ignite : MonoBehaviour
 {
     /// <summary>Burn prefab carrying a DamageOverTimeDebuff.</summary>

@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Rocket tower skill (branch B, skill 1): each rocket also sets its target burning, harder with
-/// each skill point. An enemy already burning from it is not set burning again until the burn ends.
-/// </summary>
+/// <summary>Rocket tower skill It Burns: rockets set their target burning, harder with each point; no second burn while one runs.</summary>
 public class ItBurns : MonoBehaviour
 {
     /// <summary>Burn prefab carrying a DamageOverTimeDebuff.</summary>

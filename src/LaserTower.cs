@@ -1,10 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// The orbital-laser tower in the level. Tapping it starts an orbital strike (BombardmentManager
-/// then waits for a tap on the path); while it waits, the target marker follows the finger over
-/// the ground, and the charge count is shown on the manager's text.
-/// </summary>
+/// <summary>Orbital-laser tower: a tap starts a strike; the marker follows the finger while the strike waits for its path tap.</summary>
 public class LaserTower : MonoBehaviour, IClickable
 {
     public BombardmentManager bombardmentManager;

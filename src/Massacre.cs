@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Gun tower skill (branch A, skill 1): the values of the timed barrage that GunTower runs. The
-/// skill object sits under the tower, which receives it through SetReady when the skill is bought.
-/// </summary>
+/// <summary>Gun tower skill Massacre: the values of the barrage GunTower runs; SetReady hands it to the tower.</summary>
 public class Massacre : MonoBehaviour
 {
     public float cooldownTime = 12f;

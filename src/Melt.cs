@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Technomancer melt effect; it registers with the tower it is bought for.
-/// </summary>
+/// <summary>Technomancer melt effect; it registers with the tower it is bought for.</summary>
 public class Melt : MonoBehaviour
 {
     public void SetReady(TowerBase tower)

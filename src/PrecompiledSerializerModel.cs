@@ -12,6 +12,34 @@ using ProtoBuf.Serializers;
 /// </summary>
 public sealed class PrecompiledSerializer : TypeModel
 {
+    private static readonly object buildLock = new object();
+    private static bool built;
+
+    /// <summary>
+    /// A generated model is complete when it is made, so the runtime model is built here, once,
+    /// for every contract type of the game, rather than on the first save or load.
+    /// </summary>
+    public PrecompiledSerializer()
+    {
+        lock (buildLock)
+        {
+            if (built)
+            {
+                return;
+            }
+
+            foreach (Type type in typeof(PrecompiledSerializer).Assembly.GetTypes())
+            {
+                if (Attribute.IsDefined(type, typeof(ProtoContractAttribute), false))
+                {
+                    RuntimeTypeModel.Default.Add(type, true);
+                }
+            }
+            RuntimeTypeModel.Default.CompileInPlace();
+            built = true;
+        }
+    }
+
     protected override ISerializer<T> GetSerializer<T>()
     {
         return SerializerOf<T>.instance;

@@ -3,18 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// A tower placed on a build spot. It owns its level (1 to 3, then 4 on branch A or B with up to
-/// three skills), the stats of that level from the tower template, the modifiers from upgrades and
-/// auras, the model of the level and its own menu (TowerInterface), which opens on a tap and runs
-/// the paid upgrades, skills and the sale.
-/// </summary>
+/// <summary>A tower on a build spot: level, template stats, modifiers, model and its own tap menu (upgrades, skills, sale).</summary>
 public abstract class TowerBase : MonoBehaviour, IClickable
 {
-    /// <summary>
-    /// What one tower level looks like and fires: its model prefab, projectile prefab, shot sound
-    /// and muzzle effect.
-    /// </summary>
+    /// <summary>Model, projectile, shot sound and muzzle effect of one tower level.</summary>
     [Serializable]
     public class LevelSetup
     {
@@ -29,27 +21,19 @@ public abstract class TowerBase : MonoBehaviour, IClickable
     public GameObject visibleRadiusObject;
     public GameObject shotVFX;
 
-    /// <summary>
-    /// Index 0 to 2 for levels 1 to 3, 3 for branch A and 4 for branch B.
-    /// </summary>
+    /// <summary>Index 0 to 2 for levels 1 to 3, 3 for branch A, 4 for branch B.</summary>
     public LevelSetup[] levelSetups = new LevelSetup[5];
 
-    /// <summary>
-    /// Skill objects of each branch by skill slot, put under the tower when the skill is bought.
-    /// </summary>
+    /// <summary>Skill objects by slot, put under the tower when the skill is bought.</summary>
     public GameObject[] lvl4ASkillPrefabs = new GameObject[3];
     public GameObject[] lvl4BSkillPrefabs = new GameObject[3];
 
-    /// <summary>
-    /// Price of a skill point, by the number of points the skill already has.
-    /// </summary>
+    /// <summary>Price of a skill point by the points the skill already has.</summary>
     public int[] skillPointPrices = { 150, 200, 250 };
 
     public TowerType Type { get; set; }
 
-    /// <summary>
-    /// True while the tower stands on a spot, so bosses only stun placed towers.
-    /// </summary>
+    /// <summary>True while the tower stands on a spot, so bosses only stun placed towers.</summary>
     public bool IsValidTarget { get; private set; }
 
     [HideInInspector] public TowerStats stats = new TowerStats();
@@ -59,9 +43,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
     [HideInInspector] public int currentSkillpoints;
     [HideInInspector] public int currentSkillpoints2;
     private int currentSkillpoints3;
-    /// <summary>
-    /// Energy put into the tower (purchase, upgrades and skills); selling returns a share of it.
-    /// </summary>
+    /// <summary>Energy put into the tower; selling returns a share of it.</summary>
     [HideInInspector] public int currentTowerValue;
     public Dictionary<TowerSkillNumber, GameObject> acquiredSkills = new Dictionary<TowerSkillNumber, GameObject>();
 
@@ -70,9 +52,6 @@ public abstract class TowerBase : MonoBehaviour, IClickable
     public float effectiveAttackFrequency;
     public float effectiveRange;
 
-    /// <summary>
-    /// Percent modifiers on the level's damage, range and attack delay.
-    /// </summary>
     protected int modifierDamage;
     protected int modifierRange;
     protected int modifierAttackFrequency;
@@ -88,9 +67,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
     [HideInInspector] public bool targetAcquired;
     [HideInInspector] public bool m_towerStuned;
 
-    /// <summary>
-    /// With Overridetargetting set, a gun tower aims at OverrideTarget instead of its target.
-    /// </summary>
+    /// <summary>With Overridetargetting set, a gun tower aims at OverrideTarget.</summary>
     public bool Overridetargetting;
     public Vector3 OverrideTarget;
 
@@ -98,14 +75,11 @@ public abstract class TowerBase : MonoBehaviour, IClickable
     [HideInInspector] public GameObject currentTowerProjectile;
     [HideInInspector] public AudioClip currentTowerShot;
     [HideInInspector] public GameObject currentTowerVFX;
-    /// <summary>
-    /// The preview of the next level's model while an upgrade icon is selected.
-    /// </summary>
+    /// <summary>Preview of the next level's model while an upgrade icon is selected.</summary>
     [HideInInspector] public GameObject towerObjectAfterUpdate;
 
     protected TowerPlacement towerSpot;
     private TowerRange towerRange;
-    private bool descriptionBoxRight;
     private Coroutine currentStunCoroutine;
 
     protected virtual void Awake()
@@ -117,9 +91,6 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         }
     }
 
-    /// <summary>
-    /// A despawned tower keeps nothing running; SetReady sets it up again.
-    /// </summary>
     protected virtual void OnDisable()
     {
         if (currentStunCoroutine != null)
@@ -133,15 +104,10 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         IsValidTarget = false;
     }
 
-    /// <summary>
-    /// Called by the build spot right after the tower is spawned on it: level 1 from the template,
-    /// its model, the research bonuses of the level and the tower's menu, placed where the spot's
-    /// menu was (interfaceX, interfaceY) and closed.
-    /// </summary>
+    /// <summary>Called by the build spot after spawning: level 1, model, research bonuses, and the menu placed at the spot's menu, closed.</summary>
     public virtual void SetReady(TowerPlacement _towerSpot, float _interfaceX, float _interfaceY, bool _descriptionBoxRight)
     {
         towerSpot = _towerSpot;
-        descriptionBoxRight = _descriptionBoxRight;
 
         lvl = 1;
         lvl4Type = Lvl4Type.None;
@@ -175,7 +141,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
             interfacePosition.x = _interfaceX;
             interfacePosition.y = _interfaceY;
             towerInterface.transform.position = interfacePosition;
-            towerInterface.SetReady(this, descriptionBoxRight);
+            towerInterface.SetReady(this, _descriptionBoxRight);
             towerInterface.gameObject.SetActive(false);
         }
         if (visibleRadiusObject != null)
@@ -197,9 +163,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
     {
     }
 
-    /// <summary>
-    /// A later stun replaces the running one.
-    /// </summary>
+    /// <summary>A later stun replaces the running one.</summary>
     public void StunTower(float duration)
     {
         if (!gameObject.activeInHierarchy)
@@ -223,10 +187,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
     #endregion
 
     #region Stats and modifiers
-    /// <summary>
-    /// Stats of a level from the tower template: 1 to 3, or 4 with its branch. Null for a level
-    /// that does not exist, such as 4 without a branch.
-    /// </summary>
+    /// <summary>Template stats of level 1 to 3, or 4 with its branch; null otherwise.</summary>
     private TowerStats GetTemplateStats(int level, Lvl4Type branch)
     {
         TowerTemplate template = TemplateHolder.instance.towerTemplateDict[Type];
@@ -263,11 +224,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         CalculateEffectiveStats();
     }
 
-    /// <summary>
-    /// Effective values from the level's stats and the modifiers. Damage is a percent on top
-    /// (40 at +25 gives 50); the attack frequency is a delay, so a modifier shortens it (2 s at +25
-    /// gives 1.5 s).
-    /// </summary>
+    /// <summary>Damage gets the modifier as a percent on top; attack frequency is a delay, so +25 turns 2 s into 1.5 s.</summary>
     private void CalculateEffectiveStats()
     {
         effectiveDamage.damageLow = stats.damage.damageLow + PercentOf(stats.damage.damageLow, modifierDamage);
@@ -293,9 +250,6 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         effectiveAttackFrequency = stats.attackFrequency - stats.attackFrequency / 100f * modifierAttackFrequency;
     }
 
-    /// <summary>
-    /// The range trigger follows the effective range, as does the radius shown around the tower.
-    /// </summary>
     private void CalculateRange()
     {
         effectiveRange = RangeWithModifier(stats.range);
@@ -315,10 +269,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         return range + range / 100f * modifierRange;
     }
 
-    /// <summary>
-    /// Applied as a change on top of the current damage, so damage a tower has scaled itself
-    /// (research levels, Massacre) keeps that scaling; a later level change recomputes it.
-    /// </summary>
+    /// <summary>Added on top of the current damage, so a tower's own scaling (research, Massacre) stays.</summary>
     public void AddToModifierDamage(int amount)
     {
         modifierDamage += amount;
@@ -355,9 +306,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         AddToModifierAttackFrequency(Mathf.RoundToInt(floatAmount));
     }
 
-    /// <summary>
-    /// Crit chance in percent points on top of the level's, kept across level changes.
-    /// </summary>
+    /// <summary>Percent points on top of the level's crit chance, kept across level changes.</summary>
     public void AddToEffectiveCritChance(float amount)
     {
         bonusCritChance += amount;
@@ -370,16 +319,12 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         effectiveDamage.critDamage += amount;
     }
 
-    /// <summary>
-    /// Adds the research bonuses of the current level; each tower type has its own.
-    /// </summary>
+    /// <summary>Adds the research bonuses of the current level.</summary>
     public virtual void CheckTowerLevelAndUpgrade()
     {
     }
 
-    /// <summary>
-    /// Takes back what CheckTowerLevelAndUpgrade added, before the level changes.
-    /// </summary>
+    /// <summary>Takes back what CheckTowerLevelAndUpgrade added, before the level changes.</summary>
     public virtual void RemoveTowerUpgrades()
     {
     }
@@ -413,10 +358,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         CheckTowerLevelAndUpgrade();
     }
 
-    /// <summary>
-    /// Adds a point to the skill. The first point puts the skill's object under the tower and hands
-    /// it the tower (its SetReady).
-    /// </summary>
+    /// <summary>Adds a skill point; the first one puts the skill object under the tower and calls its SetReady(tower).</summary>
     public virtual void UpgradeTowerSkill(TowerSkillNumber skillNumber)
     {
         switch (skillNumber)
@@ -490,9 +432,6 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         }
     }
 
-    /// <summary>
-    /// Index 0 to 2 for levels 1 to 3, 3 for branch A and 4 for branch B; null when not set.
-    /// </summary>
     private LevelSetup GetLevelSetup(int level, Lvl4Type branch)
     {
         int index = level <= 3 ? level - 1 : (branch == Lvl4Type.B ? 4 : 3);
@@ -503,9 +442,6 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         return levelSetups[index];
     }
 
-    /// <summary>
-    /// Shows the model of the current level 1 to 3 and takes its projectile, sound and effect.
-    /// </summary>
     protected virtual void ChangeModel()
     {
         SetModel(GetLevelSetup(lvl, Lvl4Type.None));
@@ -538,9 +474,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         currentTowerVFX = setup.vfx;
     }
 
-    /// <summary>
-    /// Previews the model of the level after currentLvl (1 or 2) in place of the current one.
-    /// </summary>
+    /// <summary>Previews the model of the level after currentLvl (1 or 2).</summary>
     public void ShowNextModel(int currentLvl)
     {
         if (currentLvl >= 3)
@@ -583,9 +517,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         }
     }
 
-    /// <summary>
-    /// Shows the radius the tower would have at that level, with the current range modifier.
-    /// </summary>
+    /// <summary>Shows the radius the tower would have at that level.</summary>
     public void UpdatePreviewRadius(int level, Lvl4Type lvl4)
     {
         TowerStats levelStats = GetTemplateStats(level, lvl4);
@@ -601,9 +533,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         ShowRadius(effectiveRange);
     }
 
-    /// <summary>
-    /// The radius object is a circle of diameter 1, scaled to the range.
-    /// </summary>
+    /// <summary>The radius object is a circle of diameter 1.</summary>
     private void ShowRadius(float range)
     {
         if (visibleRadiusObject != null)
@@ -614,9 +544,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
     #endregion
 
     #region Interface
-    /// <summary>
-    /// A tap on the tower opens its menu on the panel of its level and shows its radius.
-    /// </summary>
+    /// <summary>A tap opens the menu on the panel of the tower's level and shows its radius.</summary>
     public void Clicked()
     {
         if (towerInterface == null)
@@ -643,9 +571,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         }
     }
 
-    /// <summary>
-    /// Closes the menu; TowerInterface.DeactivateInterface calls it after clearing the previews.
-    /// </summary>
+    /// <summary>Closes the menu (TowerInterface.DeactivateInterface calls it after clearing the previews).</summary>
     public void DeactivateInterface()
     {
         if (towerInterface != null)
@@ -659,10 +585,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         }
     }
 
-    /// <summary>
-    /// Shows the panel of the current level: the basic one up to level 2, the branch choice at 3
-    /// and the skills at 4. No icon stays selected, so the next action again takes two taps.
-    /// </summary>
+    /// <summary>Basic panel up to level 2, branches at 3, skills at 4; the selection is cleared, so each action takes two taps.</summary>
     private void UpdateInterface()
     {
         towerInterface.DeselectIcon();
@@ -686,9 +609,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         towerInterface.SetupSellCost();
     }
 
-    /// <summary>
-    /// One lit dot per point: the A dots for skill 1, the B dots for skill 2.
-    /// </summary>
+    /// <summary>One lit dot per point: A dots for skill 1, B dots for skill 2.</summary>
     private void ShowSkillPoints()
     {
         towerInterface.DisableSkillPointImageColor();
@@ -716,9 +637,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         return levelSettings.m_difficult[(int)levelSettings.m_currentDifficult].m_towerSettings[(int)Type];
     }
 
-    /// <summary>
-    /// Locks the next upgrade in the menu when the level's settings allow no higher level.
-    /// </summary>
+    /// <summary>Locks the next upgrade in the menu when the level allows no higher tower level.</summary>
     public void CheckIfMaxLvl()
     {
         if (towerInterface != null && lvl >= GetTowerSettings().MaxTowerLevel)
@@ -727,9 +646,6 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         }
     }
 
-    /// <summary>
-    /// Skill slots the branch offers (slots in order, as the menu shows them).
-    /// </summary>
     public int GetNumberOfSkills(Lvl4Type lvl4)
     {
         int count = 0;
@@ -776,9 +692,6 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         currentTowerValue += price;
     }
 
-    /// <summary>
-    /// Second tap on the upgrade icon: pays for the next level 2 or 3, if the level allows it.
-    /// </summary>
     public void TryToUpgradeBasic()
     {
         if (lvl >= 3 || lvl >= GetTowerSettings().MaxTowerLevel)
@@ -794,10 +707,6 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         UpdateInterface();
     }
 
-    /// <summary>
-    /// Second tap on a branch icon at level 3: pays for level 4 on that branch, if the level's
-    /// settings allow the branch.
-    /// </summary>
     public void TryToUpgradeLvl4(Lvl4Type lvl4)
     {
         if (lvl != 3 || (lvl4 != Lvl4Type.A && lvl4 != Lvl4Type.B))
@@ -818,9 +727,6 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         UpdateInterface();
     }
 
-    /// <summary>
-    /// Second tap on a skill icon at level 4: pays for the next point of that skill.
-    /// </summary>
     public void TryToUpgradeSkill(TowerSkillNumber skillNumber)
     {
         if (lvl != 4 || TowerSkillFunctions.GetTowerSkillType(Type, lvl4Type, skillNumber) == TowerSkillType.None)
@@ -836,9 +742,6 @@ public abstract class TowerBase : MonoBehaviour, IClickable
         UpdateInterface();
     }
 
-    /// <summary>
-    /// Pays back the sell share of the tower's value and frees the build spot.
-    /// </summary>
     public virtual void SellTower()
     {
         GameController.instance.energy += GlobalFunctions.Calc.GetSellPrice(currentTowerValue);

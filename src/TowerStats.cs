@@ -1,9 +1,6 @@
 using System;
 
-/// <summary>
-/// Stats of one tower level in a TowerTemplate. The nested values start as instances, as Unity
-/// would serialize them, so a template that leaves one out still reads as zeros.
-/// </summary>
+/// <summary>Stats of one tower level; nested values start as instances, as Unity would serialize them.</summary>
 [Serializable]
 public class TowerStats
 {
@@ -18,9 +15,7 @@ public class TowerStats
     public RocketTemplate rocket = new RocketTemplate();
     public BarracksTemplate barracks = new BarracksTemplate();
 
-    /// <summary>
-    /// A copy for one tower to change (GunTower writes massacreBullets), leaving the template as it is.
-    /// </summary>
+    /// <summary>A copy a tower may change (GunTower writes massacreBullets), leaving the template alone.</summary>
     public TowerStats Copy()
     {
         TowerStats copy = (TowerStats)MemberwiseClone();

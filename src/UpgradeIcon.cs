@@ -2,10 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// The objects of one tower-menu icon. A struct: TowerInterface keeps a copy as its selection and
-/// clears that copy's highlight reference without touching the icon itself.
-/// </summary>
+/// <summary>One tower-menu icon; a struct, as TowerInterface clears its selection copy's highlight without touching the icon.</summary>
 [Serializable]
 public struct UpgradeIcon
 {

@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Technomancer skill (branch A, skill 2): a shot that hits jumps on to the closest enemy within
-/// range (TechnomancerShot).
-/// </summary>
+/// <summary>Technomancer skill Void Chain: a hit jumps on to the closest enemy within range.</summary>
 public class VoidChain : MonoBehaviour
 {
     public float range = 4f;

@@ -28,6 +28,7 @@ static class Program
         });
         PlayerHost.RegisterScene("MainMenu", SceneBasics);
 
+        PlayerHost.RealTime = true;
         PlayerHost.Boot(typeof(PreLoader).Assembly);
         bool ready = PlayerHost.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && GameGlobals.PlayerProfile != null && GameGlobals.PlayerProfile.IsPlayerProfileDataLoaded, 1200);
         Console.WriteLine(ready

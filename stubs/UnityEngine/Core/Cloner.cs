@@ -71,6 +71,26 @@ namespace UnityEngine
             return go;
         }
 
+        // Unity's serializer never leaves a serialized field of a [Serializable] class, array or list null.
+        internal static void InitSerializedFields(object obj, int depth = 0)
+        {
+            if (depth > 7) return;
+            for (Type t = obj.GetType(); !StopAt(t) && t.Assembly != s_engine; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.IsNotSerialized || f.IsInitOnly || f.GetValue(obj) != null) continue;
+                    Type ft = f.FieldType;
+                    if (ft.IsArray && Copyable(ft)) f.SetValue(obj, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Copyable(ft)) f.SetValue(obj, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && ft != typeof(string) && !typeof(Object).IsAssignableFrom(ft) && Copyable(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        object value = Activator.CreateInstance(ft);
+                        f.SetValue(obj, value);
+                        InitSerializedFields(value, depth + 1);
+                    }
+                }
+        }
+
         static bool StopAt(Type t)
         {
             return t == null || t == typeof(object) || t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component)
@@ -123,8 +143,8 @@ namespace UnityEngine
                 foreach (object item in list) copy.Add(CopyValue(item, map));
                 return copy;
             }
-            if (t.IsValueType) return value;
-            object result = NewInstance(t);
+            if (t.IsValueType && (t.Assembly == s_engine || !t.IsSerializable)) return value;
+            object result = t.IsValueType ? RuntimeHelpers.GetUninitializedObject(t) : NewInstance(t);
             map[value] = result;
             CopyFields(value, result, map);
             return result;

@@ -112,6 +112,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Cloner.NewInstance(type);
+            Cloner.InitSerializedFields(so);
             so.name = "";
             so.Created();
             return so;

@@ -81,6 +81,7 @@ namespace UnityEngine
                     if (req != null && GetComponent(req) == null) AddComponent(req);
             }
             var c = (Component)Cloner.NewInstance(type);
+            Cloner.InitSerializedFields(c);
             Attach(c);
             PlayerLoop.Register(c);
             if (activeInHierarchy) PlayerLoop.Activate(c);

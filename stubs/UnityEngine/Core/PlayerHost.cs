@@ -10,6 +10,8 @@ namespace UnityEngine
     public static class PlayerHost
     {
         public static float DefaultDeltaTime = 1f / 60f;
+        // When set, each frame also takes its delta time in real time, so work on other threads keeps pace as on a device.
+        public static bool RealTime;
 
         // The scene names in build order: index 0 is the first scene loaded.
         public static void SetBuildScenes(params string[] names) { SceneManager.s_buildScenes = names; }
@@ -36,7 +38,11 @@ namespace UnityEngine
         }
 
         public static void Frame() { Frame(DefaultDeltaTime); }
-        public static void Frame(float deltaTime) { PlayerLoop.Frame(deltaTime); }
+        public static void Frame(float deltaTime)
+        {
+            if (RealTime) System.Threading.Thread.Sleep((int)(deltaTime * 1000f));
+            PlayerLoop.Frame(deltaTime);
+        }
         public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
         public static void Frames(int count, float deltaTime) { for (int i = 0; i < count; i++) Frame(deltaTime); }
         public static void Seconds(float seconds) { for (float t = 0f; t < seconds; t += DefaultDeltaTime) Frame(); }
@@ -59,6 +65,7 @@ namespace UnityEngine
         // Destroys everything and puts the engine back as it was before Boot.
         public static void Reset()
         {
+            RealTime = false;
             PlayerLoop.Reset();
             SceneManager.Reset();
             Time.Reset();

@@ -123,14 +123,23 @@ namespace UnityEngine
             bool parentActive = p == null || p.gameObject.m_activeInHierarchy;
             Refresh(go, parentActive);
         }
+        // Unity marks the whole hierarchy first, then wakes (or disables) each object's components, parents first.
         static void Refresh(GameObject go, bool parentActive)
         {
+            var changed = new List<GameObject>();
+            Mark(go, parentActive, changed);
+            foreach (GameObject g in changed)
+            {
+                if (g.m_activeInHierarchy) { foreach (Component c in g.m_components.ToArray()) if (g.m_activeInHierarchy) Activate(c); }
+                else foreach (Component c in g.m_components.ToArray()) Deactivate(c);
+            }
+        }
+        static void Mark(GameObject go, bool parentActive, List<GameObject> changed)
+        {
             bool now = parentActive && go.activeSelf;
-            bool before = go.m_activeInHierarchy;
+            if (now != go.m_activeInHierarchy) changed.Add(go);
             go.m_activeInHierarchy = now;
-            if (now && !before) foreach (Component c in go.m_components.ToArray()) { if (go.m_activeInHierarchy) Activate(c); }
-            if (!now && before) foreach (Component c in go.m_components.ToArray()) Deactivate(c);
-            foreach (Transform child in go.transform.m_children.ToArray()) Refresh(child.gameObject, go.m_activeInHierarchy);
+            foreach (Transform child in go.transform.m_children.ToArray()) Mark(child.gameObject, now, changed);
         }
 
         internal static void QueueDestroy(Object o) { s_destroyQueue.Add(o); }
