@@ -106,6 +106,11 @@ public class DevTesting : MonoBehaviour
             LvlUnlockTest();
         }
 
+        // The card and save commands work while menu testing is switched on.
+        if (devTestingActive && Menu)
+        {
+            MainMenu();
+        }
     }
 
     static void ClearConsole()

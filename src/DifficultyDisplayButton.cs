@@ -140,11 +140,11 @@ public class DifficultyDisplayButton : MonoBehaviour
         {
             // PingPong over 0.5 with time times 5 pulses between white and grey about five times a
             // second.
-            activeDifficulty.thisDifficultyImage.color = Color.Lerp(Color.white, Color.black, Mathf.PingPong(Time.time * 5, 0.5f));
+            thisDifficultyImage.color = Color.Lerp(Color.white, Color.black, Mathf.PingPong(Time.time * 5, 0.5f));
             flickerDuration -= Time.deltaTime;
             if(flickerDuration < 0)
             {
-                activeDifficulty.thisDifficultyImage.color = Color.white;
+                thisDifficultyImage.color = Color.white;
                 flicker = false;
             }
         }

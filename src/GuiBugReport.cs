@@ -20,12 +20,14 @@ public class GuiBugReport : MonoBehaviour {
     
     private string emailPassword = "YOUR_EMAIL_PASSWORD";
 
+	private string LogPath { get { return Path.Combine(Application.persistentDataPath, "logfile.txt"); } }
+
 	/// <summary>
-	/// Writes the device info and report text to a relative path, which resolves against the
-	/// working directory, then mails only the summary and details.
+	/// Writes the device info and report text to the persistent data folder, then mails the
+	/// summary and details with that file attached.
 	/// </summary>
 	public void CreateFile(){
-		StreamWriter myWriter = new StreamWriter("Assets/logfile.txt");
+		StreamWriter myWriter = new StreamWriter(LogPath);
 		myWriter.WriteLine("Device Type: "+ SystemInfo.deviceType);
 		myWriter.WriteLine("Device Model: " + SystemInfo.deviceModel);
 		myWriter.WriteLine("Graphics Version: "+ SystemInfo.graphicsDeviceVersion);
@@ -45,6 +47,7 @@ public class GuiBugReport : MonoBehaviour {
         mail.To.Add(new MailAddress(receivingAddress));
         mail.Subject = summaryText.text;
         mail.Body = detailedText.text;
+        if (File.Exists(LogPath)) mail.Attachments.Add(new Attachment(LogPath));
 		
 		// Port 587 with EnableSsl uses STARTTLS. Send is synchronous and blocks the main thread,
 		// and any SMTP failure throws before "success" is logged.
@@ -54,6 +57,7 @@ public class GuiBugReport : MonoBehaviour {
         smtpServer.EnableSsl = true;
         
         smtpServer.Send(mail);
+        mail.Dispose();
 		Debug.Log("success");
 		
         

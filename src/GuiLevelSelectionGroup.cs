@@ -33,14 +33,14 @@ public sealed class GuiLevelSelectionGroup : MonoBehaviour
 
     public void LockLevelSelection(uint levelId)
     {
-        // levelId is ignored here and the call goes to the static instance, which is whichever
-        // icon ran Awake last.
-        GuiLevelSelection.guilevelselection.LockLevel();
+        if (guiLevelSelectionDictionary.TryGetValue(levelId, out GuiLevelSelection guiLevelSelection))
+            guiLevelSelection.LockLevel();
     }
 
     public void UnlockLevelSelection(uint levelId, PlayerProfileData.UniqueGameData.CampaignProgress.LevelProgress levelProgress, bool isLatestUnlockedLevel)
     {
-        GuiLevelSelection.guilevelselection.UnlockLevel(levelProgress, isLatestUnlockedLevel);
+        if (guiLevelSelectionDictionary.TryGetValue(levelId, out GuiLevelSelection guiLevelSelection))
+            guiLevelSelection.UnlockLevel(levelProgress, isLatestUnlockedLevel);
     }
 
     public void ShowLevelSelections()

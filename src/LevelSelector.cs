@@ -88,6 +88,9 @@ public sealed class LevelSelector : MonoBehaviour
 
     public void OnGuiLevelSelectionPlayButtonClicked(GuiLevelSelection levelSelection)
     {
+        // As the play-selected button does, the session learns the level and difficulty first.
+        GameGlobals.GameSession.selectedLevelId = levelSelection.levelId;
+        GameGlobals.GameSession.selectedLevelDifficulty = levelSelection.SelectedLevelDifficulty;
         GameGlobals.AudioManager.PlaySoundOnce(GameGlobals.AudioManager.audioClips.levelSelectionPlayButtonClicked);
 
         LoadingManager.LoadScene(levelSelection.sceneToLoad);
@@ -160,8 +163,7 @@ public sealed class LevelSelector : MonoBehaviour
         GameGlobals.GameSession.selectedLevelDifficulty = currentFocusedLevelSelection.SelectedLevelDifficulty;
         GameGlobals.AudioManager.PlaySoundOnce(GameGlobals.AudioManager.audioClips.levelSelectedPlayButtonClicked);
 
-        // Loads whatever build index LoadingManager.sceneToLoad currently holds.
-        LoadingManager.LoadScene(LoadingManager.sceneToLoad);
+        LoadingManager.LoadScene(currentFocusedLevelSelection.sceneToLoad);
     }
 
     //***************

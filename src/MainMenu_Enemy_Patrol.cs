@@ -90,8 +90,15 @@ public class MainMenu_Enemy_Patrol : MonoBehaviour
 
     void Waiting()
     {
-        // While waiting, the model is held facing 180 degrees around y every frame.
+        // While waiting, the model is held facing 180 degrees around y every frame, until
+        // TimeTillMoving has passed and it sets off for the next spot.
         targetRotation = 180;
         ModelObject.transform.localEulerAngles = new Vector3(0, targetRotation, 0);
+        timeWaiter += Time.deltaTime;
+        if (timeWaiter >= TimeTillMoving)
+        {
+            timeWaiter = 0;
+            isRelocating = true;
+        }
     }
 }

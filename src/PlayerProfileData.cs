@@ -90,6 +90,10 @@ public sealed class PlayerProfile : SimpleSingleton<PlayerProfile>, IOnSceneLoad
         // Awake; HasInstance never triggers the tag lookup in Instance.
         if (PlayerProfileEvents.HasInstance()) PlayerProfileEvents.Instance.gameOptionEvents.onLoadUniqueGameDataSelectionStart.Invoke(this);
 
+        // Unsaved changes belong to the slot being left: they are written there before the active
+        // index changes, as a later save would write them into the chosen slot.
+        yield return SaveUpdatedPlayerProfileAsync();
+
         // Determine if the selected Uniquely Named Game data has never been created before
         if (gameOptions.uniqueGameDataSelection.IsUniqueGameDataIndexOccupied(index) == false)
         {

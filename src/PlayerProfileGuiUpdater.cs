@@ -112,10 +112,65 @@ public sealed class PlayerProfileGuiUpdater : MonoBehaviour
         UpdateReinText();
         UpdateCreditsText();
         UpdatePirateCoinsText();
+        RegisterGuiUpdateListeners();
     }
 
     void OnDisable ()
     {
+        if (!PlayerProfileEvents.HasInstance())
+            return;
+        PlayerProfileEvents events = PlayerProfileEvents.Instance;
+        events.uniqueGameDataEvents.currencyUpdateEvents.onStandardCurrencyUpdate.RemoveListener(OnStandardCurrencyUpdate);
+        events.uniqueGameDataEvents.currencyUpdateEvents.onPremiumCurrencyUpdate.RemoveListener(OnPremiumCurrencyUpdate);
+        events.uniqueGameDataEvents.inventoryEvents.onInventoryUpdate.RemoveListener(OnInventoryUpdate);
+        events.profileLoadEvents.onLoadPlayerProfileFinish.RemoveListener(OnPlayerProfileLoaded);
+        events.gameOptionEvents.onLoadUniqueGameDataSelectionFinish.RemoveListener(OnPlayerProfileLoaded);
+        registeredToOnLoadPlayerProfileFinish = registeredToOnLoadUniqueGameDataSelectionFinish = false;
+    }
+    #endregion
+
+    #region Gui Update Listeners Hand-On
+    /// <summary>
+    /// Hands the profile's currency and inventory events, and the balances after each load, on to
+    /// the linked listener objects.
+    /// </summary>
+    private void RegisterGuiUpdateListeners()
+    {
+        if (!PlayerProfileEvents.HasInstance() || registeredToOnLoadPlayerProfileFinish)
+            return;
+        PlayerProfileEvents events = PlayerProfileEvents.Instance;
+        events.uniqueGameDataEvents.currencyUpdateEvents.onStandardCurrencyUpdate.AddListener(OnStandardCurrencyUpdate);
+        events.uniqueGameDataEvents.currencyUpdateEvents.onPremiumCurrencyUpdate.AddListener(OnPremiumCurrencyUpdate);
+        events.uniqueGameDataEvents.inventoryEvents.onInventoryUpdate.AddListener(OnInventoryUpdate);
+        events.profileLoadEvents.onLoadPlayerProfileFinish.AddListener(OnPlayerProfileLoaded);
+        events.gameOptionEvents.onLoadUniqueGameDataSelectionFinish.AddListener(OnPlayerProfileLoaded);
+        registeredToOnLoadPlayerProfileFinish = registeredToOnLoadUniqueGameDataSelectionFinish = true;
+        if (GameGlobals.PlayerProfile != null && GameGlobals.PlayerProfile.IsPlayerProfileDataLoaded)
+            OnPlayerProfileLoaded(GameGlobals.PlayerProfile);
+    }
+
+    private void OnPlayerProfileLoaded(PlayerProfile playerProfile)
+    {
+        OnStandardCurrencyUpdate(playerProfile.uniqueGameData.StandardCurrency);
+        OnPremiumCurrencyUpdate(playerProfile.uniqueGameData.PremiumCurrency);
+    }
+
+    private void OnStandardCurrencyUpdate(uint standardCurrencyCount)
+    {
+        foreach (GameObject listener in guiStandardCurrencyUpdateListeners)
+            listener.GetComponent<IGuiStandardCurrencyUpdateListener>().OnStandardCurrencyUpdate(standardCurrencyCount);
+    }
+
+    private void OnPremiumCurrencyUpdate(uint premiumCurrencyCount)
+    {
+        foreach (GameObject listener in guiPremiumCurrencyUpdateListeners)
+            listener.GetComponent<IGuiPremiumCurrencyUpdateListener>().OnPremiumCurrencyUpdate(premiumCurrencyCount);
+    }
+
+    private void OnInventoryUpdate(HashedIdentifier itemId, uint itemCount)
+    {
+        foreach (GameObject listener in guiInventoryUpdateListeners)
+            listener.GetComponent<IGuiInventoryUpdateListener>().OnInventoryUpdate(itemId, itemCount);
     }
     #endregion
 

@@ -135,11 +135,11 @@ public class PopupUnitDisplay : MonoBehaviour
     {
         if (m_health != null)
         {
-            m_health.text = _stat.range.ToString();
+            m_health.text = _stat.maxHealth.ToString();
         }
         if (m_defense != null)
         {
-            m_defense.text = _stat.range.ToString();
+            m_defense.text = _stat.armor.ToString();
         }
     }
 

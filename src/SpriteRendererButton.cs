@@ -93,6 +93,8 @@ public class SpriteRendererButton : Button
 				spriteRendererComponent.color = cachedNormalColor;
 				break;
 			case SelectionState.Highlighted:
+			// A selected button, as after a click, shows the highlighted tint.
+			case SelectionState.Selected:
 				spriteRendererComponent.color = cachedHighlightedColor;
 				break;
 			case SelectionState.Pressed:
@@ -102,8 +104,6 @@ public class SpriteRendererButton : Button
 				spriteRendererComponent.color = cachedDisabledColor;
 				break;
 			default:
-				// Selected and any other state throw here, so enabling navigation selection under
-				// ColorTint raises an exception.
 				throw new ArgumentOutOfRangeException();
 			}
 		}

@@ -189,8 +189,8 @@ public class TechnomancerShot : MonoBehaviour
 
     void TryToShootVoidChain()
     {
-        // MaxJumps allows three jumps; after that the spell is destroyed here, but Hit continues
-        // with its own code.
+        // MaxJumps allows three jumps; after that the chain ends: Hit deals this jump's reduced
+        // damage and then destroys the spell.
         if (MaxJumps > 0)
         {
             if (target != null)
@@ -201,7 +201,7 @@ public class TechnomancerShot : MonoBehaviour
         }
         else
         {
-            DestroySpell();
+            nextTarget = null;
         }
     }
 

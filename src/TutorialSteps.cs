@@ -22,6 +22,9 @@ public class TutorialSteps : MonoBehaviour
 
     public bool TimeFreeze = true;
 
+    // The menu control's listeners are added once, by Start or by the first Update that finds it.
+    bool m_menuListenersAdded;
+
     /// <summary>
     /// Panels with a close or next button are closed through them. Panels without either are closed
     /// by pressing the matching menu control instead.
@@ -95,6 +98,7 @@ public class TutorialSteps : MonoBehaviour
                 {
                     menuElem.GetComponent<Button>().onClick.AddListener(() => { TutorialBase.instance.EvaluateTutorial(m_nextTutorialStep); });
                 }
+                m_menuListenersAdded = true;
             }
             else
             {
@@ -104,7 +108,7 @@ public class TutorialSteps : MonoBehaviour
     }
     /// <summary>
     /// Repeats the Start lookup every frame so the arrow and marker follow the control while it
-    /// moves. The listeners are added again on each frame.
+    /// moves. The listeners are added only once, so one press closes this step and opens the next.
     /// </summary>
     void Update()
     {
@@ -125,6 +129,8 @@ public class TutorialSteps : MonoBehaviour
             }
 
             menuElem.SetInteractable();
+            if (m_menuListenersAdded)
+                return;
             var button = menuElem.GetComponent<Button>();
             if (button != null)
             {
@@ -137,6 +143,7 @@ public class TutorialSteps : MonoBehaviour
             {
                 menuElem.GetComponent<Button>().onClick.AddListener(() => { TutorialBase.instance.EvaluateTutorial(m_nextTutorialStep); });
             }
+            m_menuListenersAdded = true;
         }
     }
 

@@ -375,10 +375,6 @@ public class mySave : MonoBehaviour
             UnlockedHeroes = data.UnlockedHeroes;
             UnlockedTowers = data.UnlockedTowers;
 
-            //set unlocks by level
-            UnlockHeroes();
-            UnlockTowers();
-
             //apply unlocked skins
             for (int i = 0; i < UnlockedSkins.Length; i++)
             {
@@ -432,6 +428,10 @@ public class mySave : MonoBehaviour
             //1.1
             currentLevel = data.currentLevel;
             currentInt = data.currentInt;
+
+            //set unlocks by level (the level just loaded)
+            UnlockHeroes();
+            UnlockTowers();
 
             starsForLevelDictEasy = data.starsForLevelDictEasy;
             starsForLevelDictMed = data.starsForLevelDictMed;

@@ -21,14 +21,6 @@ namespace Platform
 
 		void IPlatform.Destroy()
 		{
-			// If the application is not ready to be quit, cancel the quit!
-			if (isSafeToQuit == false)
-			{
-				// The first quit is cancelled until the GameSparks shutdown coroutine finishes and
-				// calls Application.Quit itself.
-				Application.CancelQuit();
-			}
-
 			// If we're clearing up, we don't need to run this code multiple times.
 			if (isCleaningUp == false)
 			{
@@ -43,6 +35,14 @@ namespace Platform
 				{
 					isSafeToQuit = true;
 				}
+			}
+
+			// If the application is not ready to be quit, cancel the quit!
+			if (isSafeToQuit == false)
+			{
+				// The quit is cancelled until the GameSparks shutdown coroutine finishes and
+				// calls Application.Quit itself; with GameSparks offline it goes ahead at once.
+				Application.CancelQuit();
 			}
 		}
 

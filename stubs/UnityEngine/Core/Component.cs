@@ -12,7 +12,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject.transform; } }
         public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-        public override string name { get { return m_gameObject != null ? m_gameObject.name : base.name; } set { base.name = value; } }
+        public override string name { get { return m_gameObject != null ? m_gameObject.name : base.name; } set { if (m_gameObject != null) m_gameObject.name = value; else base.name = value; } }
 
         public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }

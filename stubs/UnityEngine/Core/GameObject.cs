@@ -38,13 +38,7 @@ namespace UnityEngine
             PlayerLoop.Register(this);
         }
 
-        void Attach(Component c) { c.m_gameObject = this; c.name = name; m_components.Add(c); }
-
-        public override string name
-        {
-            get { return base.name; }
-            set { base.name = value; if (m_components != null) foreach (Component c in m_components) c.name = value; }
-        }
+        void Attach(Component c) { c.m_gameObject = this; m_components.Add(c); }
 
         public Transform transform { get { return m_transform; } }
         public GameObject gameObject { get { return this; } }
@@ -97,7 +91,6 @@ namespace UnityEngine
             int i = m_components.IndexOf(old);
             m_components[i] = t;
             t.m_gameObject = this;
-            t.name = name;
             m_transform = t;
             old.m_destroyed = true;
         }

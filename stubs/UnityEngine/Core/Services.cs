@@ -167,6 +167,7 @@ namespace UnityEngine
         protected override JsonContract CreateContract(Type objectType)
         {
             JsonContract c = base.CreateContract(objectType);
+            if (typeof(Object).IsAssignableFrom(objectType)) c.Converter = new ObjectPathConverter();
             if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(objectType))
             {
                 c.OnSerializingCallbacks.Add((o, ctx) => ((ISerializationCallbackReceiver)o).OnBeforeSerialize());
@@ -178,8 +179,22 @@ namespace UnityEngine
         {
             JsonProperty p = base.CreateProperty(member, memberSerialization);
             p.Readable = p.Writable = true;
-            if (typeof(Object).IsAssignableFrom(p.PropertyType)) p.Ignored = true;
             return p;
+        }
+    }
+
+    // A reference to an asset is written as its Resources path; reading it loads that asset (a blank placeholder
+    // for missing art).
+    class ObjectPathConverter : JsonConverter
+    {
+        public override bool CanConvert(Type objectType) { return typeof(Object).IsAssignableFrom(objectType); }
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+        {
+            return reader.TokenType == JsonToken.String ? Resources.Load((string)reader.Value, objectType) : null;
+        }
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+        {
+            writer.WriteValue(((Object)value)?.name);
         }
     }
 

@@ -53,6 +53,7 @@ namespace UnityEngine
         public float endWidth { get; set; } = 1f;
         public bool useWorldSpace { get; set; } = true;
         public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
+        public Vector3 GetPosition(int index) { return m_positions[index]; }
     }
 
     public class TrailRenderer : Renderer
@@ -98,7 +99,9 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { m_props[name] = value; }
         public Color GetColor(string name) { return Get(name, Color.white); }
         public void SetVector(string name, Vector4 value) { m_props[name] = value; }
+        public Vector4 GetVector(string name) { return Get(name, default(Vector4)); }
         public void SetTextureOffset(string name, Vector2 value) { m_props[name + "_ST.offset"] = value; }
+        public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", Vector2.zero); }
     }
 
     public enum TextureFormat { Alpha8 = 1, ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
@@ -127,6 +130,7 @@ namespace UnityEngine
         }
 
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_pixels[y * width + x] = color; }
+        public Color GetPixel(int x, int y) { return m_pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
         public void Apply() { }
     }
 
