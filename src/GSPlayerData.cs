@@ -176,17 +176,17 @@ public class GSPlayerData
 
                     this.CurrentBombardmentAmmo = 5;
 
-                // Each ';'-separated entry needs a ':'. An empty string or a trailing ';' yields
-                // an entry without one and throws. A repeated level throws in ToDictionary, and
-                // int.Parse throws on non-numeric text. Any of these stops the load before
-                // mySave.save is touched.
-                var convertToDictEasy = starsForLevelDictEasy.Split(';').Select(s => s.Split(':')).ToDictionary(a => a[0].Trim(), a => a[1].Trim());
+                // Each ';'-separated entry needs a ':'; an empty string (no stars on that
+                // difficulty yet) gives an empty dictionary. A repeated level throws in
+                // ToDictionary, and int.Parse throws on non-numeric text. Either stops the load
+                // before mySave.save is touched.
+                var convertToDictEasy = starsForLevelDictEasy.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries).Select(s => s.Split(':')).ToDictionary(a => a[0].Trim(), a => a[1].Trim());
                 DictEasy = convertToDictEasy.ToDictionary(item => int.Parse(item.Key), item => int.Parse(item.Value));
 
-                var convertToDictMed = starsForLevelDictMed.Split(';').Select(s => s.Split(':')).ToDictionary(a => a[0].Trim(), a => a[1].Trim());
+                var convertToDictMed = starsForLevelDictMed.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries).Select(s => s.Split(':')).ToDictionary(a => a[0].Trim(), a => a[1].Trim());
                 DictMed = convertToDictMed.ToDictionary(item => int.Parse(item.Key), item => int.Parse(item.Value));
 
-                var convertToDictHard = starsForLevelDictHard.Split(';').Select(s => s.Split(':')).ToDictionary(a => a[0].Trim(), a => a[1].Trim());
+                var convertToDictHard = starsForLevelDictHard.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries).Select(s => s.Split(':')).ToDictionary(a => a[0].Trim(), a => a[1].Trim());
                 DictHard = convertToDictHard.ToDictionary(item => int.Parse(item.Key), item => int.Parse(item.Value));
 
                 // Runs only after all parsing succeeds, so mySave.save gets either the whole

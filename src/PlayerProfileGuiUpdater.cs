@@ -151,6 +151,7 @@ public sealed class PlayerProfileGuiUpdater : MonoBehaviour
 
     private void OnPlayerProfileLoaded(PlayerProfile playerProfile)
     {
+        InitializeLevelSelectionsGui(playerProfile);
         OnStandardCurrencyUpdate(playerProfile.uniqueGameData.StandardCurrency);
         OnPremiumCurrencyUpdate(playerProfile.uniqueGameData.PremiumCurrency);
     }
@@ -476,7 +477,14 @@ public sealed class PlayerProfileGuiUpdater : MonoBehaviour
         // The bound is inclusive, so lastLevelId itself is visited.
         for (uint i = firstLevelId; i <= lastLevelId; ++i)
         {
-            campaignProgress.GetLevelProgressForLevel(i);
+            var levelProgress = campaignProgress.GetLevelProgressForLevel(i);
+            for (int group = 0; group < guiLevelSelectionGroupCount; ++group)
+            {
+                if (i <= latestUnlockedLevelId)
+                    guiLevelSelectionGroups[group].UnlockLevelSelection(i, levelProgress, i == latestUnlockedLevelId);
+                else
+                    guiLevelSelectionGroups[group].LockLevelSelection(i);
+            }
         }
     }
     #endregion

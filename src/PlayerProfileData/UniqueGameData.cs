@@ -374,12 +374,12 @@ namespace PlayerProfileData
 
             #region Public Methods
             /// <summary>
-            /// Checks the public int id directly against the entry count. For example, with 3
-            /// entries, ids 0, 1 and 2 return true.
+            /// Level ids start at 1, one entry per unlocked level. For example, with 3 entries,
+            /// ids 1, 2 and 3 return true.
             /// </summary>
             public bool isLevelUnlocked(int levelId)
             {
-                if(Convert.ToInt32(levelId) < internal_levelProgressBitFields.Count)
+                if(levelId > 0 && Convert.ToInt32(levelId) <= internal_levelProgressBitFields.Count)
                 {
                     return true;
                 }

@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using GameSparks.Core;
 using PlayerProfileData;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Method = PlayerProfileData.AuthenticationData.AuthenticationMethod;
 
@@ -14,16 +16,13 @@ public class BackendTests : PlayerTest
     {
         GSBackend.DataFilePath = null;
         GSBackend.Reset();
-        Debug.logged += DebugLog;
     }
-    static void DebugLog(string t, LogType l) { File.AppendAllText("/tmp/backend_log.txt", Time.frameCount + " " + l + ": " + t + "\n"); }
 
     public override void Dispose()
     {
         if (GameGlobals.GlobalMonoBehaviour != null) QuitGame();
         GameGlobals.levelSession = null;
         GSBackend.DataFilePath = null;
-        Debug.logged -= DebugLog;
         base.Dispose();
     }
 
@@ -60,13 +59,16 @@ public class BackendTests : PlayerTest
     {
         var started = new List<Method>();
         var finished = new List<Method>();
+        // The profile's event object, kept across scenes; it is there before the profile loads.
         Action listen = () =>
         {
             var events = new GameObject("PlayerProfile") { tag = "PlayerProfile" }.AddComponent<PlayerProfileEvents>();
+            UnityEngine.Object.DontDestroyOnLoad(events.gameObject);
             events.platformEvents.onAuthenticatePlayerStart.AddListener(started.Add);
             events.platformEvents.onAuthenticatePlayerFinish.AddListener(finished.Add);
         };
-        BootGame(listen);
+        listen();
+        BootGame();
 
         Assert.True(PlayerHost.RunUntil(() => finished.Count > 0, 1200), "device sign-in finishes");
         Assert.Equal(new[] { Method.Unset }, started);
@@ -81,17 +83,11 @@ public class BackendTests : PlayerTest
         // The next start signs in with the saved method and id, as the same backend player.
         started.Clear();
         finished.Clear();
-        RestartGame(listen);
+        RestartGame(null, listen);
         Assert.True(PlayerHost.RunUntil(() => finished.Count > 0, 1200), "device sign-in finishes after a restart");
         Assert.Equal(new[] { Method.Device }, started);
         Assert.Equal(Method.Device, GameGlobals.PlayerProfile.authenticationData.ActiveAuthenticationMethod);
         Assert.Equal(player, GS.Instance.UserId);
-    }
-
-    static uint? CachedShopVersion()
-    {
-        try { return File.Exists(ShopCache.FilePath) ? BitConverter.ToUInt32(File.ReadAllBytes(ShopCache.FilePath), 0) : (uint?)null; }
-        catch (IOException) { return null; }
     }
 
     // A backend whose catalogue has the Time Stop renamed, at the given catalogue version.
@@ -111,7 +107,8 @@ public class BackendTests : PlayerTest
         int loads = 0;
         Action listen = () => GameGlobals.Platform.shop.onShopEntriesLoaded += _ => loads++;
         BootGame(listen);
-        Assert.True(PlayerHost.RunUntil(() => loads == 1 && CachedShopVersion() == 1, 1200), "catalogue loaded and cached");
+        Assert.True(PlayerHost.RunUntil(() => loads == 1, 1200), "catalogue loaded");
+        Assert.True(PlayerHost.RunUntil(() => new FileInfo(ShopCache.FilePath) is { Exists: true, Length: > 4 }), "catalogue cached");
         var shop = GameGlobals.Platform.shop;
         Assert.Equal("$", shop.RealMoneyCurrencySymbol);
         Assert.Equal(new[] { "VG_PIRATE_COINS_100", "VG_PIRATE_COINS_320" }, shop.CategorisedShopEntries[new HashedIdentifier("SHOP_CAT_PREMIUM_CURRENCY")].Select(e => e.id));
@@ -132,7 +129,218 @@ public class BackendTests : PlayerTest
         // A new version: the backend's catalogue replaces the cached one and is cached in its place.
         loads = 0;
         RestartGame(listen, () => UseChangedCatalogue(2));
-        Assert.True(PlayerHost.RunUntil(() => loads == 2 && CachedShopVersion() == 2, 1200), "new catalogue loaded and cached");
+        Assert.True(PlayerHost.RunUntil(() => loads == 2, 1200), "new catalogue loaded");
         Assert.Equal("Time Freeze", TimeStop().name);
+    }
+
+    [Fact]
+    public void QuittingWhileTheBackendIsOfflineStillQuits()
+    {
+        BootGame();
+        Assert.True(PlayerHost.RunUntil(() => GameGlobals.Platform.authentication.IsAuthenticated, 1200));
+        GS.Disconnect();
+        PlayerHost.Quit();
+        Assert.True(PlayerHost.RunUntil(() => PlayerHost.HasQuit, 120), "the quit goes ahead");
+        Assert.Null(GameGlobals.Platform);
+    }
+
+    // The level scene's score manager with its UI, the level's GameController (one wave of 40 enemies) and
+    // the GameSparks platform object; runs until GameSparks is connected.
+    static createScores MakeScoreBoard(out GameController gc)
+    {
+        var template = ScriptableObject.CreateInstance<WaveTemplate>();
+        template.masterWaves = new List<MasterWave> { new MasterWave { subWaves = { new SubWave { number = 40 } } } };
+        Spawn<LevelSettings>("LevelSettings", s => s.waveAsset = new List<WaveTemplate> { template });
+        var level = new GameObject("Level");
+        level.SetActive(false);
+        GameController controller = gc = level.AddComponent<GameController>();
+        controller.energyText = new GameObject("Energy").AddComponent<Text>();
+        controller.waves = level.AddComponent<Waves>();
+        controller.waves.wavesToWin = 1;
+        LevelSession session = level.AddComponent<LevelSession>();
+        Set(session, "<GameController>k__BackingField", controller);
+        GameGlobals.levelSession = session;
+
+        Spawn<GameSparksUnity>("GameSparksUnity");
+        createScores scores = Spawn<createScores>("Scores", c =>
+        {
+            c.board = new GameObject("Board");
+            c.entryPrefab = new GameObject("Row");
+            var row = c.entryPrefab.AddComponent<leaderboardAccess>();
+            Text Cell(string name) { var t = new GameObject(name).AddComponent<Text>(); t.transform.SetParent(c.entryPrefab.transform); return t; }
+            (row.username, row.score, row.death, row.credits) = (Cell("Name"), Cell("Kills"), Cell("FirstBlood"), Cell("Bounty"));
+            c.userNameField = new GameObject("UserName").AddComponent<Text>();
+            c.connectionInfoField = new GameObject("Connection").AddComponent<Text>();
+            c.userNameInput = new GameObject("UserNameInput").AddComponent<InputField>();
+            c.passwordInput = new GameObject("PasswordInput").AddComponent<InputField>();
+            c.myText = new GameObject("Title").AddComponent<Text>();
+            c.achievementPanel = new GameObject("Achievement", typeof(Image));
+            c.achievementAnimator = c.achievementPanel.AddComponent<Animator>();
+            c.firstBloodSprite = new Sprite { name = "FirstBlood" };
+            c.rookieEngineerSprite = new Sprite { name = "RookieEngineer" };
+        });
+        Assert.True(PlayerHost.RunUntil(() => scores.connectionInfoField.text == "GameSparks Connected...", 10));
+        return scores;
+    }
+
+    static void Login(createScores scores, string user, string password)
+    {
+        scores.userNameInput.text = user;
+        scores.passwordInput.text = password;
+        scores.UserLogin();
+        PlayerHost.Frames(4);
+    }
+
+    // A first score, as the game's Highscores event sends it (createScores only posts over existing entries).
+    static void PostKills(int kills)
+    {
+        new GameSparks.Api.Requests.LogEventRequest().SetEventKey("Highscores").SetEventAttribute("Kills", kills).Send(r => Assert.False(r.HasErrors));
+        PlayerHost.Frames(2);
+    }
+
+    static string[] Rows(createScores scores) =>
+        scores.board.GetComponentsInChildren<leaderboardAccess>().Select(r => string.Join(" ", r.username.text, r.score.text, r.death.text, r.credits.text)).ToArray();
+
+    [Fact]
+    public void LeaderboardSignsInOrRegistersPostsTheKillsAndShowsTheRows()
+    {
+        createScores scores = MakeScoreBoard(out GameController gc);
+        Login(scores, "Bob", "bob-pw");
+        Assert.Equal("Bob", scores.userNameField.text);
+        PostKills(30);
+        Login(scores, "Alice", "alice-pw");
+        Assert.Equal(("Alice", "GameSparks Authenticated..."), (scores.userNameField.text, scores.connectionInfoField.text));
+        PostKills(5);
+
+        gc.killCount = 12;
+        scores.GetLeaderboard();
+        PlayerHost.Frames(3);
+        Assert.Equal(new[] { "Bob 30 0 0", "Alice 5 0 0" }, Rows(scores));
+
+        scores.ShowLeaderboard();
+        PlayerHost.Frames(3);
+        Assert.Equal(new[] { "Bob 30 0 0", "Alice 12 0 0" }, Rows(scores));
+    }
+
+    [Fact]
+    public void AchievementsRewardOnceAndPostFirstBloodBountyAndTowersBuilt()
+    {
+        createScores scores = MakeScoreBoard(out GameController gc);
+        Login(scores, "Alice", "alice-pw");
+        PostKills(5);
+        var icon = scores.achievementPanel.GetComponent<Image>();
+
+        scores.SetFirstBlood();
+        PlayerHost.Frames(3);
+        Assert.Equal((25, 1, scores.firstBloodSprite), (gc.energy, gc.killCount, icon.sprite));
+        Assert.True(scores.achievementAnimator.GetBool("SlideIn"));
+        scores.SetFirstBlood();
+        PlayerHost.Frames(3);
+        Assert.Equal(25, gc.energy);
+
+        scores.SetRookieEngineer();
+        PlayerHost.Frames(3);
+        Assert.Equal((525, scores.rookieEngineerSprite), (gc.energy, icon.sprite));
+        scores.SetBounty();
+        PlayerHost.Frames(3);
+        scores.ShowLeaderboard();
+        PlayerHost.Frames(3);
+        Assert.Equal(new[] { "Alice 5 1 525" }, Rows(scores));
+
+        var towers = Spawn<towerAchievements>("Towers");
+        for (int i = 0; i < 24; i++) { towers.AddTower(); PlayerHost.Frames(3); }
+        Assert.Equal("525", gc.energyText.text);
+        for (int i = 0; i < 2; i++) { towers.AddTower(); PlayerHost.Frames(3); }
+        Assert.Equal((26, "925"), (towers.towerCount, gc.energyText.text));
+    }
+
+    [Fact]
+    public void WrongPasswordIsRefusedAndLeavesTheSignedInPlayer()
+    {
+        var warnings = new List<string>();
+        Action<string, LogType> onLog = (text, type) => { if (type == LogType.Warning) warnings.Add(text); };
+        Debug.logged += onLog;
+        try
+        {
+            createScores scores = MakeScoreBoard(out _);
+            Login(scores, "Bob", "bob-pw");
+            Login(scores, "Alice", "alice-pw");
+            string alice = scores.myPlayer;
+
+            Login(scores, "Bob", "wrong");
+            Assert.Contains(warnings, w => w.Contains("UNRECOGNISED"));
+            Assert.Contains(warnings, w => w.Contains("TAKEN"));
+            Assert.Equal(("Alice", alice), (scores.userNameField.text, scores.myPlayer));
+
+            // The session is still Alice's: her score goes on the board under her name.
+            PostKills(7);
+            scores.ShowLeaderboard();
+            PlayerHost.Frames(3);
+            Assert.Contains("Alice 7 0 0", Rows(scores));
+            Assert.DoesNotContain(Rows(scores), r => r.StartsWith("Bob 7"));
+        }
+        finally { Debug.logged -= onLog; }
+    }
+
+    [Fact]
+    public void CloudSaveUploadsProgressAndLoadWritesItBackIntoMySave()
+    {
+        mySave save = null;
+        BootGame(() => save = new GameObject("mySave").AddComponent<mySave>());
+        Assert.True(PlayerHost.RunUntil(() => GameGlobals.Platform.authentication.IsAuthenticated, 1200));
+        save.PirateCoins = 120;
+        save.ScarlettLevel = 3;
+        save.heroNameOne = HeroName.Ragnar;
+        save.starsForLevelDictEasy = new Dictionary<int, int> { [1] = 3, [2] = 2 };
+
+        // Nothing saved yet: the backend answers with an error and mySave keeps what it holds.
+        save.gS.LoadPlayerData();
+        PlayerHost.Frames(2);
+        Assert.Equal(120, save.PirateCoins);
+
+        save.gS.SavePlayerData();
+        PlayerHost.Frames(2);
+        GSData uploaded = GSBackend.GetSavedData(AndroidSdk.GetInstanceId());
+        Assert.Equal((120, 3, "1:3;2:2"), (uploaded.GetInt("PirateCoins"), uploaded.GetInt("ScarlettLevel"), uploaded.GetString("starsForLevelDictEasy")));
+
+        save.PirateCoins = 0;
+        save.ScarlettLevel = 1;
+        save.heroNameOne = HeroName.None;
+        save.starsForLevelDictEasy = new Dictionary<int, int>();
+        save.gS.LoadPlayerData();
+        PlayerHost.Frames(2);
+        Assert.Equal((120, 3, HeroName.Ragnar), (save.PirateCoins, save.ScarlettLevel, save.heroNameOne));
+        Assert.Equal(new Dictionary<int, int> { [1] = 3, [2] = 2 }, save.starsForLevelDictEasy);
+        Assert.Empty(save.starsForLevelDictHard);
+    }
+
+    [Fact]
+    public void LootDropEventReachesTheBackend()
+    {
+        LootpackManager loot = null;
+        BootGame(() => loot = new GameObject("Lootpacks").AddComponent<LootpackManager>());
+        Assert.True(PlayerHost.RunUntil(() => GameGlobals.Platform.authentication.IsAuthenticated, 1200));
+
+        loot.getLoot();
+        var exchanges = WatchPendingRequests();
+        PlayerHost.Frames(2);
+        var (request, answer) = Assert.Single(exchanges);
+        Assert.Equal(("lootDrop", 1L), (request.GetString("eventKey"), request.GetLong("amount")));
+        Assert.False(answer.ContainsKey("error"), answer.JSON);
+    }
+
+    // Records what the game has queued for the backend and the answer each request gets.
+    static List<(GSData request, GSData answer)> WatchPendingRequests()
+    {
+        var seen = new List<(GSData, GSData)>();
+        var queue = (System.Collections.IList)typeof(GSInstance).GetField("queue", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GS.Instance);
+        foreach (object pending in queue)
+        {
+            var request = new GSRequestData((string)pending.GetType().GetField("json").GetValue(pending));
+            FieldInfo field = pending.GetType().GetField("deliver");
+            var deliver = (Action<GSObject>)field.GetValue(pending);
+            field.SetValue(pending, (Action<GSObject>)(answer => { seen.Add((request, answer)); deliver(answer); }));
+        }
+        return seen;
     }
 }

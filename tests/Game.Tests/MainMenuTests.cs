@@ -338,17 +338,17 @@ public class MainMenuTests : PlayerTest
     }
 
     // What the profile's level-selection GUI sets up once the profile has loaded.
+    // The menu's profile updater sets each planet icon from the loaded campaign.
     static void ShowCampaign(GuiLevelSelection[] icons)
     {
-        var campaign = GameGlobals.PlayerProfile.uniqueGameData.campaignProgress;
-        GuiLevelSelectionGroup group = icons[0].GetComponentInParent<GuiLevelSelectionGroup>();
-        foreach (GuiLevelSelection icon in icons)
+        if (mySave.save == null) MakeSave();
+        Spawn<PlayerProfileGuiUpdater>("LevelSelections", u =>
         {
-            if (icon.levelId <= campaign.GetLatestUnlockedLevel())
-                group.UnlockLevelSelection(icon.levelId, campaign.GetLevelProgressForLevel(icon.levelId), icon.levelId == campaign.GetLatestUnlockedLevel());
-            else
-                group.LockLevelSelection(icon.levelId);
-        }
+            Set(u, "guiLevelSelectionGroups", new List<GuiLevelSelectionGroup> { icons[0].GetComponentInParent<GuiLevelSelectionGroup>() });
+            Set(u, "levelSelector", icons[0].levelSelector);
+            u.reinforceText = Make<Text>("Rein"); u.energyText = Make<Text>("Energy");
+            u.creditsText = Make<Text>("Credits"); u.pirateCoinsText = Make<Text>("Coins");
+        });
     }
 
     [Fact]

@@ -93,7 +93,7 @@ public class ToolsTests : PlayerTest
                 else if (verb == "QUIT") { Reply("221 Bye"); break; }
                 else Reply("250 OK");
             }
-            return tls ? data.ToString() : "no STARTTLS: " + data;
+            return tls ? data.ToString() : "the mail came without STARTTLS";
         });
     }
 
@@ -149,7 +149,7 @@ public class ToolsTests : PlayerTest
         BugReportClient client = UnityBugReporting.CurrentClient;
         Assert.NotNull(client);
         Spawn<BugReportingConfigureOnly>("Reporting2");
-        var monitor = Spawn<FramerateMonitor>("Monitor", m => m.Summary = "Low frame rate");
+        Spawn<FramerateMonitor>("Monitor", m => m.Summary = "Low frame rate");
 
         PlayerHost.Frames(80, 0.125f);
         Assert.Empty(client.SentReports);
@@ -185,43 +185,52 @@ public class ToolsTests : PlayerTest
         Assert.Equal(new[] { "True", "False" }, shown);
     }
 
-    [Fact]
-    public void DevTestingCardCommandsSaveAndResetTheHeroCards()
+    // The main menu's save object with the scene references its Load fills.
+    static mySave MenuSave()
     {
-        Spawn<mySave>("Save");
-        var texts = new Text[3];
-        for (int i = 0; i < 3; i++) texts[i] = new GameObject("Text" + i).AddComponent<Text>();
-        var dev = Spawn<DevTesting>("DevTesting", d =>
+        var gui = new GameObject("Gui");
+        gui.SetActive(false);
+        var updater = gui.AddComponent<PlayerProfileGuiUpdater>();
+        updater.reinforceText = updater.energyText = updater.creditsText = updater.pirateCoinsText = gui.AddComponent<Text>();
+        return Spawn<mySave>("Save", s => { s.skinUnlocker = s.gameObject.AddComponent<SkinUnlocker>(); s.Updater = updater; });
+    }
+
+    static DevTesting MenuDevTesting()
+    {
+        return Spawn<DevTesting>("DevTesting", d =>
         {
             Set(d, "inputField", new GameObject("Field").AddComponent<InputField>());
             Set(d, "devTestingActive", true);
             d.Menu = true;
-            Set(d, "text", texts[0]); Set(d, "text2", texts[1]); Set(d, "text3", texts[2]);
+            foreach (string text in new[] { "text", "text2", "text3" }) Set(d, text, new GameObject(text).AddComponent<Text>());
         });
+    }
+
+    [Fact]
+    public void DevTestingCardCommandsSaveAndResetTheHeroCards()
+    {
+        MenuSave();
+        DevTesting dev = MenuDevTesting();
         PlayerHost.Frame();
-        Assert.False(texts[2].gameObject.activeSelf);
+        Assert.False(Get<Text>(dev, "text3").gameObject.activeSelf);
 
         Input.PressKey(KeyCode.F1); PlayerHost.Frame();
         Input.PressKey(KeyCode.F1); PlayerHost.Frame();
         Input.PressKey(KeyCode.F5); PlayerHost.Frame();
         Assert.Equal(0, dev.larryCards);
         PlayerHost.Reset();
-        mySave reloaded = Spawn<mySave>("Save");
+        mySave reloaded = MenuSave();
         Assert.Equal(100, reloaded.ScarlettCardsOwned);
         Assert.Equal(100, reloaded.LarryCardsOwned);
 
-        dev = Spawn<DevTesting>("DevTesting", d =>
-        {
-            Set(d, "inputField", new GameObject("Field").AddComponent<InputField>());
-            Set(d, "devTestingActive", true);
-            d.Menu = true;
-        });
+        MenuDevTesting();
         reloaded.RagnarLevel = 3;
         Input.PressKey(KeyCode.Space); Input.PressKey(KeyCode.N); PlayerHost.Frame();
         PlayerHost.Reset();
-        reloaded = Spawn<mySave>("Save");
+        reloaded = MenuSave();
         Assert.Equal(0, reloaded.ScarlettCardsOwned);
         Assert.Equal(1, reloaded.RagnarLevel);
+        Assert.DoesNotContain(log, l => l.Contains("Exception"));
     }
 
     [Fact]
@@ -450,11 +459,11 @@ public class ToolsTests : PlayerTest
         foreach (GameObject go in new[] { tagged, plain })
         {
             go.AddComponent<SphereCollider>();
-            go.transform.position = new Vector3(960f, 540f, 10f);
+            go.transform.position = new Vector3(960f, 540f, 0f);
         }
 
         PlayerHost.Frames(2);
-        Assert.Equal(new Vector3(960f, 540f, 10f), check.transform.position);
+        Assert.Equal(new Vector3(960f, 540f, 0f), check.transform.position);
         Assert.Equal(new[] { tagged.GetComponent<Collider>() }, check.touchingCollider);
         tagged.transform.position = new Vector3(0f, 0f, 500f);
         PlayerHost.Frames(2);
@@ -537,6 +546,10 @@ public class ToolsTests : PlayerTest
         for (int i = 0; i < 2; i++) new GameObject("Particles" + i, typeof(ParticleSystemRenderer)).transform.SetParent(lavaRoot.transform);
         lavaRoot.AddComponent<LavaParticle>().lavaMatGlow = glow;
 
+        var sparks = new GameObject("Sparks", typeof(ParticleSystem));
+        sparks.AddComponent<ParticaleAnimator>();
+        sparks.GetComponent<ParticleSystem>().Play();
+
         PlayerHost.Frames(15);
         Assert.Equal(new Vector3(1f, 0f, 0f), (Vector3)lava.GetComponent<Renderer>().material.GetVector("_ChannelFactor"), new Vector3Near());
         Assert.All(lavaRoot.GetComponentsInChildren<ParticleSystemRenderer>(), r => Assert.Same(glow, r.sharedMaterial));
@@ -548,11 +561,63 @@ public class ToolsTests : PlayerTest
         Assert.Equal(0.25f, water.GetComponent<Renderer>().sharedMaterial.GetTextureOffset("_MainTex").x, 3);
         PlayerHost.Frames(40);
         Assert.Equal(0f, drop.transform.position.y, 3);
+        Assert.True(sparks.GetComponent<ParticleSystem>().isPlaying);
+        Time.timeScale = 0f;
+        PlayerHost.Frame();
+        Assert.False(sparks.GetComponent<ParticleSystem>().isPlaying);
 
         Mesh box = MeshUtil.createBox(new Vector2(2f, 1f), new Vector2(1f, 0.5f), new Rect(0f, 0f, 0.5f, 0.25f));
         Assert.Equal(new[] { new Vector3(-1f, -0.5f, 0f), new Vector3(-1f, 0.5f, 0f), new Vector3(1f, 0.5f, 0f), new Vector3(1f, -0.5f, 0f) }, box.vertices);
         Assert.Equal(new Vector2(0f, 0.75f), box.uv[0]);
         Assert.Equal(new Vector2(0.5f, 1f), box.uv[2]);
+    }
+
+    // A unit object, inactive until the caller has set its fields, with a model child holding the animator.
+    static T Unit<T>(string name, out GameObject model) where T : UnitBase
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.AddComponent<SplineTool.FollowSpline>();
+        model = new GameObject(name + "Model", typeof(Animator));
+        model.transform.SetParent(go.transform);
+        T unit = go.AddComponent<T>();
+        unit.modelObject = model;
+        return unit;
+    }
+
+    [Fact]
+    public void UnitModelHelpersFollowTheirUnit()
+    {
+        EnemyAI enemy = Unit<EnemyAI>("Enemy", out _);
+        var extraAnimator = new GameObject("ExtraModel").AddComponent<Animator>();
+        Spawn<ExtraModel>("Extra", e => { e.prefabObject = enemy.gameObject; e.modelObject = extraAnimator.gameObject; });
+        Assert.True(extraAnimator.GetBool("Walk"));
+        PlayerHost.Frame();
+        enemy.gameObject.SetActive(true);
+        enemy.SetStateEngagedInMelee();
+        Assert.True(extraAnimator.GetBool("AttackMelee"));
+
+        UnitBase hero = Unit<UnitBase>("Hero", out GameObject heroModel);
+        var events = heroModel.AddComponent<AnimationEvents>();
+        hero.gameObject.SetActive(true);
+        events.DoesDamage();
+        Assert.True(hero.readyToHitMelee && hero.readyToShoot);
+
+        transparencyScript ghost = Unit<transparencyScript>("Ghost", out GameObject ghostModel);
+        ghost.weapons = new GameObject("Weapons");
+        ghost.shadow = new GameObject("Shadow");
+        ghost.skinny = ghost.gameObject.AddComponent<SkinnedMeshRenderer>();
+        ghost.gameObject.SetActive(true);
+        var passer = new GameObject("Passer").AddComponent<SphereCollider>();
+        ghost.SendMessage("OnTriggerExit", passer);
+        Assert.False(ghost.weapons.activeSelf || ghost.shadow.activeSelf);
+        Assert.Equal(0f, ghost.disolve);
+        Assert.True(ghostModel.GetComponent<Animator>().GetBool("Fade"));
+        ghost.SendMessage("OnTriggerEnter", passer);
+        Assert.True(ghost.weapons.activeSelf && ghost.shadow.activeSelf);
+        Assert.True(ghostModel.GetComponent<Animator>().GetBool("Appear"));
+        ghost.LooseDisolve();
+        Assert.Equal(ghost.disolve, ghost.skinny.material.GetFloat("_DisolveAmmount"));
     }
 
     class Vector3Near : IEqualityComparer<Vector3>
