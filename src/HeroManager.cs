@@ -44,6 +44,7 @@ public class HeroManager
         m_calculatedStats.damage.damageHigh = UnityEngine.Mathf.RoundToInt(m_calculatedStats.damage.damageLow * 1.4f);
         m_calculatedStats.maxHealth = m_calculatedStats.GetHealthStats(m_templateStats.maxHealth, CardLevelTransfer.instance, m_actualLVL);
         m_calculatedStats.armor = m_templateStats.armor;
+        m_calculatedStats.moveSpeed = m_templateStats.moveSpeed;
         m_calculatedStats.voidResistance = m_templateStats.voidResistance;
         m_calculatedStats.attackFrequency = m_templateStats.attackFrequency;
         m_calculatedStats.canRegen = m_templateStats.canRegen;

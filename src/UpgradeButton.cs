@@ -67,10 +67,12 @@ public class UpgradeButton : MonoBehaviour
 
     /// <summary>
     /// Each enable reloads the saved tier and resets the line fill, so the tree rebuilds from the
-    /// profile.
+    /// profile, and registers the button with the menu, whose undo rebuilds registered buttons.
     /// </summary>
     private void OnEnable()
     {
+        upgradeMenu.AddUpgradeButton(this);
+
         if (visibleLine != null)
         {
             visibleLine.GetComponent<Image>().fillAmount = 0;

@@ -156,7 +156,7 @@ public static class UpgradeFunctions
                     UpgradeType.GTUp_Range,
                     UpgradeType.GTUp_PirateDeal,
                     UpgradeType.GTUp_CritChance,
-                    UpgradeType.GTUp_Damage,
+                    UpgradeType.GTUp_CritDamage,
                     UpgradeType.GTUp_AttackSpeed,
                     UpgradeType.GTUp_MassascreMadness,
                     UpgradeType.GTUp_ImprovedPowerCoils,

@@ -322,25 +322,8 @@ public class BackendTests : PlayerTest
         Assert.True(PlayerHost.RunUntil(() => GameGlobals.Platform.authentication.IsAuthenticated, 1200));
 
         loot.getLoot();
-        var exchanges = WatchPendingRequests();
         PlayerHost.Frames(2);
-        var (request, answer) = Assert.Single(exchanges);
-        Assert.Equal(("lootDrop", 1L), (request.GetString("eventKey"), request.GetLong("amount")));
-        Assert.False(answer.ContainsKey("error"), answer.JSON);
-    }
-
-    // Records what the game has queued for the backend and the answer each request gets.
-    static List<(GSData request, GSData answer)> WatchPendingRequests()
-    {
-        var seen = new List<(GSData, GSData)>();
-        var queue = (System.Collections.IList)typeof(GSInstance).GetField("queue", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GS.Instance);
-        foreach (object pending in queue)
-        {
-            var request = new GSRequestData((string)pending.GetType().GetField("json").GetValue(pending));
-            FieldInfo field = pending.GetType().GetField("deliver");
-            var deliver = (Action<GSObject>)field.GetValue(pending);
-            field.SetValue(pending, (Action<GSObject>)(answer => { seen.Add((request, answer)); deliver(answer); }));
-        }
-        return seen;
+        GSData lootDrop = Assert.Single(GSBackend.HandledEvents, e => e.GetString("eventKey") == "lootDrop");
+        Assert.Equal(1L, lootDrop.GetLong("amount"));
     }
 }

@@ -38,8 +38,12 @@ namespace GameSparks.Core
 		// Where backend.json is read from; null means GameSparks/backend.json beside the build output.
 		public static string DataFilePath { get; set; }
 
+		// Every LogEvent request the backend accepted, in order, as the game sent it.
+		public static readonly List<GSData> HandledEvents = new List<GSData>();
+
 		public static void Reset()
 		{
+			HandledEvents.Clear();
 			players.Clear();
 			sessions.Clear();
 			leaderboards.Clear();
@@ -343,6 +347,7 @@ namespace GameSparks.Core
 				Error(resp, "eventKey", "INVALID");
 				return;
 			}
+			HandledEvents.Add(new GSData(GSJson.Copy(req.BaseData)));
 
 			string save = evt.GetString("saveAttribute");
 			if (save != null)
