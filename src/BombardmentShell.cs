@@ -30,6 +30,7 @@ public class BombardmentShell : MonoBehaviour
 
     void Start()
     {
+        CheckUpgrades();
         Reset();
     }
 

@@ -539,8 +539,8 @@ public class Outfits : MonoBehaviour
     public void ClickedOnSkin(int MYcurrentIndex)
     {
         currentIndex = MYcurrentIndex;
-        CheckIfChosen();
         OnSubmitButtonClicked();
+        CheckIfChosen();
     }
 
     //when right arrow is clicked, the next sprite visible or not.

@@ -706,8 +706,8 @@ public class TowerTests : PlayerTest
         });
         EnemyAI enemy = Enemy(new Vector3(4, 0, 0));
         PlayerHost.Frame();
-        enemy.life = 500; // tough enough to outlive the first shot
-        for (int i = 0; i < 40; i++) { PlayerHost.Frame(); System.IO.File.AppendAllText("/tmp/igdbg.txt", "DBG " + i + " " + enemy.life + " " + enemy.gameObject.activeSelf + " dot=" + (enemy.GetComponentInChildren<DamageOverTimeDebuff>(true) != null) + " shots=" + string.Join(",", Object.FindObjectsOfType<TechnomancerShot>().Select(x => x.transform.position)) + "\n"); }
+        enemy.AddToModifierHealth(500); // a foe with six times the life outlives the first shot
+        enemy.SetLife(400);
         Assert.True(PlayerHost.RunUntil(() => enemy.GetComponentInChildren<DamageOverTimeDebuff>() != null, 60 * 2));
         Assert.Equal(Buff.Incinerate, enemy.GetComponentInChildren<DamageOverTimeDebuff>().buff);
     }

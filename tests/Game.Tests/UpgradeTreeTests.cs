@@ -45,7 +45,8 @@ public class UpgradeTreeTests : PlayerTest
 
     // Boots the game (services, PreLoader, MainMenu), gives the profile its credits and stars, then opens the
     // upgrade menu scene: back, undo and confirm buttons, the tooltip, a tab per tree (gun tower tree shown,
-    // laser tree hidden). Gun tower tree: Damage (open) leads to Range (needs rangeStars) and Pirate Deal (open).
+    // laser tree hidden). Gun tower tree: Damage (open) leading to Range (needs rangeStars), and Pirate Deal
+    // (open); laser tree: Improved Emitters (open).
     protected static PlayerProfile OpenUpgradeMenu(uint credits, uint stars, int rangeStars)
     {
         PlayerHost.SetBuildScenes("PreLoader", "MainMenu", "Upgrades");
