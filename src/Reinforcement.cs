@@ -39,9 +39,6 @@ public class Reinforcement : Defender
     protected override void OnSpawn()
     {
         base.OnSpawn();
-        // The life upgrade is applied again on every spawn, so the health modifier is added each
-        // time the pooled unit comes back.
-        CheckForLifeUpgrade();
         if (meleeRange != null)
         {
             meleeRange.SetUnit(this);

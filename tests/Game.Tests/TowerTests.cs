@@ -706,8 +706,7 @@ public class TowerTests : PlayerTest
         });
         EnemyAI enemy = Enemy(new Vector3(4, 0, 0));
         PlayerHost.Frame();
-        enemy.AddToModifierHealth(500); // a foe with six times the life outlives the first shot
-        enemy.SetLife(400);
+        enemy.life = 500;
         Assert.True(PlayerHost.RunUntil(() => enemy.GetComponentInChildren<DamageOverTimeDebuff>() != null, 60 * 2));
         Assert.Equal(Buff.Incinerate, enemy.GetComponentInChildren<DamageOverTimeDebuff>().buff);
     }
