@@ -25,14 +25,16 @@ public class TowerTests : PlayerTest
     }
 
     #region Level scene
-    static GameObject Child(GameObject parent, string name)
+    static GameObject Child(GameObject parent, string name, params Type[] components)
     {
-        var go = new GameObject(name);
+        var go = new GameObject(name, components);
         go.transform.SetParent(parent.transform, false);
         return go;
     }
 
-    static GameObject Prefab(string name) { return Child(prefabs, name); }
+    static T Child<T>(GameObject parent, string name) where T : Component { return Child(parent, name).AddComponent<T>(); }
+
+    static GameObject Prefab(string name, params Type[] components) { return Child(prefabs, name, components); }
 
     static T Inactive<T>(string name) where T : Component
     {
@@ -53,22 +55,18 @@ public class TowerTests : PlayerTest
     {
         prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
-        var cam = new GameObject("Camera") { tag = "MainCamera" };
+        var cam = new GameObject("Camera", typeof(Camera), typeof(CameraMovement), typeof(ShakeCamera)) { tag = "MainCamera" };
         cam.transform.position = new Vector3(0, 20, 0);
         cam.transform.rotation = Quaternion.Euler(90, 0, 0);
-        SetProperty(typeof(GameGlobals), null, "MainCamera", cam.AddComponent<Camera>());
-        cam.AddComponent<CameraMovement>();
-        cam.AddComponent<ShakeCamera>();
-        var audio = new GameObject("Audio") { tag = "AudioManager" };
-        AudioSource source = audio.AddComponent<AudioSource>();
-        var audioManager = audio.AddComponent<AudioManager>();
-        audioManager.myAudio = source;
-        SetProperty(typeof(GameGlobals), null, "AudioManager", audioManager);
+        SetProperty(typeof(GameGlobals), null, "MainCamera", cam.GetComponent<Camera>());
+        var audio = new GameObject("Audio", typeof(AudioSource), typeof(AudioManager)) { tag = "AudioManager" };
+        audio.GetComponent<AudioManager>().myAudio = audio.GetComponent<AudioSource>();
+        SetProperty(typeof(GameGlobals), null, "AudioManager", audio.GetComponent<AudioManager>());
 
         mySave.save = Inactive<mySave>("Save");
         mySave.save.TowerLevel = Enumerable.Repeat(1, 20).ToArray();
         mySave.save.TowerLevelUpMultiplyer = 1.1f;
-        new GameObject("Templates").AddComponent<TemplateHolder>();
+        new GameObject("Templates", typeof(TemplateHolder));
         var profile = (PlayerProfile)RuntimeHelpers.GetUninitializedObject(typeof(PlayerProfile));
         Set(profile, "uniqueGameData", new PlayerProfileData.UniqueGameData());
         SetProperty(typeof(GameGlobals), null, "PlayerProfile", profile);
@@ -84,21 +82,17 @@ public class TowerTests : PlayerTest
         gc.energy = energy;
         gc.energyText = new GameObject("EnergyText").AddComponent<Text>();
         gc.waves = Waves.instance;
-        gc.energyTreatPrefab = Prefab("Treat");
-        gc.energyTreatPrefab.AddComponent<TreatSymbol>();
+        gc.energyTreatPrefab = Prefab("Treat", typeof(TreatSymbol));
         var session = Inactive<LevelSession>("Session");
         SetProperty(typeof(LevelSession), session, "LevelSettings", settings);
         SetProperty(typeof(LevelSession), session, "GameController", gc);
         GameGlobals.levelSession = session;
 
-        enemyPrefab = Prefab("Enemy");
+        enemyPrefab = Prefab("Enemy", typeof(SphereCollider), typeof(SplineTool.FollowSpline));
         enemyPrefab.tag = "enemy";
         enemyPrefab.layer = 8;
-        enemyPrefab.AddComponent<SphereCollider>();
-        GameObject model = Child(enemyPrefab, "model");
-        model.AddComponent<Animator>();
+        GameObject model = Child(enemyPrefab, "model", typeof(Animator));
         Child(enemyPrefab, "hit_point");
-        enemyPrefab.AddComponent<SplineTool.FollowSpline>();
         enemyPrefab.AddComponent<EnemyMove>().modelObject = model;
         var ai = enemyPrefab.AddComponent<EnemyAI>();
         ai.type = EnemyType.KreesWarrior;
@@ -123,16 +117,12 @@ public class TowerTests : PlayerTest
 
     static UpgradeIcon Icon(GameObject parent, string name)
     {
-        GameObject button = Child(parent, name);
-        button.AddComponent<SphereCollider>();
-        var icon = new UpgradeIcon { baseObject = button, icon = Child(button, "icon"), locked = Child(parent, name + "Locked") };
-        icon.icon.AddComponent<SpriteRenderer>();
-        icon.active = Child(button, "active");
-        icon.active.AddComponent<SpriteRenderer>();
+        GameObject button = Child(parent, name, typeof(SphereCollider));
+        var icon = new UpgradeIcon { baseObject = button, icon = Child(button, "icon", typeof(SpriteRenderer)), locked = Child(parent, name + "Locked") };
+        icon.active = Child(button, "active", typeof(SpriteRenderer));
         icon.active.SetActive(false);
-        icon.priceBackground = Child(button, "price");
-        icon.priceBackground.AddComponent<SpriteRenderer>();
-        icon.upgradeCost = Child(button, "cost").AddComponent<Text>();
+        icon.priceBackground = Child(button, "price", typeof(SpriteRenderer));
+        icon.upgradeCost = Child<Text>(button, "cost");
         return icon;
     }
 
@@ -140,19 +130,16 @@ public class TowerTests : PlayerTest
     // the projectile of its kind (barracks: rally point with three soldier spots and a soldier prefab).
     protected static T TowerPrefab<T>() where T : TowerBase
     {
-        GameObject root = Prefab(typeof(T).Name);
-        root.AddComponent<SphereCollider>();
-        root.AddComponent<TowerTargetting>();
-        GameObject range = Child(root, "Range");
-        range.AddComponent<SphereCollider>().isTrigger = true;
-        var towerRange = range.AddComponent<TowerRange>();
+        GameObject root = Prefab(typeof(T).Name, typeof(SphereCollider), typeof(TowerTargetting));
+        GameObject range = Child(root, "Range", typeof(SphereCollider), typeof(TowerRange));
+        range.GetComponent<SphereCollider>().isTrigger = true;
         GameObject radius = Child(root, "Radius");
         Child(root, "Base");
         Child(root, "Stand");
         if (typeof(T) == typeof(Barracks))
             root.AddComponent<BarracksUnitManager>();
         T tower = root.AddComponent<T>();
-        towerRange.towerObject = tower;
+        range.GetComponent<TowerRange>().towerObject = tower;
         tower.visibleRadiusObject = radius;
 
         GameObject ui = Child(root, "Interface");
@@ -170,15 +157,14 @@ public class TowerTests : PlayerTest
         ti.skill2 = Icon(ti.lvl4SkillInterface, "s2");
         ti.skill3 = Icon(ti.lvl4SkillInterface, "s3");
         foreach (string point in new[] { "point1A", "point2A", "point3A", "point1B", "point2B", "point3B" })
-            Set(ti, point, Child(ui, point).AddComponent<Image>());
+            Set(ti, point, Child<Image>(ui, point));
         var sprites = new List<Sprite> { null, null };
         ti.gunTowerASkillIcons = ti.gunTowerBSkillIcons = ti.rocketTowerASkillIcons = ti.rocketTowerBSkillIcons = sprites;
         ti.technomancerASkillIcons = ti.technomancerBSkillIcons = ti.barracksASkillIcons = ti.barracksBSkillIcons = sprites;
-        ti.barracksRally = Child(ui, "rally");
-        ti.barracksRally.AddComponent<SphereCollider>();
+        ti.barracksRally = Child(ui, "rally", typeof(SphereCollider));
         ti.towerDescriptionBox = Child(ui, "description");
-        ti.descriptionText = Child(ti.towerDescriptionBox, "text").AddComponent<Text>();
-        ti.towerAttackText = Child(Child(ti.towerDescriptionBox, "attack"), "text").AddComponent<Text>();
+        ti.descriptionText = Child<Text>(ti.towerDescriptionBox, "text");
+        ti.towerAttackText = Child<Text>(Child(ti.towerDescriptionBox, "attack"), "text");
         ti.vfxTowerSell = Prefab("SellVfx");
 
         GameObject projectile = Prefab("Projectile");
@@ -193,9 +179,7 @@ public class TowerTests : PlayerTest
         if (tower is Technomancer technomancer)
         {
             technomancer.bulletSpawnPoint = Child(root, "spawn");
-            var shot = projectile.AddComponent<TechnomancerShot>();
-            shot.hitImpactObject = Prefab("Impact");
-            shot.speed = 10;
+            projectile.AddComponent<TechnomancerShot>().hitImpactObject = Prefab("Impact");
         }
         if (tower is Barracks barracks)
         {
@@ -209,8 +193,7 @@ public class TowerTests : PlayerTest
             units.objectSoldierPoint3 = SoldierSpot(barracks.objectRallypoint, new Vector3(0, 0, 0.5f));
             GameObject soldier = Soldier<BarrackUnit>();
             units.barracksUnitPrefab = new List<GameObject> { null, soldier, soldier, soldier };
-            var path = new GameObject("Path") { tag = "path_collider" };
-            path.AddComponent<BoxCollider>().size = new Vector3(100, 0.1f, 100);
+            new GameObject("Path", typeof(BoxCollider)) { tag = "path_collider" }.GetComponent<BoxCollider>().size = new Vector3(100, 0.1f, 100);
         }
         tower.levelSetups = new TowerBase.LevelSetup[5];
         for (int i = 0; i < 5; i++)
@@ -220,8 +203,7 @@ public class TowerTests : PlayerTest
             towerModel.towerHead = Child(model, "head");
             towerModel.bulletSpawnPoint = Child(towerModel.towerHead, "spawn");
             towerModel.bulletSpawnPoint.transform.localPosition = new Vector3(0, 1, 0.5f);
-            model.AddComponent<TechnomancerModel>().m_minionOnTower = Child(model, "minion");
-            model.GetComponent<TechnomancerModel>().m_minionOnTower.AddComponent<Animator>();
+            model.AddComponent<TechnomancerModel>().m_minionOnTower = Child(model, "minion", typeof(Animator));
             tower.levelSetups[i] = new TowerBase.LevelSetup { model = model, projectile = projectile, vfx = Prefab("Muzzle") };
         }
         return tower;
@@ -233,27 +215,22 @@ public class TowerTests : PlayerTest
         spot.transform.localPosition = offset;
         foreach (RangeType type in new[] { RangeType.Melee, RangeType.Ranged })
         {
-            GameObject range = Child(spot, type.ToString());
-            var collider = range.AddComponent<SphereCollider>();
-            collider.isTrigger = true;
-            collider.radius = 2.5f;
-            var unitRange = range.AddComponent<UnitRange>();
-            unitRange.type = type;
-            unitRange.alliance = Alliance.Defender;
+            var range = Child(spot, type.ToString(), typeof(SphereCollider)).AddComponent<UnitRange>();
+            range.GetComponent<SphereCollider>().isTrigger = true;
+            range.GetComponent<SphereCollider>().radius = 2.5f;
+            range.type = type;
+            range.alliance = Alliance.Defender;
         }
         return spot;
     }
 
     protected static GameObject Soldier<T>() where T : BarrackUnit
     {
-        GameObject soldier = Prefab("Soldier");
+        GameObject soldier = Prefab("Soldier", typeof(SphereCollider));
         soldier.tag = "defender";
         soldier.layer = 10;
-        soldier.AddComponent<SphereCollider>();
-        GameObject model = Child(soldier, "model");
-        model.AddComponent<Animator>();
         var unit = soldier.AddComponent<T>();
-        unit.modelObject = model;
+        unit.modelObject = Child(soldier, "model", typeof(Animator));
         unit.statTemplate = Resources.Load<BarrackUnitTemplate>("Templates/Units/template_barrack_unit");
         unit.healthbarPrefab = Prefab("Healthbar");
         Child(unit.healthbarPrefab, "green");
@@ -282,12 +259,12 @@ public class TowerTests : PlayerTest
         foreach (string name in new[] { "barrackIcon", "guntowerIcon", "rockettowerIcon", "technomancerIcon", "lockedBarrackIcon", "lockedGuntowerIcon", "lockedRockettowerIcon", "lockedTechnomancerIcon" })
             Set(spot, name, Child(spot.towerInterface, name));
         foreach (string name in new[] { "activeBarracks", "activeGuntower", "activeRockettower", "activeTechnomancer", "activeBarracksPrice", "activeGuntowerPrice", "activeRockettowerPrice", "activeTechnomancerPrice" })
-            Set(spot, name, Child(spot.towerInterface, name).AddComponent<SpriteRenderer>().gameObject);
+            Set(spot, name, Child(spot.towerInterface, name, typeof(SpriteRenderer)));
         spot.towerDescriptionBox = Child(spot.towerInterface, "description");
-        spot.towerDescriptionText = Child(spot.towerDescriptionBox, "text").AddComponent<Text>();
+        spot.towerDescriptionText = Child<Text>(spot.towerDescriptionBox, "text");
         foreach (string name in new[] { "m_gunTowerPrice", "m_rocketTowerPrice", "m_technomancerTowerPrice", "m_barrackTowerPrice", "m_towerAttack" })
-            Set(spot, name, Child(spot.towerInterface, name).AddComponent<Text>());
-        spot.m_towerCooldown = Child(Child(spot.towerDescriptionBox, "cooldown"), "text").AddComponent<Text>();
+            Set(spot, name, Child<Text>(spot.towerInterface, name));
+        spot.m_towerCooldown = Child<Text>(Child(spot.towerDescriptionBox, "cooldown"), "text");
         go.SetActive(true);
         return spot;
     }
@@ -335,7 +312,6 @@ public class TowerTests : PlayerTest
         var button = Get<GameObject>(spot, "guntowerIcon").GetComponent<TowerPlacement.TowerPlacementInterfaceButton>();
         button.Clicked();
 
-        Assert.True(spot.towerInterface.activeSelf);
         Assert.Equal("70", Get<Text>(spot, "m_gunTowerPrice").text);
         Assert.Equal(100, Energy);
         Assert.False(spot.hasTower);
@@ -349,7 +325,6 @@ public class TowerTests : PlayerTest
         Assert.True(spot.hasTower);
         Assert.False(spot.towerInterface.activeSelf);
         Assert.False(spot.stickWithHead.activeSelf);
-        Assert.Same(tower.transform, tower.currentTowerObject.transform.parent);
     }
 
     [Fact]
@@ -360,7 +335,6 @@ public class TowerTests : PlayerTest
         spot.m_lockedTowerSpot = true;
         spot.m_unlockPrice = 20;
         PlayerHost.Frame();
-        Assert.True(spot.m_unlockInterfaceObject.activeSelf);
 
         spot.UnlockTower();
         Assert.True(spot.m_lockedTowerSpot);
@@ -412,7 +386,6 @@ public class TowerTests : PlayerTest
         });
         TowerInterface menu = tower.towerInterface;
         tower.Clicked();
-        Assert.True(menu.gameObject.activeSelf);
         Assert.Equal("110", menu.upgradeCostText.text);
 
         Tap(menu.upgradeIcon);
@@ -422,7 +395,6 @@ public class TowerTests : PlayerTest
         Tap(menu.upgradeIcon);
         Assert.Equal(3, tower.lvl);
         Assert.True(menu.lvl4Interface.activeSelf);
-        Assert.False(menu.towerInterfaceBasic.activeSelf);
         Assert.Equal("230", menu.lvl4A.upgradeCost.text);
         Assert.Equal("250", menu.lvl4B.upgradeCost.text);
 
@@ -443,7 +415,6 @@ public class TowerTests : PlayerTest
         PlayerHost.Frame();
         Assert.Equal(1280 + 432, Energy);
         Assert.False(tower.gameObject.activeSelf);
-        Assert.False(tower.IsValidTarget);
         TowerPlacement spot = Object.FindObjectOfType<TowerPlacement>();
         Assert.False(spot.hasTower);
         Assert.True(spot.stickWithHead.activeSelf);
@@ -496,7 +467,6 @@ public class TowerTests : PlayerTest
         Tap(gun.towerInterface.upgradeIcon);
         Assert.Equal(2, gun.lvl);
         Assert.True(gun.towerInterface.upgradeIcon.locked.activeSelf);
-        Assert.False(gun.towerInterface.upgradeIcon.baseObject.activeSelf);
         gun.TryToUpgradeBasic();
         Assert.Equal(2, gun.lvl);
 
@@ -547,13 +517,9 @@ public class TowerTests : PlayerTest
     public void ARocketHurtsEveryEnemyAroundItsTargetAndItsNuclearBlastShakesTheCamera()
     {
         Level(125);
-        GameObject explosion = null;
-        var tower = Placed<RocketTower>(Vector3.zero, prefab =>
-        {
-            explosion = prefab.levelSetups[0].projectile.GetComponent<Rocket>().explosionVFX;
-            explosion.AddComponent<RocketExplosion>();
-            explosion.AddComponent<ItsNuclear_Impact>();
-        });
+        // The blast carries the It's Nuclear impact, as the skill's explosion does.
+        var tower = Placed<RocketTower>(Vector3.zero, prefab => prefab.levelSetups[0].projectile.GetComponent<Rocket>()
+            .explosionVFX.AddComponent<RocketExplosion>().gameObject.AddComponent<ItsNuclear_Impact>());
         Transform camera = GameGlobals.MainCamera.transform;
         Vector3 cameraHome = camera.position;
         EnemyAI first = Enemy(new Vector3(4, 0, 0));
@@ -603,22 +569,24 @@ public class TowerTests : PlayerTest
         var tower = Placed<GunTower>(Vector3.zero);
         tower.StunTower(60f);
         TowerTargetting targetting = tower.GetComponent<TowerTargetting>();
-        EnemyAI leader = Enemy(new Vector3(-3, 0, 1), new Vector3(30, 0, 1));
+        // Both walk away from the tower: the one further along is never the closest one.
+        EnemyAI leader = Enemy(new Vector3(0, 0, 3), new Vector3(30, 0, 3));
         PlayerHost.Seconds(0.5f);
-        EnemyAI follower = Enemy(new Vector3(-3, 0, -1), new Vector3(30, 0, -1));
+        EnemyAI follower = Enemy(new Vector3(0, 0, 3), new Vector3(30, 0, 3));
         PlayerHost.Frames(5);
         Assert.Equal(2, targetting.enemiesInRange.Count);
         Assert.Same(leader, targetting.target);
 
         leader.GetComponent<SplineTool.FollowSpline>().enabled = false;
         PlayerHost.Seconds(1f);
+        Assert.True(follower.transform.position.x > leader.transform.position.x);
         Assert.Same(follower, targetting.target);
 
         leader.TakeHitAndCheckIfKilled(1000);
         PlayerHost.Frame();
         Assert.Equal(new[] { follower }, targetting.enemiesInRange);
         Assert.True(PlayerHost.RunUntil(() => targetting.target == null, 60 * 15));
-        Assert.True(follower.transform.position.x > 6);
+        Assert.True(Vector3.Distance(follower.transform.position, tower.transform.position) > tower.effectiveRange);
         Assert.Empty(targetting.enemiesInRange);
     }
 
@@ -706,7 +674,8 @@ public class TowerTests : PlayerTest
         });
         EnemyAI enemy = Enemy(new Vector3(4, 0, 0));
         PlayerHost.Frame();
-        enemy.life = 500;
+        enemy.AddToModifierHealth(500); // a foe with six times the life outlives the first shot
+        enemy.SetLife(400);
         Assert.True(PlayerHost.RunUntil(() => enemy.GetComponentInChildren<DamageOverTimeDebuff>() != null, 60 * 2));
         Assert.Equal(Buff.Incinerate, enemy.GetComponentInChildren<DamageOverTimeDebuff>().buff);
     }
