@@ -449,8 +449,8 @@ public class AskarianBoss : EnemyBoss
         }
 
         EventManager.CallOnEnemyReachedEndpoint(this);
-        // Reaching the end takes away all remaining lives.
-        GameController.instance.life -= GameController.instance.life;
+        // Reaching the end takes away all remaining lives, which loses the level.
+        GameController.instance.destroyLife(GameController.instance.life);
         PoolingManager.despawn(this.gameObject);
     }
 

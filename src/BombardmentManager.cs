@@ -190,8 +190,8 @@ public class BombardmentManager : MonoBehaviour
             {
                 StartCoroutine(Bombard(pos));
             }
-            // Cooldown ticks down only while ready is false, using game time scale.
-            cooldownCurrent = cooldownBase;
+            // The strike cools down for cooldownBase seconds of game time before the next one.
+            SetNotReady();
 
             GameGlobals.AudioManager.PlaySoundOnce(GameGlobals.AudioManager.audioClips.bombardmentOnStart);
         }

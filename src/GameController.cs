@@ -141,6 +141,14 @@ public class GameController : MonoBehaviour
         // values must match that array's order.
         energy = GameGlobals.levelSession.LevelSettings.m_difficult[(int)GameGlobals.levelSession.LevelSettings.m_currentDifficult].startingCredit;
 
+        // A restart earned by watching the lost menu's ad starts with the bonus energy it offered.
+        if (mySave.save.restart)
+        {
+            energy += Mathf.CeilToInt(energy * (gameLostMenu.GetComponentInChildren<LostMenu>(true).bonusPercentage - 1));
+            mySave.save.restart = false;
+            mySave.save.Save();
+        }
+
         SetUIText();
         ActivateIngameButtons();
 
@@ -342,6 +350,10 @@ public class GameController : MonoBehaviour
     {
         yield return new WaitForSeconds(time);
 
+        // Kills after the last one call Won again; only the first call to get here wins the level.
+        if (won)
+            yield break;
+
         // Animators and particle systems are frozen rather than paused through time scale, since
         // Update stops managing time once won is set.
         onPauseFoundAnimators = FindObjectsOfType(typeof(Animator)) as Animator[];
@@ -498,6 +510,12 @@ public class GameController : MonoBehaviour
         GetComponent<WinReward>().SetReward();
         gameWonMenuOne.SetActive(true);
 
+        // Each won-screen counter counts up to what this level earned for it.
+        foreach (WonState state in System.Enum.GetValues(typeof(WonState)))
+        {
+            wonStateValueIncrementerCoroutines[(int)state] = StartCoroutine(WonStateValueIncrementer(creditManager.GetICreditsEarned(state), state));
+        }
+
         menuButton.interactable = false;
     }
 
@@ -528,18 +546,22 @@ public class GameController : MonoBehaviour
 		{
 			case WonState.kills:
 				killsInt = _value;
+				kills.text = _value.ToString();
 				break;
 
 			case WonState.energieLeft:
 				enegieLeftInt = _value;
+				enegieLeft.text = _value.ToString();
 				break;
 
 			case WonState.creditsAccumulated:
 				creditsAccumulatedInt = _value;
+				creditsAccumulated.text = _value.ToString();
 				break;
 
 			case WonState.creditsTotal:
 				totalCreditsInt = _value;
+				totalCredits.text = _value.ToString();
 				break;
 
 			case WonState.stars:

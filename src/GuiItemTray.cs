@@ -141,6 +141,7 @@ public class GuiItemTray : MonoBehaviour, PlayerProfileGuiUpdater.IGuiInventoryU
             // Every active item id is expected to have been populated in Awake; a missing key
             // throws here.
             guiUsableItems[itemId].Initialize(itemBehaviour, this, toggleGroup, itemSetting.Icons.IconBig);
+            guiUsableItems[itemId].SetItemCount(GameGlobals.PlayerProfile.uniqueGameData.inventory.GetItemCount(itemId));
         }
     }
 
@@ -292,5 +293,10 @@ public class GuiItemTray : MonoBehaviour, PlayerProfileGuiUpdater.IGuiInventoryU
     void PlayerProfileGuiUpdater.IGuiInventoryUpdateListener.OnInventoryUpdate(HashedIdentifier itemId,
         uint itemCount)
     {
+        // Counts of items the tray does not show, or that arrive before Awake, are ignored.
+        if (guiUsableItems != null && guiUsableItems.TryGetValue(itemId, out GuiUsableItem guiUsableItem))
+        {
+            guiUsableItem.SetItemCount(itemCount);
+        }
     }
 }

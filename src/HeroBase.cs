@@ -144,6 +144,8 @@ public class HeroBase : Defender, IClickable
         // template and the card level.
         heroManager = new HeroManager(hero, m_heroIngameSlot);
         Stats = heroManager.GetHeroStats();
+        // The skills added next scale the hero's effective damage and health in their SetReady.
+        CalculateAllEffectiveStats();
         Singleton<HeroIngameManager>.instance.m_heroInfo.SetActive(false);
     }
 

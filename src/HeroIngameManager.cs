@@ -75,23 +75,23 @@ public class HeroIngameManager : Singleton<HeroIngameManager> {
         if (m_deadHeroTexture[0].activeSelf) return;
 
         // Selecting one hero always deselects the other, so at most one hero is selected through
-        // these buttons.
-        if (m_firstHero != null && m_firstHero.heroClass != null)
-            m_firstHero.heroClass.Clicked(m_heroFirst.gameObject);
-
+        // these buttons. The other goes first, as deselecting hides the info panel.
         if (m_secoundHero != null && m_secoundHero.heroClass != null)
             m_secoundHero.heroClass.Deselect(m_heroSec.gameObject);
+
+        if (m_firstHero != null && m_firstHero.heroClass != null)
+            m_firstHero.heroClass.Clicked(m_heroFirst.gameObject);
     }
 
     //hero info view button callback
     public void Button_SecHeroSelect() {
         if (m_deadHeroTexture[1].activeSelf) return;
 
-        if (m_secoundHero != null && m_secoundHero.heroClass != null)
-            m_secoundHero.heroClass.Clicked(m_heroSec.gameObject);
-
         if (m_firstHero != null && m_firstHero.heroClass != null)
             m_firstHero.heroClass.Deselect(m_heroFirst.gameObject);
+
+        if (m_secoundHero != null && m_secoundHero.heroClass != null)
+            m_secoundHero.heroClass.Clicked(m_heroSec.gameObject);
     }
     
     // signal hero is dead

@@ -164,13 +164,12 @@ public class InputHandler : Singleton<InputHandler>
     }
 
     public bool IsMenuOn() { return menuOn; }
-    /// <summary>
-    /// Turning the menu off does not call GameController here.
-    /// </summary>
     public void ToggleMenu() {
         menuOn = !menuOn;
         if (menuOn) {
             GameController.instance.ActivateMenu();
+        } else {
+            GameController.instance.DeActivateMenu();
         }
     }
 

@@ -17,11 +17,14 @@ public class Shield_Buff : MonoBehaviour {
 
     public int ShieldAmount = 100;
 
+    private int m_fullAmount;
+
     /// <summary>
     /// All visuals start hidden; SetReady turns one of them on.
     /// </summary>
     void Awake()
     {
+        m_fullAmount = ShieldAmount;
         SmallShield.SetActive(false);
         MediumShield.SetActive(false);
         LargeShield.SetActive(false);
@@ -35,6 +38,8 @@ public class Shield_Buff : MonoBehaviour {
 
     public void SetReady(EnemyType type)
     {
+        // A pooled shield comes back spent: each cast starts full.
+        ShieldAmount = m_fullAmount;
 
         // Spiderbots get the small shield; Angelus, Warfront and Prime (normal and epic) get the
         // large one; every other type, including unlisted ones, gets the medium one.
@@ -114,10 +119,16 @@ public class Shield_Buff : MonoBehaviour {
 
     /// <summary>
     /// Returns the damage left over after the shield. For example, ShieldAmount 30 and damage 50
-    /// returns 20 and leaves ShieldAmount at -20; fully absorbed damage returns 0.
+    /// returns 20 and leaves ShieldAmount at -20; fully absorbed damage returns 0. A spent shield
+    /// passes every later hit on whole.
     /// </summary>
     public int Shield(int damage)
     {
+        if (ShieldAmount <= 0)
+        {
+            return damage;
+        }
+
         ShieldAmount -= damage;
 
         if (ShieldAmount < 0)

@@ -39,7 +39,7 @@ public class SkillFuriousOnslaught : SkillBase
         var preHeal = currentHealth + heal;
         var setCurrentHealth = currentHealth;
 
-        // Health that is at or above max is written back unchanged.
+        // Health that is at or above max gains nothing.
         if (currentHealth < maxHealth) {
             if (preHeal > maxHealth) {
                 setCurrentHealth = maxHealth;
@@ -49,6 +49,7 @@ public class SkillFuriousOnslaught : SkillBase
             }
         }
 
-        self.SetLife(setCurrentHealth);
+        // SetLife adds to life, so only the gain is passed.
+        self.SetLife(setCurrentHealth - currentHealth);
     }
 }

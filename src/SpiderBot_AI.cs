@@ -70,6 +70,8 @@ public class SpiderBot_AI : EnemyAI
             {
                 RemoveAsTarget();
                 EventManager.CallOnEnemyKilled(this);
+                // No bounty for a self-destruct, but the kill counts toward winning the level.
+                GameController.instance.CollectBounty(0, 0, true);
 
                 Random.Range(1, 4);
                 IsDead = true;

@@ -195,6 +195,9 @@ namespace UnityEngine
             ResumeCoroutines(c => !c.m_waitFixed && !c.m_waitEndOfFrame);
             foreach (AsyncOperation op in s_operations.ToArray()) op.Tick();
             Broadcast("LateUpdate");
+            GUILayout.BeginFrame();
+            Broadcast("OnGUI");
+            GUILayout.EndFrame();
             ResumeCoroutines(c => c.m_waitEndOfFrame);
             foreach (Action a in s_endOfFrame.ToArray()) { s_endOfFrame.Remove(a); a(); }
             Input.EndFrame();

@@ -107,7 +107,9 @@ namespace UnityEngine
 
     public static class Handheld
     {
-        public static void Vibrate() { }
+        // Host side: how often the game asked the device to vibrate.
+        public static int VibrateCount { get; private set; }
+        public static void Vibrate() { VibrateCount++; }
     }
 }
 
