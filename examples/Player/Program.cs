@@ -29,11 +29,16 @@ static class Program
         PlayerHost.RegisterScene("MainMenu", SceneBasics);
 
         PlayerHost.RealTime = true;
+        bool saved = new LocalStorage().DoesStorageExist();
         PlayerHost.Boot(typeof(PreLoader).Assembly);
-        bool ready = PlayerHost.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && GameGlobals.PlayerProfile != null && GameGlobals.PlayerProfile.IsPlayerProfileDataLoaded, 1200);
+        bool ready = PlayerHost.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && GameGlobals.PlayerProfile.IsPlayerProfileDataLoaded
+                                               && GameGlobals.Platform.authentication.IsAuthenticated, 1200);
         Console.WriteLine(ready
             ? "Player: MainMenu is active and the profile has loaded after " + Time.frameCount + " frames."
-            : "Player: MainMenu or the profile was not ready after " + Time.frameCount + " frames (scene '" + SceneManager.GetActiveScene().name + "').");
+            : "Player: MainMenu, the profile or the sign-in was not ready after " + Time.frameCount + " frames (scene '" + SceneManager.GetActiveScene().name + "').");
+        var authentication = GameGlobals.PlayerProfile.authenticationData;
+        Console.WriteLine("Player: profile " + (saved ? "loaded from " : "created in ") + LocalStorage.FilePath
+            + "; signed in by " + authentication.ActiveAuthenticationMethod + " as " + authentication.GetAuthenticationId(authentication.ActiveAuthenticationMethod) + ".");
         if (!PlayerHost.Quit()) PlayerHost.RunUntil(() => PlayerHost.HasQuit, 600);
         Console.WriteLine(PlayerHost.HasQuit ? "Player: quit." : "Player: the game did not quit.");
         return ready && PlayerHost.HasQuit ? 0 : 1;
