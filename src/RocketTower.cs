@@ -300,9 +300,7 @@ public class RocketTower : TowerBase
 
     private void SetupTower()
     {
-        // Upgrades are applied before the damage calculation so that AOE and damage modifiers are
-        // in place when it runs.
-        ApplyUpgrades();
+        // Upgrades are applied once, in SetReady, as the other towers do; a model change keeps them.
         AdjustDamage();
         objectGunhead = currentTowerObject.GetComponent<TowerModel>().towerHead;
         rocketSpawnPoint = currentTowerObject.GetComponent<TowerModel>().bulletSpawnPoint;

@@ -383,6 +383,7 @@ public class TowerPlacement : MonoBehaviour, IClickable
         // starts a fresh selection.
         TurnInterfaceOff();
         hasTower = true;
+        TutorialTowerTips(type);
 
         // Checks if there is a running tutorial
         if (TTPManagement.CheckInstanceExist())

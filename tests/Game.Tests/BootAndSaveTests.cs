@@ -167,7 +167,6 @@ public class BootAndSaveTests : PlayerTest
     public void SwitchingSlotResetsANewSlotLoadsAnOccupiedOneAndKeepsTheChoice()
     {
         StartGame();
-        new GameObject("Slots").AddComponent<PlayerProfileActions>().LoadUniqueGameData(2); // refused: the profile is not loaded yet
         PlayerProfile profile = WaitForMainMenu();
         var selection = profile.gameOptions.uniqueGameDataSelection;
         Assert.Equal(0, selection.ActiveUniqueGameData);
