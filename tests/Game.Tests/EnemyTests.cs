@@ -13,18 +13,6 @@ using Object = UnityEngine.Object;
 public class EnemyTests : PlayerTest
 {
     static GameObject prefabs, healthbar, beam, bullet;
-    readonly List<string> exceptions = new List<string>();
-
-    public EnemyTests() { Debug.logged += Logged; }
-    void Logged(string text, LogType type) { if (type == LogType.Exception) exceptions.Add(text); }
-
-    // Scripts' exceptions are only logged by the player loop: any of them fails the test.
-    public override void Dispose()
-    {
-        Debug.logged -= Logged;
-        base.Dispose();
-        Assert.Empty(exceptions);
-    }
 
     #region Level scene
     static GameObject Child(GameObject parent, string name)

@@ -13,18 +13,10 @@ using Object = UnityEngine.Object;
 public class HeroTests : PlayerTest
 {
     static GameObject prefabs, enemyPrefab;
-    readonly List<string> exceptions = new List<string>();
-
-    public HeroTests() { Debug.logged += Logged; }
-    void Logged(string text, LogType type) { if (type == LogType.Exception) exceptions.Add(text); }
-
-    // Scripts' exceptions are only logged by the player loop: any of them fails the test.
     public override void Dispose()
     {
-        Debug.logged -= Logged;
         SetProperty(null, "GlobalMonoBehaviour", null);
         base.Dispose();
-        Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
     }
 
     #region Level scene

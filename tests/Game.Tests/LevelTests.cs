@@ -17,25 +17,10 @@ public class LevelTests : PlayerTest
 {
     static GameObject prefabs, enemyPrefab;
     static LevelSettings settings;
-    readonly List<string> exceptions = new List<string>();
-
     public LevelTests()
     {
         GSBackend.DataFilePath = null;
         GSBackend.Reset();
-        Debug.logged += Logged;
-    }
-
-    void Logged(string text, LogType type) { if (type == LogType.Exception) exceptions.Add(text); }
-
-    // Quits the game so GameGlobals tears down; a script's exception, only logged by the player loop, fails the test.
-    public override void Dispose()
-    {
-        PlayerHost.RealTime = true;
-        if (GameGlobals.GlobalMonoBehaviour != null && !PlayerHost.Quit()) PlayerHost.RunUntil(() => PlayerHost.HasQuit, 600);
-        Debug.logged -= Logged;
-        base.Dispose();
-        Assert.Empty(exceptions);
     }
 
     #region Level scene

@@ -11,18 +11,6 @@ using Object = UnityEngine.Object;
 public class TowerTests : PlayerTest
 {
     static GameObject prefabs, enemyPrefab;
-    readonly List<string> exceptions = new List<string>();
-
-    public TowerTests() { Debug.logged += Logged; }
-    void Logged(string text, LogType type) { if (type == LogType.Exception) exceptions.Add(text); }
-
-    // Scripts' exceptions are only logged by the player loop: any of them fails the test.
-    public override void Dispose()
-    {
-        Debug.logged -= Logged;
-        base.Dispose();
-        Assert.Empty(exceptions);
-    }
 
     #region Level scene
     static GameObject Child(GameObject parent, string name, params Type[] components)

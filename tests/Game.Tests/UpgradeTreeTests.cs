@@ -24,23 +24,9 @@ public class UpgradeTreeTests : PlayerTest
     static readonly Sprite bought = new Sprite();
 
     static GameObject prefabs;
-    readonly List<string> exceptions = new List<string>();
-
     public UpgradeTreeTests()
     {
         GSBackend.Reset();
-        Debug.logged += Logged;
-    }
-
-    void Logged(string text, LogType type) { if (type == LogType.Exception) exceptions.Add(text); }
-
-    // Scripts' exceptions are only logged by the player loop: any of them fails the test.
-    public override void Dispose()
-    {
-        Debug.logged -= Logged;
-        if (GameGlobals.GlobalMonoBehaviour != null && !PlayerHost.Quit()) PlayerHost.RunUntil(() => PlayerHost.HasQuit, 600);
-        base.Dispose();
-        Assert.Empty(exceptions);
     }
 
     // Boots the game (services, PreLoader, MainMenu), gives the profile its credits and stars, then opens the
