@@ -214,6 +214,9 @@ public class UnitBase : MonoBehaviour
             StopCoroutine(currentSlowPeriodCoroutine);
             currentSlowPeriodCoroutine = null;
         }
+        // The stopped coroutines no longer end the stun, slow or vulnerability, so it is done here.
+        SetUnitTime(1);
+        vulnerabilityAmount = 0;
     }
 
     protected virtual void Update()

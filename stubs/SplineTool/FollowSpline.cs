@@ -35,6 +35,15 @@ namespace SplineTool
         private bool m_moving;
         private bool m_hasMoveReceiver;
 
+        /// <summary>
+        /// A follower placed in the scene with its spline set starts out by itself.
+        /// </summary>
+        private void Start()
+        {
+            if (splineWindow != null && !m_moving)
+                StartMoving(originalStartIndex);
+        }
+
         public void SetSpline(SplineWindow window)
         {
             splineWindow = window;
