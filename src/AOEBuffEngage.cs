@@ -5,18 +5,20 @@ public class AOEBuffEngage : AOEBuffBase {
 
     public int valueProcentage = 20;
 
-    public override void Start()
+    public override void SetReady(MonoBehaviour _source, MonoBehaviour _target, float _AOERadius)
     {
-        base.Start();
+        base.SetReady(_source, _target, _AOERadius);
         BarrackUnit barrackunit = target as BarrackUnit;
 
         if (barrackunit == null || barrackunit.Stats == null)
             return;
 
 
-        // The buff is valueProcentage percent of the attack frequency at Start. For example, 2.0
-        // at 20 gives 0.4. It is stored so that removal subtracts what was added.
+        // The buff is valueProcentage percent of the attack frequency when it gets its target. For
+        // example, 2.0 at 20 gives 0.4. It is stored so that removal subtracts what was added.
         buffAmount = (barrackunit.Stats.attackFrequency / 100) * System.Convert.ToSingle(valueProcentage);
+
+        AddBuffToTower();
     }
 
 

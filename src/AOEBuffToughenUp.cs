@@ -4,6 +4,13 @@ public class AOEBuffToughenUp : AOEBuffBase
 {
     public int healthBuff = 20;
 
+    public override void SetReady(MonoBehaviour _source, MonoBehaviour _target, float _AOERadius)
+    {
+        base.SetReady(_source, _target, _AOERadius);
+
+        AddBuffToTower();
+    }
+
     /// <summary>
     /// Only BarrackUnit targets get the health modifier; removal subtracts the same healthBuff.
     /// </summary>

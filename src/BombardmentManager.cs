@@ -198,12 +198,12 @@ public class BombardmentManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Drops barrageamount shells, each within 1.5 units of the target, spaced by waitBetweenShells
-    /// of game time.
+    /// Drops barrageamount shells for each of numberOfShots (Improved Emitters adds to it), each
+    /// within 1.5 units of the target, spaced by waitBetweenShells of game time.
     /// </summary>
     IEnumerator Bombard(Vector3 pTarget)
     {
-        for (var i = 0; i < barrageamount; i++)
+        for (var i = 0; i < barrageamount * numberOfShots; i++)
         {
             var shell = PoolingManager.spawn(BarrageProjectile).GetComponent<BombardmentShell>();
             var randomPos = Random.insideUnitCircle.X0Y();

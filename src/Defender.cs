@@ -17,6 +17,7 @@ public abstract class Defender : UnitBase
     [HideInInspector] public float attackSpeedFrequency;
     [HideInInspector] public bool m_unitStunned;
     [HideInInspector] public bool actionReady = true;
+    private bool attackReadied;
 
     private Coroutine currentStunCoroutine;
 
@@ -26,6 +27,7 @@ public abstract class Defender : UnitBase
         ReleaseMeleeTarget();
         base.OnDisable();
         actionReady = true;
+        attackReadied = false;
         m_unitStunned = false;
         currentStunCoroutine = null;
     }
@@ -38,6 +40,21 @@ public abstract class Defender : UnitBase
         if (!IsAlive || m_unitStunned)
         {
             return;
+        }
+
+        // The attack readied last frame lands now: its ready flag stayed up through every other
+        // component's Update (Alari_Elemental reads it).
+        if (attackReadied)
+        {
+            attackReadied = false;
+            if (state == UnitState.EngagedInMelee && meleeTarget != null && meleeTarget.IsAlive)
+            {
+                AttackMelee(meleeTarget);
+            }
+            else if (state == UnitState.Shooting)
+            {
+                AttackShoot();
+            }
         }
 
         switch (state)
@@ -70,20 +87,19 @@ public abstract class Defender : UnitBase
         }
     }
 
-    /// <summary>One normal attack, then effectiveAttackFrequency seconds of game time before the next action.</summary>
+    /// <summary>Readies one normal attack, which lands next frame, then effectiveAttackFrequency seconds of game time before the next action.</summary>
     protected virtual void DoAction()
     {
         switch (state)
         {
             case UnitState.EngagedInMelee:
                 readyToHitMelee = true;
-                AttackMelee(meleeTarget);
                 break;
             case UnitState.Shooting:
                 readyToShoot = true;
-                AttackShoot();
                 break;
         }
+        attackReadied = true;
         StartCoroutine(ActionCooldown(effectiveAttackFrequency));
     }
 

@@ -263,13 +263,13 @@ public class GameController : MonoBehaviour
 
     void checkLife()
     {
-        livesText.text = life.ToString();
-
         if (life <= 0)
         {
             life = 0;
             Lost();
         }
+
+        livesText.text = life.ToString();
     }
 
     public int GetLives()

@@ -103,6 +103,8 @@ public class PoolingManager : MonoBehaviour
         }
 
         go = Instantiate(prefab, position, rotation);
+        // A copy keeps its prefab's name, which scripts look it up by.
+        go.name = prefab.name;
         m_prefabOfInstance[go.GetInstanceID()] = prefab.GetInstanceID();
         m_spawnCount[go.GetInstanceID()] = 1;
         return go;

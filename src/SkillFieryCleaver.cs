@@ -4,10 +4,9 @@ public sealed class SkillFieryCleaver : SkillBase
 {
     private readonly Damage damage = new Damage();
 
-    public override void SetReady(HeroBase _self)
+    // The cleaver is the hero's level 3 skill, added after this one, so it is looked up in Start.
+    public void Start()
     {
-        base.SetReady(_self);
-
         // The damage passed on is a new, empty Damage object from this class.
         GameObject.Find("prefab_skill_cleaver").GetComponent<SkillCleaver>().UpgradeToFieryCleaver(damage);
     }

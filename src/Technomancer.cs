@@ -38,14 +38,18 @@ public class Technomancer : TowerBase
 
     public void ActivateVoidChain([NotNull] VoidChain _voidChain)
     {
+        hasVoidChain = true;
     }
 
     public void ActivateMelt([NotNull] Melt melt)
     {
+        hasMelt = true;
+        this.melt = melt;
     }
 
     public void ActivateIgnite([NotNull] Ignite _ignite)
     {
+        hasIgnite = true;
     }
 
     protected override void Awake()

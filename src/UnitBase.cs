@@ -288,7 +288,7 @@ public class UnitBase : MonoBehaviour
         Vector3 healthbarPos;
         // A unit whose object name matches this exact string gets its bar 5 units above the pivot
         // instead of 3 and is hidden straight away; renaming the prefab changes this.
-        if (gameObject.name == "prefab_enemy_boss_kress(Clone)")
+        if (gameObject.name == "prefab_enemy_boss_kress")
         {
             healthbarPos = new Vector3(transform.position.x, transform.position.y + 5f, transform.position.z + 0.5f);
             healthbarPos += m_healthBarOffset;

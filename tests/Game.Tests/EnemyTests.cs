@@ -269,6 +269,8 @@ public class EnemyTests : PlayerTest
     [Fact]
     public void PriestsHealShamansHasteAndShieldRelaysShieldTheirNeighbours()
     {
+        // The scene's ground asks for its layer before anything asks for the enemies'.
+        new GameObject("Ground") { layer = LayerMask.NameToLayer("ground") }.AddComponent<BoxCollider>().size = new Vector3(60, 0.1f, 60);
         Level();
         EnemyAI healed = Supported(EnemyType.KreesPriest, 0, e => e.AddComponent<AOEBuff_Priest>());
         EnemyAI hasted = Supported(EnemyType.KreesShaman, 20, e =>
@@ -356,7 +358,7 @@ public class EnemyTests : PlayerTest
 
         Assert.True(PlayerHost.RunUntil(() => !spider.gameObject.activeSelf, 60 * 5));
         Assert.Equal(90 - 24, guard.life); // 30 splash damage less 20% armour
-        Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "Explosion(Clone)");
+        Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "Explosion");
         Assert.Equal((100, 1), (gc.energy, gc.killCount)); // no bounty, but one enemy fewer to beat
 
         Assert.True(PlayerHost.RunUntil(() => !hunter.IsStealthed, 60 * 6));

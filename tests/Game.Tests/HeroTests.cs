@@ -460,8 +460,8 @@ public class HeroTests : PlayerTest
         mySave.save.LarryLevel = 2;
         HeroBase[] heroes = Heroes(HeroPrefab<HeroRagnar>(HeroName.Ragnar, h =>
             {
-                h.Level3Skill = SkillPrefab<SkillBase>().gameObject;
-                h.Level6Skill = SkillPrefab<SkillStomp>(s => s.idle = true).gameObject;
+                h.Level3Skill = SkillPrefab<SkillCleaver>(s => s.name = "prefab_skill_cleaver").gameObject;
+                h.Level6Skill = SkillPrefab<SkillFieryCleaver>(s => s.idle = true).gameObject;
             }),
             HeroPrefab<HeroLarry>(HeroName.Larry));
         HeroBase ragnar = heroes[0], larry = heroes[1];
@@ -476,9 +476,10 @@ public class HeroTests : PlayerTest
         stats = larry.Stats;
         Assert.Equal((11, 15, 286, 1f, 5f), (stats.damage.damageLow, stats.damage.damageHigh, stats.maxHealth, stats.attackFrequency, stats.regenTime));
 
-        // Level 6 brings both skills, the level 6 one first; below level 3 none.
-        Assert.Equal(new[] { "SkillStomp(Clone)", "SkillBase(Clone)" }, ragnar.actionQueueSkills.Select(k => k.name));
-        Assert.Equal(new[] { "SkillStomp(Clone)" }, ragnar.idleActionSkills.Select(k => k.name));
+        // Level 6 brings both skills, the level 6 one first, and Fiery Cleaver upgrades the cleaver; below level 3 none.
+        Assert.Equal(new[] { "SkillFieryCleaver", "prefab_skill_cleaver" }, ragnar.actionQueueSkills.Select(k => k.name));
+        Assert.Equal(new[] { "SkillFieryCleaver" }, ragnar.idleActionSkills.Select(k => k.name));
+        Assert.Same(Get<Damage>(ragnar.actionQueueSkills[0], "damage"), Get<Damage>(ragnar.actionQueueSkills[1], "damage"));
         Assert.Empty(larry.actionQueueSkills.Concat(larry.passiveSkills).Concat(larry.idleActionSkills));
         Assert.DoesNotContain(larry.GetComponentsInChildren<SkillBase>(), k => k.gameObject != larry.specialSkill);
     }

@@ -12,6 +12,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 using Difficulty = PlayerProfileData.UniqueGameData.CampaignProgress.LevelDifficulty;
+using Upgrades = PlayerProfileData.UniqueGameData.Upgrades;
 
 public class LevelTests : PlayerTest
 {
@@ -392,8 +393,9 @@ public class LevelTests : PlayerTest
     [Fact]
     public void TheOrbitalStrikeHitsEnemiesAroundTheTappedSpotSpendsAChargeThenCoolsDown()
     {
-        Level(before: _ =>
+        Level(before: profile =>
         {
+            profile.uniqueGameData.upgrades.SetTierForUpgrade(Upgrades.Upgrade.Bombardment_ImprovedEmitters, Upgrades.Tier.One);
             mySave.save.CurrentBombardmentAmmo = 1;
             mySave.save.LastBombardmentTimeStamp = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMinute - 45;
         });
@@ -408,6 +410,8 @@ public class LevelTests : PlayerTest
         Assert.True(strike.ralyPoint.activeSelf && camera.m_canCameraMove);
         PlayerHost.Seconds(2f);
         Assert.True(near.life < 80 && far.life == 80);
+        Assert.True(strike.ralyPoint.activeSelf); // Improved Emitters' first tier doubles the barrage: 10 shells 0.3 s apart
+        PlayerHost.Seconds(1.5f);
         Assert.False(strike.ralyPoint.activeSelf);
 
         strike.Bombard();

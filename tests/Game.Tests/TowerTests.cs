@@ -625,11 +625,11 @@ public class TowerTests : PlayerTest
         Assert.True(enemy.life < life || !enemy.IsAlive);
     }
 
-    // A technomancer raised to level 4 of the branch with its research at level 6 there.
-    static Technomancer ResearchedTechnomancer(Lvl4Type branch, Action<TechnomancerShot> shot)
+    // A technomancer raised to level 4 of the branch with its research at the given level there.
+    static Technomancer ResearchedTechnomancer(Lvl4Type branch, Action<TechnomancerShot> shot, int research = 6)
     {
         Level(5000);
-        mySave.save.TowerLevel[branch == Lvl4Type.A ? 13 : 14] = 6;
+        mySave.save.TowerLevel[branch == Lvl4Type.A ? 13 : 14] = research;
         var tower = Placed<Technomancer>(Vector3.zero, prefab => shot(prefab.levelSetups[3].projectile.GetComponent<TechnomancerShot>()));
         tower.TryToUpgradeBasic();
         tower.TryToUpgradeBasic();
@@ -641,7 +641,11 @@ public class TowerTests : PlayerTest
     [Fact]
     public void AVoidChainShotJumpsFromItsTargetToTheClosestEnemy()
     {
-        ResearchedTechnomancer(Lvl4Type.A, shot => Set(shot, "voidChain", shot.gameObject.AddComponent<VoidChain>()));
+        // Without the research, the skill bought in the tower menu turns void chain on.
+        Technomancer tower = ResearchedTechnomancer(Lvl4Type.A, shot => Set(shot, "voidChain", shot.gameObject.AddComponent<VoidChain>()), 0);
+        tower.lvl4ASkillPrefabs = new[] { null, Prefab("VoidChain"), null };
+        tower.lvl4ASkillPrefabs[1].AddComponent<VoidChain>();
+        tower.TryToUpgradeSkill(TowerSkillNumber.Skill2);
         EnemyAI target = Enemy(new Vector3(6, 0, 0));
         EnemyAI beyondRange = Enemy(new Vector3(9, 0, 0));
         PlayerHost.Seconds(1f);

@@ -9,12 +9,14 @@ namespace UnityEngine
     [Serializable, DataContract, TypeConverter(typeof(LayerMaskConverter))]
     public struct LayerMask
     {
-        // Unity's built-in layers; a name first asked for takes the next free user layer (8..31).
+        // Unity's built-in layers, then the project's own, on the numbers GlobalConstants hard-codes.
         private static readonly string[] names = NewTable();
         private static string[] NewTable()
         {
             string[] t = new string[32];
             t[0] = "Default"; t[1] = "TransparentFX"; t[2] = "Ignore Raycast"; t[4] = "Water"; t[5] = "UI";
+            t[8] = "enemy"; t[9] = "clickable"; t[10] = "defender"; t[11] = "ground"; t[12] = "PopupManager";
+            t[16] = "hero"; t[19] = "clickable2";
             return t;
         }
 
@@ -28,20 +30,13 @@ namespace UnityEngine
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;
-            lock (names)
-            {
-                int i = Array.IndexOf(names, layerName);
-                if (i >= 0) return i;
-                for (i = 8; i < 32; i++)
-                    if (names[i] == null) { names[i] = layerName; return i; }
-                return -1;
-            }
+            return Array.IndexOf(names, layerName);
         }
 
         public static string LayerToName(int layer)
         {
             if (layer < 0 || layer > 31) return "";
-            lock (names) return names[layer] ?? "";
+            return names[layer] ?? "";
         }
 
         public static int GetMask(params string[] layerNames)
