@@ -1,5 +1,6 @@
-// Plain stand-in for the Android device API the game reads its instance id from: a GUID made once per install and kept in PlayerPrefs.
+// Plain stand-in for the Android device API the game reads its instance id from: a GUID made once per install and kept in its own file in the persistent data folder, where the game's reset of its data doesn't reach.
 using System;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -14,12 +15,12 @@ public static class AndroidSdk
     /// </summary>
     public static string GetInstanceId()
     {
-        string instanceId = PlayerPrefs.GetString(InstanceIdKey, string.Empty);
+        string path = Path.Combine(Application.persistentDataPath, InstanceIdKey);
+        string instanceId = File.Exists(path) ? File.ReadAllText(path) : string.Empty;
         if (string.IsNullOrEmpty(instanceId))
         {
             instanceId = Guid.NewGuid().ToString("N");
-            PlayerPrefs.SetString(InstanceIdKey, instanceId);
-            PlayerPrefs.Save();
+            File.WriteAllText(path, instanceId);
         }
 
         return instanceId;

@@ -197,6 +197,13 @@ public sealed class PlayerProfile : SimpleSingleton<PlayerProfile>, IOnSceneLoad
             return DoneYieldInstruction.Default;
         }
 
+        // With no profile file (a reset of all progress deletes it), every entry goes to a new one, as on a first start.
+        if (localStorage.DoesStorageExist() == false)
+        {
+            currentSaveEntriesTask = localStorage.CreateNewStorage(new LocalStorageUtilities.EntriesContainer { gameOptions = gameOptions, authenticationData = authenticationData, sharedGameData = sharedGameData, uniqueGameData = uniqueGameData });
+            return currentSaveEntriesTask;
+        }
+
         // Construct an entry container object
         LocalStorageUtilities.EntriesContainer containerToSave = new LocalStorageUtilities.EntriesContainer
         {

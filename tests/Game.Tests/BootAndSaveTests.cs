@@ -247,7 +247,7 @@ public class BootAndSaveTests : PlayerTest
     }
 
     [Fact]
-    public void ResetProgressClearsTheSaveTheCampaignTheProfileFileAndPlayerPrefs()
+    public void ResetProgressClearsTheSaveTheCampaignTheProfileFileAndPlayerPrefsThenTheGameSavesAndRestartsAsTheSameDevice()
     {
         StartGame();
         PlayerProfile profile = WaitForMainMenu();
@@ -263,6 +263,7 @@ public class BootAndSaveTests : PlayerTest
         save.TowerLevel[3] = 7;
         save.ApplyDictionary(1, 3, DifficultEnum.Easy);
         save.skinUnlocker.UnlockSkin(2);
+        (string device, string player) = (AndroidSdk.GetInstanceId(), GS.Instance.UserId);
 
         new GameObject("ResetButton").AddComponent<GetRef>().Invoke();
 
@@ -278,6 +279,15 @@ public class BootAndSaveTests : PlayerTest
         // The reset save is on disk: a later start of the menu reads it.
         var written = (PlayerData)new BinaryFormatter().Deserialize(new MemoryStream(File.ReadAllBytes(LegacyFile)));
         Assert.Equal((1, 0, 0), (written.currentLevel, written.ImperialCredits, written.starsForLevelDictEasy.Count));
+
+        // The game goes on: the next save writes a fresh profile file, the next start loads it and signs in as the same device.
+        profile.uniqueGameData.StandardCurrency = 9;
+        profile.SaveProfile();
+        WaitForSave(profile);
+        Assert.True(File.Exists(LocalStorage.FilePath));
+        profile = RestartGame();
+        Assert.Equal((9u, 1u), (profile.uniqueGameData.StandardCurrency, profile.uniqueGameData.campaignProgress.GetLatestUnlockedLevel()));
+        Assert.Equal((device, player), (AndroidSdk.GetInstanceId(), GS.Instance.UserId));
     }
 
     [Fact]

@@ -165,11 +165,17 @@ namespace GameSparks.Core
 	}
 
 	// The hidden object whose Update delivers the queued responses, as the SDK's platform object does.
+	// Only the player's end (PlayerHost.Reset) destroys it; the client ends with it, so the next boot starts signed out, as a new process.
 	public sealed class GSDispatcher : MonoBehaviour
 	{
 		public void Update()
 		{
 			GS.Instance.Pump();
+		}
+
+		public void OnDestroy()
+		{
+			GS.Instance.ResetClient();
 		}
 	}
 }
