@@ -172,6 +172,12 @@ public sealed class GuiLevelSelection : MonoBehaviour
             lastLatestUnlockedLevelSelection = this;
             SetLatestUnlockedLevelMarkerActive(true);
         }
+
+        if(onNewLevelUnlockedEvent == true)
+        {
+            displayOnNewLevelUnlockedOnFirstLevelInfoPopup = true;
+            DisplayOnNewLevelUnlockedVfx();
+        }
     }
 
     public void UpdateLevelProgress(PlayerProfileData.UniqueGameData.CampaignProgress.LevelProgress levelProgress)

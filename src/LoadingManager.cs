@@ -263,8 +263,8 @@ public class LoadingManager : MonoBehaviour {
         FadeIn();
         yield return new WaitForSeconds(m_fadeDuration/2);
 
-        //Story
-        while(!m_storyFinished)
+        //Story: waits while a page of the storyboard shown under this object is up
+        while(!m_storyFinished && GetComponentInChildren<ComicButton>() != null)
         {
 
             yield return new WaitForFixedUpdate();

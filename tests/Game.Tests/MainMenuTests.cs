@@ -362,8 +362,10 @@ public class MainMenuTests : PlayerTest
 
         var campaign = GameGlobals.PlayerProfile.uniqueGameData.campaignProgress;
         campaign.SetLevelProgress(1, Difficulty.One, 2);
+        icons[1].newLevelUnlockedVfx = Hidden("NewLevelVfx");
         campaign.UnlockLevel(2);
 
+        Assert.True(icons[1].newLevelUnlockedVfx.activeSelf);
         Assert.True(icons[0].levelUnlocked.activeSelf);
         Assert.Equal("2 / 9", icons[0].starProgress.text);
         var one = icons[0].difficultyOne;
@@ -380,6 +382,9 @@ public class MainMenuTests : PlayerTest
         Assert.True(icons[2].levelLocked.activeSelf);
         Assert.False(icons[2].playButton.interactable);
         Assert.Equal("Level 3", icons[2].levelName.text);
+
+        Click(icons[1]);
+        Assert.True(icons[1].GetComponent<Animator>().GetBool("NewLevel"));
     }
 
     [Fact]
