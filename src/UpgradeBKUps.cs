@@ -177,12 +177,23 @@ public class BKUp_ExplosiveDesign : UpgradeBase, TowerUpgrade
 {
     public float[] damageIncrease;
     public float []lifeDecrease;
+    // Drawn and edited by ExplosiveDesignEditor; nothing in play reads them.
+    public int[] maxCountPrTier;
+    public float[] resetTimePrTier;
+    public float[] damagePrTier;
+    public float[] dotDamagePrTier;
+    public int[] dotAmountPrTier;
 
     public BKUp_ExplosiveDesign()
     {
         maxTier = 5;
         damageIncrease = new float[maxTier];
         lifeDecrease = new float[maxTier];
+        maxCountPrTier = new int[maxTier];
+        resetTimePrTier = new float[maxTier];
+        damagePrTier = new float[maxTier];
+        dotDamagePrTier = new float[maxTier];
+        dotAmountPrTier = new int[maxTier];
         pricePrTier = new int[maxTier];
         name = "Increased Damage";
         tooltip = "BKUp_ExplosiveDesign";

@@ -8,6 +8,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
+using UnityEditor;
 using UnityEngine;
 using UnityEngine.UI;
 using Unity.Cloud.BugReporting.Plugin;
@@ -618,6 +619,28 @@ public class ToolsTests : PlayerTest
         Assert.True(ghostModel.GetComponent<Animator>().GetBool("Appear"));
         ghost.LooseDisolve();
         Assert.Equal(ghost.disolve, ghost.skinny.material.GetFloat("_DisolveAmmount"));
+    }
+
+    // The inspector draws an upgrade's tiers each pass; a value typed into a field is written into that tier's array.
+    [Fact]
+    public void UpgradeDrawersShowEachTiersFieldsAndWriteTheTypedValueBack()
+    {
+        var upgrade = new UpgradeWithInt { maxTier = 2, amountPrTier = new[] { 1, 2 }, pricePrTier = new[] { 100, 200 } };
+        EditorGUILayout.Clear();
+        EditorGUILayout.Type(2, "5");
+        new UpgradeWithIntEditor().CreateGUI(upgrade);
+        Assert.Equal(new[] { "Value [1] Price [100]", "Value [5] Price [200]" }, EditorGUILayout.Rows);
+        Assert.Equal(new[] { 1, 5 }, upgrade.amountPrTier);
+        Assert.Equal(new[] { 100, 200 }, upgrade.pricePrTier);
+
+        var explosive = new BKUp_ExplosiveDesign();
+        EditorGUILayout.Clear();
+        EditorGUILayout.Type(1, "2.5");
+        new ExplosiveDesignEditor().CreateGUI(explosive);
+        Assert.Equal(15, EditorGUILayout.Rows.Count);
+        Assert.Equal("Max Count [0] ResetTime [2.5]", EditorGUILayout.Rows[0]);
+        Assert.Equal("DoT amount [0] Price [0]", EditorGUILayout.Rows[14]);
+        Assert.Equal(2.5f, explosive.resetTimePrTier[0]);
     }
 
     class Vector3Near : IEqualityComparer<Vector3>
