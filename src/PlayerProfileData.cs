@@ -142,18 +142,8 @@ public sealed class PlayerProfile : SimpleSingleton<PlayerProfile>, IOnSceneLoad
 
         if (localStorage.DoesStorageExist() == false)
         {
-            // Construct an entry container object
-            LocalStorageUtilities.EntriesContainer containerToSave = new LocalStorageUtilities.EntriesContainer
-            {
-                gameOptions = gameOptions,
-                authenticationData = authenticationData,
-                sharedGameData = sharedGameData,
-                uniqueGameData = uniqueGameData
-            };
-
             // Create a new player profile file and save it.
-            LocalStorageTasks.CreateNewStorageTask createNewStorageTask = localStorage.CreateNewStorage(containerToSave);
-            yield return createNewStorageTask;
+            yield return CreateNewPlayerProfileFile();
         }
         else
         {
@@ -200,7 +190,7 @@ public sealed class PlayerProfile : SimpleSingleton<PlayerProfile>, IOnSceneLoad
         // With no profile file (a reset of all progress deletes it), every entry goes to a new one, as on a first start.
         if (localStorage.DoesStorageExist() == false)
         {
-            currentSaveEntriesTask = localStorage.CreateNewStorage(new LocalStorageUtilities.EntriesContainer { gameOptions = gameOptions, authenticationData = authenticationData, sharedGameData = sharedGameData, uniqueGameData = uniqueGameData });
+            currentSaveEntriesTask = CreateNewPlayerProfileFile();
             return currentSaveEntriesTask;
         }
 
@@ -215,6 +205,23 @@ public sealed class PlayerProfile : SimpleSingleton<PlayerProfile>, IOnSceneLoad
 
         currentSaveEntriesTask = localStorage.SaveEntries(containerToSave);
         return currentSaveEntriesTask;
+    }
+
+    /// <summary>
+    /// Writes every entry of the player profile to a new file.
+    /// </summary>
+    private LocalStorageTasks.CreateNewStorageTask CreateNewPlayerProfileFile()
+    {
+        // Construct an entry container object
+        LocalStorageUtilities.EntriesContainer containerToSave = new LocalStorageUtilities.EntriesContainer
+        {
+            gameOptions = gameOptions,
+            authenticationData = authenticationData,
+            sharedGameData = sharedGameData,
+            uniqueGameData = uniqueGameData
+        };
+
+        return localStorage.CreateNewStorage(containerToSave);
     }
 
     protected override void OnDestroy()
