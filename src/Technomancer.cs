@@ -402,36 +402,36 @@ public class Technomancer : TowerBase
         switch (lvl)
         {
             case 1:
-                if (mySave.save.TowerLevel[5] >= 6)
+                if (mySave.save.TowerLevel[10] >= 6)
                 {
                     AddToEffectiveCritChance(-10.0f);
                     AddToModifierAttackFrequency(-20);
                 }
-                else if (mySave.save.TowerLevel[5] >= 3)
+                else if (mySave.save.TowerLevel[10] >= 3)
                 {
                     AddToModifierAttackFrequency(-20);
 
                 }
                 break;
             case 2:
-                if (mySave.save.TowerLevel[6] >= 6)
+                if (mySave.save.TowerLevel[11] >= 6)
                 {
                     AddToEffectiveCritChance(-10.0f);
                     AddToModifierAttackFrequency(-20);
                 }
-                else if (mySave.save.TowerLevel[6] >= 3)
+                else if (mySave.save.TowerLevel[11] >= 3)
                 {
                     AddToModifierAttackFrequency(-20);
 
                 }
                 break;
             case 3:
-                if (mySave.save.TowerLevel[7] >= 6)
+                if (mySave.save.TowerLevel[12] >= 6)
                 {
                     AddToEffectiveCritChance(-10.0f);
                     AddToModifierAttackFrequency(-20);
                 }
-                else if (mySave.save.TowerLevel[7] >= 3)
+                else if (mySave.save.TowerLevel[12] >= 3)
                 {
                     AddToModifierAttackFrequency(-20);
 

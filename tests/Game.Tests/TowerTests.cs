@@ -630,8 +630,10 @@ public class TowerTests : PlayerTest
     {
         Level(5000);
         mySave.save.TowerLevel[branch == Lvl4Type.A ? 13 : 14] = research;
+        mySave.save.TowerLevel[10] = 3; // level-1 research only: its bonus goes with the upgrade
         var tower = Placed<Technomancer>(Vector3.zero, prefab => shot(prefab.levelSetups[3].projectile.GetComponent<TechnomancerShot>()));
         tower.TryToUpgradeBasic();
+        Assert.Equal(0, Get<int>(tower, "modifierAttackFrequency"));
         tower.TryToUpgradeBasic();
         tower.TryToUpgradeLvl4(branch);
         Assert.Equal(branch, tower.lvl4Type);
