@@ -11,6 +11,7 @@ public class AOEBuffCommandAura : AOEBuffBase
     public int towerRangeUpgrade;
     public GameObject TowerFX;
     public GameObject UnitFX;
+    bool buffApplied;
     #region changing enemy stats
     protected override void AddBuffToTower()
     {
@@ -21,6 +22,7 @@ public class AOEBuffCommandAura : AOEBuffBase
         tower.AddToModifierDamage(attackDamageUpgrade);
         tower.AddToModifierAttackFrequency(attackSpeedUpgrade);
         tower.AddToModifierRange(towerRangeUpgrade);
+        buffApplied = true;
     }
     protected override void AddBuffToDefender()
     {
@@ -29,28 +31,31 @@ public class AOEBuffCommandAura : AOEBuffBase
             return;
 
         defender.AddToModifierAttackFrequency(attackSpeedUpgrade);
+        buffApplied = true;
     }
     protected override void RemoveBuffFromTower()
     {
         base.RemoveBuffFromTower();
 
         TowerBase tower = target.GetComponent<TowerBase>();
-        if (tower == null)
+        if (tower == null || !buffApplied)
             return;
 
         tower.AddToModifierDamage(0-attackDamageUpgrade);
         tower.AddToModifierAttackFrequency(0 - attackSpeedUpgrade);
         tower.AddToModifierRange(0-towerRangeUpgrade);
+        buffApplied = false;
     }
     protected override void RemoveBuffFromDefender()
     {
         base.RemoveBuffFromDefender();
 
         Defender defender = target.GetComponent<Defender>();
-        if (defender == null)
+        if (defender == null || !buffApplied)
             return;
 
         defender.AddToModifierAttackFrequency(0 - attackSpeedUpgrade);
+        buffApplied = false;
     }
     #endregion
 
@@ -87,6 +92,8 @@ public class AOEBuffCommandAura : AOEBuffBase
     /// </summary>
     public override bool CheckIfValid()
     {
+        if (source == null)
+            return false;
         SkillSpecialCommandAura skillSpecialCommandAura = source.GetComponent<SkillSpecialCommandAura>();
 
         if (skillSpecialCommandAura == null || skillSpecialCommandAura.isOn == false)
