@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class AOEBuffEngage : AOEBuffBase {
     float buffAmount;
+    bool buffApplied;
 
     public int valueProcentage = 20;
 
@@ -32,6 +33,7 @@ public class AOEBuffEngage : AOEBuffBase {
 
 
         barrackunit.Stats.attackFrequency = barrackunit.Stats.attackFrequency + buffAmount;
+        buffApplied = true;
     }
 
     protected override void RemoveBuffFromTower()
@@ -44,7 +46,11 @@ public class AOEBuffEngage : AOEBuffBase {
             return;
 
 
+        if (!buffApplied)
+            return;
+
         barrackunit.Stats.attackFrequency = barrackunit.Stats.attackFrequency - buffAmount;
+        buffApplied = false;
     }
 
 
