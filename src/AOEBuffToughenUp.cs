@@ -4,6 +4,8 @@ public class AOEBuffToughenUp : AOEBuffBase
 {
     public int healthBuff = 20;
 
+    private bool healthBuffApplied = false;
+
     public override void SetReady(MonoBehaviour _source, MonoBehaviour _target, float _AOERadius)
     {
         base.SetReady(_source, _target, _AOERadius);
@@ -22,6 +24,7 @@ public class AOEBuffToughenUp : AOEBuffBase
             return;
 
         barrackunit.AddToModifierHealth(healthBuff);
+        healthBuffApplied = true;
     }
 
     protected override void RemoveBuffFromTower()
@@ -30,9 +33,10 @@ public class AOEBuffToughenUp : AOEBuffBase
 
         BarrackUnit barrackunit = target as BarrackUnit;
 
-        if (barrackunit == null)
+        if (barrackunit == null || !healthBuffApplied)
             return;
 
         barrackunit.AddToModifierHealth(0-healthBuff);
+        healthBuffApplied = false;
     }
 }
