@@ -41,7 +41,7 @@ public class Alari_Elemental : MonoBehaviour
             else if (Hero.meleeTarget != null && Hero.readyToHitMelee && Hero.state == UnitState.EngagedInMelee)
             {
                 GameObject attack = PoolingManager.spawn(Attack, StarCenter.position, new Quaternion());
-                attack.GetComponent<Beam>().SetReady(Hero.shootingTarget, damage, StarCenter.gameObject);
+                attack.GetComponent<Beam>().SetReady(Hero.meleeTarget, damage, StarCenter.gameObject);
             }
 
             // Movement and spin both scale with the global time scale; the spin is 90 degrees per
