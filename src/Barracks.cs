@@ -178,8 +178,8 @@ public class Barracks : TowerBase
     // Update is called once per frame
     void Update()
     {
-        // Passes the tower's stun to all three soldiers once; on the next frame the else branch
-        // clears it, so the stun flag on the soldiers alternates while the tower stays stunned.
+        // Passes the tower's stun to all three soldiers once; the else branch clears it once the
+        // tower is no longer stunned.
         if(this.m_towerStuned && !this.m_unitsStunned)
         {
             this.barracksUnitManager.objectSoldier1.m_unitStunned = true;
@@ -187,7 +187,7 @@ public class Barracks : TowerBase
             this.barracksUnitManager.objectSoldier3.m_unitStunned = true;
             this.m_unitsStunned = true;
         }
-        else if(this.m_unitsStunned)
+        else if(!this.m_towerStuned && this.m_unitsStunned)
         {
             this.barracksUnitManager.objectSoldier1.m_unitStunned = false;
             this.barracksUnitManager.objectSoldier2.m_unitStunned = false;
