@@ -127,33 +127,33 @@ public class BarracksUnitManager : MonoBehaviour {
     float originalrespawnrate;
 
 	/// <summary>
-	/// Mirrors CheckTowerLevelAndUpgrade with negated values and must use the same bar.lvl and
+	/// Mirrors CheckTowerLevelAndUpgrade, resetting or negating the values, and must use the same bar.lvl and
 	/// lvl4Type that were applied.
 	/// </summary>
 	public void RemoveTowerUpgrades(Barracks bar) {
 		switch (bar.lvl) {
 		case 1:			
 			if (mySave.save.TowerLevel[0] >= 6) {
-				modifierHealth = -20;
-				modifierRegen = -50;
+				modifierHealth = 0;
+				modifierRegen = 0;
 			} else if (mySave.save.TowerLevel[0] >= 3) {
-				modifierHealth = -20;
+				modifierHealth = 0;
 			}
 			break;
 		case 2:				
 			if (mySave.save.TowerLevel[1] >= 6) {
-				modifierHealth = -20;
-				modifierRegen = -50;
+				modifierHealth = 0;
+				modifierRegen = 0;
 			} else if (mySave.save.TowerLevel[1] >= 3) {
-				modifierHealth = -20;
+				modifierHealth = 0;
 			}
 			break;
 		case 3:				
 			if (mySave.save.TowerLevel[2] >= 6) {
-				modifierHealth = -20;
-				modifierRegen = -50;
+				modifierHealth = 0;
+				modifierRegen = 0;
 			} else if (mySave.save.TowerLevel[2] >= 3) {
-				modifierHealth = -20;
+				modifierHealth = 0;
 			}
 			break;
 		case 4:
@@ -166,11 +166,11 @@ public class BarracksUnitManager : MonoBehaviour {
                         // Only meaningful after CheckTowerLevelAndUpgrade has stored
                         // originalrespawnrate for this level.
                         barracks.respawnTime = originalrespawnrate;
-                        modifierHealth = 30;
+                        modifierHealth = 0;
                     }
                     else if (mySave.save.TowerLevel[3] >= 3)
                     {
-                        modifierHealth = 30;
+                        modifierHealth = 0;
                     }
                     break;
                 }
@@ -418,6 +418,7 @@ public class BarracksUnitManager : MonoBehaviour {
         if (barracks.CheckIfDroidIsReady())
         {
             InstantDroidRespawn(soldier);
+            return;
         }
         
         // Dictionary.Add throws if this soldier already has a pending cooldown, so a soldier must

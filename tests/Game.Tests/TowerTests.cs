@@ -699,6 +699,14 @@ public class TowerTests : PlayerTest
         PlayerHost.Seconds(barracks.respawnTime + 1f);
         Assert.True(soldiers[0].gameObject.activeSelf);
         Assert.Equal(soldiers[0].effectiveMaxHealth, soldiers[0].life);
+
+        units.droidRespawnVFX = Prefab("DroidVfx");
+        Set(barracks, "droidsReady", 1);
+        soldiers[0].TakeHitAndCheckIfKilled(100000); // a ready droid brings it back at once
+        Assert.True(soldiers[0].gameObject.activeSelf);
+        soldiers[0].TakeHitAndCheckIfKilled(100000);
+        PlayerHost.Seconds(barracks.respawnTime + 1f);
+        Assert.True(soldiers[0].gameObject.activeSelf);
     }
 
     [Fact]
