@@ -33,7 +33,7 @@ public class BouncerUnit : BarrackUnit
         // Entries are increments: index 0 and 1 both add the first tier, then the differences
         // reach tiers 2 and 3. Starting from -1 points, the first upgrade applies index 0.
         drunkenFrenzyAmount = new int[4] { drunkenFrenzyStats.attackSpeedIncrease1, drunkenFrenzyStats.attackSpeedIncrease1, drunkenFrenzyStats.attackSpeedIncrease2 - drunkenFrenzyStats.attackSpeedIncrease1, drunkenFrenzyStats.attackSpeedIncrease3 - drunkenFrenzyStats.attackSpeedIncrease2 };
-        // Indexed by points in the molotov skill, 0 to 2.
+        // Indexed by points in the molotov skill minus one, 0 to 2.
         molotovCoctailDamage = new int[3] { molotovCoctailStats.totalDamage1, molotovCoctailStats.totalDamage2, molotovCoctailStats.totalDamage3 };
         molotovCooldownTime = molotovCoctailStats.cooldownTime;
     }
@@ -58,8 +58,8 @@ public class BouncerUnit : BarrackUnit
     }
     private void UpgradeTowerSkill1()
     {
-        // Capped at 2 so the damage array index stays in range.
-        if (pointsInMolotovCoctail < 2)
+        // Capped at 3 so the damage array index stays in range.
+        if (pointsInMolotovCoctail < 3)
         {
             pointsInMolotovCoctail++;
             // Both upgrade bonuses are reapplied on every point, so a bought damage bonus
@@ -156,7 +156,7 @@ public class BouncerUnit : BarrackUnit
     {
         // Total damage spread over the burn time and rounded, e.g. 100 over 3 seconds gives 33 per
         // second, so 99 in all.
-        return (int)Mathf.Round((float)molotovCoctailDamage[pointsInMolotovCoctail] / (float)molotovCoctailStats.amountOfSeconds);
+        return (int)Mathf.Round((float)molotovCoctailDamage[pointsInMolotovCoctail - 1] / (float)molotovCoctailStats.amountOfSeconds);
     }
 
     #endregion
