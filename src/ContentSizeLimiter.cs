@@ -198,10 +198,10 @@ public class ContentSizeLimiter : MonoBehaviour
 
     private void CalculateGridLayoutDimensions(out float elementWidth, out float elementHeight, out float horizontalSpacing, out float verticalSpacing, out int columnCount, out int rowCount, GridLayoutGroup gridLayoutGroup)
     {
-        elementWidth = gridLayoutGroup.cellSize.y;
-        elementHeight = gridLayoutGroup.cellSize.x;
-        horizontalSpacing = gridLayoutGroup.spacing.y;
-        verticalSpacing = gridLayoutGroup.spacing.x;
+        elementWidth = gridLayoutGroup.cellSize.x;
+        elementHeight = gridLayoutGroup.cellSize.y;
+        horizontalSpacing = gridLayoutGroup.spacing.x;
+        verticalSpacing = gridLayoutGroup.spacing.y;
 
         Transform layoutGroupTransform = layoutGroup.transform;
 
@@ -216,8 +216,8 @@ public class ContentSizeLimiter : MonoBehaviour
         columnCount = 1;
         rowCount = 1;
 
-        // Counts distinct world positions with a 0.01 tolerance. columnCount grows with each new
-        // highest or lowest y, and rowCount with each new highest or lowest x. A position between
+        // Counts distinct world positions with a 0.01 tolerance. rowCount grows with each new
+        // highest or lowest y, and columnCount with each new highest or lowest x. A position between
         // the current extremes is not counted.
         for (int i = 1; i < layoutElementCount; i++)
         {
@@ -226,23 +226,23 @@ public class ContentSizeLimiter : MonoBehaviour
             if (currentPosition.y > lastFoundYUp + 0.01f)
             {
                 lastFoundYUp = currentPosition.y;
-                columnCount++;
+                rowCount++;
             }
             else if (currentPosition.y < lastFoundYDown - 0.01f)
             {
                 lastFoundYDown = currentPosition.y;
-                columnCount++;
+                rowCount++;
             }
 
             if (currentPosition.x > lastFoundXUp + 0.01f)
             {
                 lastFoundXUp = currentPosition.x;
-                rowCount++;
+                columnCount++;
             }
             else if (currentPosition.x < lastFoundXDown - 0.01f)
             {
                 lastFoundXDown = currentPosition.x;
-                rowCount++;
+                columnCount++;
             }
         }
     }
