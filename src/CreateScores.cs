@@ -72,11 +72,12 @@ public class createScores : MonoBehaviour {
 		entries.Clear();
 		new LeaderboardDataRequest_HIGHSCORE_LB().SetEntryCount(50)
     .Send((response) => {
-	// The kill count is compared against every returned entry, not only the player's own. One
-	// Highscores event is sent for each entry with fewer kills, so with 50 such entries it is sent
-	// 50 times.
+	// The kill count is compared against every returned entry, not only the player's own. At most
+	// one Highscores event is sent per response, for the first entry with fewer kills.
+	bool scoreSent = false;
 	foreach (LeaderboardDataResponse._LeaderboardData entry in response.Data) {
-		if(entry.GetNumberValue("Kills") < gc.killCount){
+		if(!scoreSent && entry.GetNumberValue("Kills") < gc.killCount){
+			scoreSent = true;
 
 			new LogEventRequest().SetEventKey("Highscores").SetEventAttribute("Kills", gc.killCount).Send((responseA) => {
       		if (!responseA.HasErrors) {
@@ -168,6 +169,7 @@ public class createScores : MonoBehaviour {
 				.SetPassword(passwordInput.text)
 					.Send((reg_response) => {
 					if (!reg_response.HasErrors) {
+						myPlayer = reg_response.UserId;
 						connectionInfoField.text = "GameSparks Authenticated...";
 						userNameField.text = reg_response.DisplayName;
 					} else {
@@ -213,9 +215,8 @@ public class createScores : MonoBehaviour {
 		new LeaderboardDataRequest_HIGHSCORE_LB().SetEntryCount(50)
 	.Send((response) => {
 		foreach (LeaderboardDataResponse._LeaderboardData entry in response.Data) {
-			// Every entry with firstBlood under 1 triggers the slide-in and a grant of 25/25.
-			// Several matching entries mean several grants for a single call.
-			if(entry.GetNumberValue("firstBlood") < 1){
+			// Only the player's own entry with firstBlood under 1 triggers the slide-in and a grant of 25/25.
+			if(entry.UserId == myPlayer && entry.GetNumberValue("firstBlood") < 1){
 
 				// This null check exists only here; the other achievement methods set the sprite
 				// directly.
@@ -249,7 +250,7 @@ public class createScores : MonoBehaviour {
 		new LeaderboardDataRequest_HIGHSCORE_LB().SetEntryCount(50)
 	.Send((response) => {
 		foreach (LeaderboardDataResponse._LeaderboardData entry in response.Data) {
-			if(entry.GetNumberValue("rookieEngineer") < 1){
+			if(entry.UserId == myPlayer && entry.GetNumberValue("rookieEngineer") < 1){
 
 				achievmentIcon.sprite = rookieEngineerSprite;
 				achievementAnimator.SetTrigger("SlideIn");
@@ -282,7 +283,7 @@ public class createScores : MonoBehaviour {
 			// The check runs before the increment, on counts below 30. The reward test inside the
 			// callback reads the same pre-send entry value, so it fires when the stored count was
 			// 25 before this event.
-			if(entry.GetNumberValue("buildTwentyFive") < 30){
+			if(entry.UserId == myPlayer && entry.GetNumberValue("buildTwentyFive") < 30){
 				new LogEventRequest().SetEventKey("BuildTwentyFive").SetEventAttribute("buildTwentyFive", 1).Send((responseA) => {
 				if (!responseA.HasErrors) {
 				Debug.Log("Achievement Successful");
@@ -313,9 +314,9 @@ public class createScores : MonoBehaviour {
 		new LeaderboardDataRequest_HIGHSCORE_LB().SetEntryCount(50)
 	.Send((response) => {
 		foreach (LeaderboardDataResponse._LeaderboardData entry in response.Data) {
-			// Sends gc.myEnergy as the bounty value for every entry at or under 305. The reward
+			// Sends gc.myEnergy as the bounty value when the player's own entry is at or under 305. The reward
 			// fires only when the stored value was exactly 300 before the send.
-			if(entry.GetNumberValue("bounty") <= 305){
+			if(entry.UserId == myPlayer && entry.GetNumberValue("bounty") <= 305){
 				new LogEventRequest().SetEventKey("Bounty").SetEventAttribute("bounty", gc.myEnergy).Send((responseA) => {
 				if (!responseA.HasErrors) {
 					if(entry.GetNumberValue("bounty") == 300){

@@ -255,6 +255,18 @@ public class BackendTests : PlayerTest
     }
 
     [Fact]
+    public void FirstBloodRewardsOnlyThePlayerOnceAmongOtherPlayers()
+    {
+        createScores scores = MakeScoreBoard(out GameController gc);
+        Login(scores, "Bob", "bob-pw");
+        PostKills(30);
+        Login(scores, "Alice", "alice-pw");
+        PostKills(5);
+        for (int i = 0; i < 2; i++) { scores.SetFirstBlood(); PlayerHost.Frames(3); }
+        Assert.Equal(25, gc.energy);
+    }
+
+    [Fact]
     public void WrongPasswordIsRefusedAndLeavesTheSignedInPlayer()
     {
         var warnings = new List<string>();
