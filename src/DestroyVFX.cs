@@ -14,9 +14,15 @@ public class DestroyVFX : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Runs every frame, so a new delayed despawn is queued each frame while the object stays
-        // active.
-        Invoke("DespawnIt", destroyAfterTime);
+        // Runs every frame, but only queues a delayed despawn when none is pending for this
+        // activation.
+        if (!IsInvoking("DespawnIt"))
+            Invoke("DespawnIt", destroyAfterTime);
+    }
+
+    void OnDisable()
+    {
+        CancelInvoke("DespawnIt");
     }
 
     void DespawnIt()
