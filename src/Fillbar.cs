@@ -187,8 +187,10 @@ public class Fillbar : MonoBehaviour
 
     public void LevelingUpScarlett()
     {
-        // Only credits are checked here; cards owned can go negative after the subtraction below.
-        if (mySave.save.ImperialCredits >= UpgradeCostsScarlett[HeroLevel])
+        // Credits and cards owned are both checked here, and the top level cannot be raised further.
+        if (mySave.save.ImperialCredits >= UpgradeCostsScarlett[HeroLevel]
+            && mySave.save.ScarlettCardsOwned >= mySave.save.ScarlettCardsNeeded
+            && CardCostsScarlett.ContainsKey(HeroLevel + 1))
         {
             mySave.save.ImperialCredits = mySave.save.ImperialCredits - UpgradeCostsScarlett[HeroLevel];
 
@@ -215,7 +217,9 @@ public class Fillbar : MonoBehaviour
 
     public void LevelingUpRagnar()
     {
-        if (mySave.save.ImperialCredits >= UpgradeCostsRagnar[HeroLevel])
+        if (mySave.save.ImperialCredits >= UpgradeCostsRagnar[HeroLevel]
+            && mySave.save.RagnarCardsOwned >= mySave.save.RagnarCardsNeeded
+            && CardCostsRagnar.ContainsKey(HeroLevel + 1))
         {
             mySave.save.ImperialCredits = mySave.save.ImperialCredits - UpgradeCostsRagnar[HeroLevel];
 
@@ -237,7 +241,9 @@ public class Fillbar : MonoBehaviour
 
     public void LevelingUpAlari()
     {
-        if (mySave.save.ImperialCredits >= UpgradeCostsRagnar[HeroLevel])
+        if (mySave.save.ImperialCredits >= UpgradeCostsRagnar[HeroLevel]
+            && mySave.save.AlariCardsOwned >= mySave.save.AlariCardsNeeded
+            && CardCostsAlari.ContainsKey(HeroLevel + 1))
         {
             mySave.save.ImperialCredits = mySave.save.ImperialCredits - UpgradeCostsAlari[HeroLevel];
 
@@ -259,7 +265,9 @@ public class Fillbar : MonoBehaviour
 
     public void LevelingUpXterminate()
     {
-        if (mySave.save.ImperialCredits >= UpgradeCostsRagnar[HeroLevel])
+        if (mySave.save.ImperialCredits >= UpgradeCostsRagnar[HeroLevel]
+            && mySave.save.XterminateCardsOwned >= mySave.save.XterminateCardsNeeded
+            && CardCostsXterminate.ContainsKey(HeroLevel + 1))
         {
             mySave.save.ImperialCredits = mySave.save.ImperialCredits - UpgradeCostsXterminate[HeroLevel];
 
@@ -281,7 +289,9 @@ public class Fillbar : MonoBehaviour
 
     public void LevelingUpLarry()
     {
-        if (mySave.save.ImperialCredits >= UpgradeCostsLarry[HeroLevel])
+        if (mySave.save.ImperialCredits >= UpgradeCostsLarry[HeroLevel]
+            && mySave.save.LarryCardsOwned >= mySave.save.LarryCardsNeeded
+            && CardCostsLarry.ContainsKey(HeroLevel + 1))
         {
             mySave.save.ImperialCredits = mySave.save.ImperialCredits - UpgradeCostsLarry[HeroLevel];
 

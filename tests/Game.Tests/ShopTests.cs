@@ -635,6 +635,10 @@ public class ShopTests : PlayerTest
         Assert.Equal((2, 5, 800), (save.RagnarLevel, save.RagnarCardsOwned, save.ImperialCredits));
         ragnarBar.Level_Up_Button_Ragnar();
         Assert.Equal((2, 800), (save.RagnarLevel, save.ImperialCredits));
+        (save.ScarlettLevel, save.ScarlettCardsOwned, save.ImperialCredits) = (20, 400, 40000);
+        scarlettBar.GetCardStats();
+        scarlettBar.Level_Up_Button_Scarlett();
+        Assert.Equal((20, 40000), (save.ScarlettLevel, save.ImperialCredits));
     }
 
     [Fact]
