@@ -17,13 +17,15 @@ public sealed class GlobalLevelEffects
     }
 
     /// <summary>
-    /// Starting an effect that is already active still calls the display again, while the set keeps
+    /// Starting an effect that is already active does not call the display again, and the set keeps
     /// a single entry.
     /// </summary>
     public void StartItemEffect(HashedIdentifier itemId)
     {
-        guiActiveItemEffects.AddActiveItemEffect(itemId);
-        activeItemEffects.Add(itemId);
+        if (activeItemEffects.Add(itemId))
+        {
+            guiActiveItemEffects.AddActiveItemEffect(itemId);
+        }
     }
 
     public void StopItemEffect(HashedIdentifier itemId)
