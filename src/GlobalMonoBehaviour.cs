@@ -46,6 +46,9 @@ public sealed class GlobalMonoBehaviour : MonoBehaviour, IGameGlobalsMemeber {
     private readonly List<IUpdateSubscriber> updateSubscribers =
         new List<IUpdateSubscriber>(16);
 
+    private readonly List<IUpdateSubscriber> updateSubscribersBuffer =
+        new List<IUpdateSubscriber>(16);
+
     private readonly List<ILateUpdateSubscriber> lateUpdateSubscribers =
         new List<ILateUpdateSubscriber>(8);
 
@@ -65,6 +68,9 @@ public sealed class GlobalMonoBehaviour : MonoBehaviour, IGameGlobalsMemeber {
         new List<IOnApplicationQuitSubscriber>(16);
     
     private readonly List<IOnInputTouchSubscriber> onInputTouchSubscribers =
+        new List<IOnInputTouchSubscriber>(8);
+
+    private readonly List<IOnInputTouchSubscriber> onInputTouchSubscribersBuffer =
         new List<IOnInputTouchSubscriber>(8);
 
     /// <summary>
@@ -212,9 +218,11 @@ public sealed class GlobalMonoBehaviour : MonoBehaviour, IGameGlobalsMemeber {
 
     private void Update() {
         {
-            int updateSubscribersCount = updateSubscribers.Count;
+            updateSubscribersBuffer.Clear();
+            updateSubscribersBuffer.AddRange(updateSubscribers);
+            int updateSubscribersCount = updateSubscribersBuffer.Count;
             for (int index = 0; index < updateSubscribersCount; index++) {
-                updateSubscribers[index].Update();
+                updateSubscribersBuffer[index].Update();
             }
         }
 
@@ -223,8 +231,10 @@ public sealed class GlobalMonoBehaviour : MonoBehaviour, IGameGlobalsMemeber {
         // called when no finger is down.
         if (onInputTouchSubscribersCount > 0 && Input.touchCount > 0) {
             Touch firstTouch = Input.GetTouch(0);
+            onInputTouchSubscribersBuffer.Clear();
+            onInputTouchSubscribersBuffer.AddRange(onInputTouchSubscribers);
             for (int index = 0; index < onInputTouchSubscribersCount; index++) {
-                onInputTouchSubscribers[index].OnInputTouch(firstTouch);
+                onInputTouchSubscribersBuffer[index].OnInputTouch(firstTouch);
             }
         }
     }

@@ -462,6 +462,7 @@ public class LevelTests : PlayerTest
         PlayerHost.Seconds(5.1f);
         Assert.Equal(1f, near.speedMod);
 
+        Object.FindObjectOfType<BombardmentManager>().Bombard(); // two wait for the same tap
         Use(bigBomb);
         Tap(new Vector3(5, 0, 5));
         Assert.Equal(0u, Stock(bigBomb));
