@@ -41,9 +41,11 @@ public class GuiActiveItemEffects : MonoBehaviour
     public void RemoveActiveItemEffect(HashedIdentifier itemId)
     {
         GameObject iconInstance;
-        // For an id that was never added, iconInstance is null and SetActive throws before Remove
-        // runs.
-        this.activeItemEffects.TryGetValue(itemId, out iconInstance);
+        // For an id that was never added, there is nothing to remove.
+        if (!this.activeItemEffects.TryGetValue(itemId, out iconInstance))
+        {
+            return;
+        }
         // Deactivating first hides the icon at once, since Destroy only takes effect at the end of
         // the frame.
         iconInstance.SetActive(false);
