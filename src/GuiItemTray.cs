@@ -274,6 +274,9 @@ public class GuiItemTray : MonoBehaviour, PlayerProfileGuiUpdater.IGuiInventoryU
                 overslideLength;
         }
 
+        if (slideDirection == SlideDirection.Down || slideDirection == SlideDirection.Left)
+            anchoredPositionValue = -anchoredPositionValue;
+
         if (isVerticalSlide)
             anchoredPosition.y = anchoredPositionValue;
         else
