@@ -522,23 +522,24 @@ public sealed class GuiLevelSelection : MonoBehaviour
 
         // The simulated click goes through the toggle's own click handling with a stored event,
         // since the Inspector cannot pass a ToggleEvent.
-        toggle.isOn = setActive;
         // Functions should check if they need to update or keep it the same since there is no event
         toggle.OnPointerClick(onPointerClickFakeEvent);
+        toggle.isOn = setActive;
     }
     #endregion
 
     #region Events
     private void OnLanguageChanged(LanguageManager currentLanguageManager)
     {
-        // Texts are reloaded only when the culture differs from the one captured in Awake;
-        // currentLanguage itself is never updated here.
+        // Texts are reloaded only when the culture differs from the last one applied;
+        // currentLanguage is updated here to the newly loaded culture.
         if (currentLanguage.Equals(currentLanguageManager.CurrentlyLoadedCulture.languageCode,
                                    StringComparison.Ordinal) == true)
         {
             return;
         }
 
+        currentLanguage = currentLanguageManager.CurrentlyLoadedCulture.languageCode;
         SetLevelNameAndDescriptionForDifficulty(SelectedLevelDifficulty);
     }
     #endregion
@@ -670,6 +671,15 @@ public sealed class GuiLevelSelection : MonoBehaviour
         // not keep references to destroyed objects.
         maxTotalStarCount = null;
         lastLatestUnlockedLevelSelection = null;
+    }
+
+    private void OnDestroy()
+    {
+        if (registeredToOnLanguageChanged == true && languageManager != null)
+        {
+            languageManager.OnChangeLanguage -= OnLanguageChanged;
+            registeredToOnLanguageChanged = false;
+        }
     }
     #endregion
 }
