@@ -62,6 +62,13 @@ public sealed class GuiShopCategory : MonoBehaviour, PlayerProfileGuiUpdater.IGu
     {
     }
 
+    private void OnDestroy()
+    {
+        // The platform is already gone when the game quits.
+        if (GameGlobals.Platform != null)
+            GameGlobals.Platform.shop.onShopEntriesLoaded -= RecreateShopEntries;
+    }
+
     private void Start()
     {
         // Removing before adding keeps a single subscription even if Start runs after an earlier
