@@ -68,6 +68,20 @@ public class IceMist_AOE : MonoBehaviour {
 
     void Update()
     {
+        for (int i = EnemyInRange.Count - 1; i >= 0; i--)
+        {
+            EnemyAI e = EnemyInRange[i];
+            if (e == null)
+            {
+                EnemyInRange.RemoveAt(i);
+            }
+            else if (!e.gameObject.activeInHierarchy)
+            {
+                e.GetComponent<EnemyMove>().Frozen = false;
+                e.CalculateAllEffectiveStats();
+                EnemyInRange.RemoveAt(i);
+            }
+        }
         if (EnemyInRange.Count > 0)
         {
             EnemyInRange.TrimExcess();
