@@ -522,11 +522,21 @@ public sealed class ItemSettings : SettingsSingleton<ItemSettings>, ISerializati
 	}
 
 	/// <summary>
-	/// Sorts whatever the enabled items added. This relies on their OnAfterDeserialize having run
-	/// first; entries added later stay unsorted.
+	/// Rebuilds the lists and dictionary from the enabled items, then sorts them. Entries added
+	/// later stay unsorted.
 	/// </summary>
 	public void OnAfterDeserialize()
 	{
+		passiveItemSettingsSorted.Clear();
+		activeItemSettingsSorted.Clear();
+		allItemSettingsSorted.Clear();
+		itemSettingsDictionary.Clear();
+		standardCurrencyBooster.OnAfterDeserialize();
+		heroExperienceBooster.OnAfterDeserialize();
+		resourcePack.OnAfterDeserialize();
+		lifePack.OnAfterDeserialize();
+		bigBomb.OnAfterDeserialize();
+		timeStop.OnAfterDeserialize();
 		passiveItemSettingsSorted.Sort();
 		activeItemSettingsSorted.Sort();
 		allItemSettingsSorted.Sort();
