@@ -189,9 +189,13 @@ public class LarryShot : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        // Any trigger contact deals random damage straight to the EnemyAI, without
+        // Any trigger contact with an EnemyAI deals random damage straight to it, without
         // DamageCalculator.
-        other.gameObject.GetComponent<EnemyAI>().TakeHitAndCheckIfKilled(UnityEngine.Random.Range(damage.damageLow, damage.damageHigh));
+        EnemyAI enemy = other.gameObject.GetComponent<EnemyAI>();
+        if (enemy != null)
+        {
+            enemy.TakeHitAndCheckIfKilled(UnityEngine.Random.Range(damage.damageLow, damage.damageHigh));
+        }
         return;
     }
 }
