@@ -125,11 +125,13 @@ public sealed class LevelPathEventListener : IOnInputTouchSubscriber, IEventSubs
         }
 
         var tagCheck = false;
+        var pathHitIndex = 0;
         for (var i = 0; i < hitCount; i++)
         {
             if (touchRaycastHits[i].collider.CompareTag("path_collider"))
             {
                 tagCheck = true;
+                pathHitIndex = i;
                 break;
             }
             if (!tagCheck)
@@ -138,7 +140,13 @@ public sealed class LevelPathEventListener : IOnInputTouchSubscriber, IEventSubs
             }
         }
 
-        onLevelPathTouchedCallback.Invoke(touchRaycastHits[0].point);
+        if (!tagCheck)
+        {
+            StopListening();
+            return;
+        }
+
+        onLevelPathTouchedCallback.Invoke(touchRaycastHits[pathHitIndex].point);
         StopListening();
     }
 
