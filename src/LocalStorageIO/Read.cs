@@ -315,7 +315,14 @@ namespace LocalStorageIO {
             source.Position = entryOffset;
 
             // Reading into buffer, filling buffer to the brim.
-            source.Read(bufferToFill.GetBuffer(), 0, entryLength);
+            int totalRead = 0;
+            while (totalRead < entryLength) {
+                int read = source.Read(bufferToFill.GetBuffer(), totalRead, entryLength - totalRead);
+                if (read <= 0) {
+                    throw new EndOfStreamException();
+                }
+                totalRead += read;
+            }
         }
         #endregion
 
