@@ -507,14 +507,17 @@ namespace LocalStorageIO {
             // Looping as long as there's data to transfer.
             int bytesLeft = (int)existingStream.Length;
 
-            // Files of 2 GB or more do not fit the int count. A short Read is not checked, so each
-            // chunk is assumed to fill completely.
+            // Files of 2 GB or more do not fit the int count. Each chunk writes only the bytes
+            // that Read actually returned.
             while (bytesLeft > 0) {
                 // Storing minimum value between bytes left to read and buffer size.
                 int finalSize = Math.Min(bytesLeft, bufferSize);
 
                 // Transfering data from source to buffer.
-                existingStream.Read(bufferToUse, 0, finalSize);
+                finalSize = existingStream.Read(bufferToUse, 0, finalSize);
+                if (finalSize <= 0) {
+                    break;
+                }
 
                 // Transfering data from buffer to destination.
                 destination.Write(bufferToUse, 0, finalSize);
