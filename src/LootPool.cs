@@ -184,8 +184,8 @@ public class LootPool : MonoBehaviour
             // "Do while" to security // Make other random value until find one not maxed
             while (!HeroUnlockCheck(HeroNumber))
             {
-                // Each retry narrows the range by one. With 5 textures the redraws use 0..3, 0..2,
-                // 0..1, then 0 twice, because Range(0, 0) returns 0. The sixth failure falls back.
+                // Each retry redraws from the full range. With 5 textures the sixth failure falls
+                // back.
                 index++; //add 1 in index
                 if (index > HeroTextures.Length)
                 {
@@ -200,7 +200,7 @@ public class LootPool : MonoBehaviour
                 }
                 else
                 {
-                    HeroNumber = UnityEngine.Random.Range(0, HeroTextures.Length - index); // another random number
+                    HeroNumber = UnityEngine.Random.Range(0, HeroTextures.Length); // another random number
                 }
             }
 
@@ -260,7 +260,7 @@ public class LootPool : MonoBehaviour
             // "Do while" to security // Make other random value until find one not maxed
             while (!TowerUnlockCheck(TowerNumber))
             {
-                // Same narrowing retry as the hero draw. Once index passes TowerTextures.Length, a
+                // Same retry as the hero draw. Once index passes TowerTextures.Length, a
                 // consumable takes the slot.
                 index++; //add 1 in index
                 if (index > TowerTextures.Length)
@@ -273,7 +273,7 @@ public class LootPool : MonoBehaviour
                 }
                 else
                 {
-                    TowerNumber = UnityEngine.Random.Range(0, TowerTextures.Length - index); // another random number
+                    TowerNumber = UnityEngine.Random.Range(0, TowerTextures.Length); // another random number
                 }
             }
 
@@ -728,7 +728,7 @@ public class LootPool : MonoBehaviour
     private void UnlockHeroes()
     {
         //take save container 
-        UnlockedHeros = mySave.save.UnlockedHeroes;
+        UnlockedHeros = (bool[])mySave.save.UnlockedHeroes.Clone();
         //put the maxed ones as locked
         for (int i = 0; i < UnlockedHeros.Length; i++)
         {
@@ -745,7 +745,7 @@ public class LootPool : MonoBehaviour
     private void UnlockTowers()
     {
         //take save container
-        UnlockedTower = mySave.save.UnlockedTowers;
+        UnlockedTower = (bool[])mySave.save.UnlockedTowers.Clone();
         //put the maxed ones as locked
         for (int i = 0; i < UnlockedTower.Length; i++)
         {
