@@ -9,7 +9,7 @@ public class MoreComic : MonoBehaviour {
     {
         foreach (GameObject i in mySprites)
         {
-            Destroy(this.gameObject);
+            Destroy(i);
         }
 	}
 	

@@ -725,7 +725,7 @@ public class MainMenuTests : PlayerTest
         flux.enabled = false;
         var toMenu = Spawn<ComicButton>("MenuPage", c => { c.FluxMenu = flux.gameObject; c.FinishedPage = new GameObject("Done"); });
         PlayerHost.Frame();
-        Assert.True(more == null);
+        Assert.True(more != null && more.mySprites[0] == null);
         toMenu.SwitchToMenu();
         Assert.True(flux.IsGuiRdy());
         last.EndComic();
