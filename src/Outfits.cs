@@ -568,7 +568,7 @@ public class Outfits : MonoBehaviour
     {
         // Wraps backward: with 4 outfits, index 0 goes to 3. An empty array would make the index
         // -1 and the read would throw.
-        if (currentIndex != 0)
+        if (currentIndex != 0 && currentIndex <= heroOutfit.Length)
         {
             currentIndex--;
             CheckIfChosen();
