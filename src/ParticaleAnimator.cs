@@ -21,6 +21,7 @@ public class ParticaleAnimator : MonoBehaviour
      // instead.
      if (Time.timeScale > 0.001f)
      {
+         lastTime = Time.realtimeSinceStartup;
          return;
      }
      float deltaTime = Time.realtimeSinceStartup - (float)lastTime;
