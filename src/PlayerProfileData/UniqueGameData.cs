@@ -1186,6 +1186,11 @@ namespace PlayerProfileData
             {
                 Inventory rhsInventory = rhs as Inventory;
 
+                if(internal_itemCounts.Count != rhsInventory.internal_itemCounts.Count)
+                {
+                    return false;
+                }
+
                 foreach(KeyValuePair<int, uint> itemIdCountPair in internal_itemCounts)
                 {
                     uint rhsCount;
@@ -1362,12 +1367,12 @@ namespace PlayerProfileData
             #region More Methods
 
             /// <summary>
-            /// The array is created only when missing, so a loaded array of a different length is
-            /// kept as it is. The loop then covers only UpgradesCount entries.
+            /// The array is created when missing or when a loaded array has a different length.
+            /// The loop then covers all UpgradesCount entries.
             /// </summary>
             public void Reset(bool onCreate = false)
             {
-                if(internal_upgradeTiers == null)
+                if(internal_upgradeTiers == null || internal_upgradeTiers.Length != UpgradesCount)
                 {
                     internal_upgradeTiers = new Tier[UpgradesCount];
                 }
