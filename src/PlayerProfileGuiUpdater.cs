@@ -206,7 +206,7 @@ public sealed class PlayerProfileGuiUpdater : MonoBehaviour
         {
             guiStandardCurrencyTexts[i].UpdateText(standardCurrencyCount);
         }
-        newStandard = Convert.ToInt32(GameGlobals.PlayerProfile.uniqueGameData.StandardCurrency += 300);
+        newStandard = Convert.ToInt32(standardCurrencyCount);
     }
 
     private void InitializePremiumCurrencyGui(PlayerProfile playerProfile)
