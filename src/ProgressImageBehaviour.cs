@@ -87,15 +87,16 @@ public class ProgressImageBehaviour : MonoBehaviour {
     {
         // The credit cost is read for the current level, before the level is raised.
         if (mySave.save.ImperialCredits >= TowerUpgradeCost[index][mySave.save.TowerLevel[index]]
-            && mySave.save.TowerCardsOwned[index] >= mySave.save.TowerCardsNeeded[index])
+            && mySave.save.TowerCardsOwned[index] >= mySave.save.TowerCardsNeeded[index]
+            && TowerCardCost[index].ContainsKey(mySave.save.TowerLevel[index] + 1))
         {
             mySave.save.ImperialCredits -= TowerUpgradeCost[index][mySave.save.TowerLevel[index]];
             mySave.save.TowerLevel[index] += 1;
             // Subtract the old level's card target before line 92 replaces it, so surplus cards
             // carry over to the next level.
             mySave.save.TowerCardsOwned[index] -= mySave.save.TowerCardsNeeded[index];
-            // Dictionary keys run from 1 to 20, so a tower already at level 20 throws
-            // KeyNotFoundException here after the level rises to 21.
+            // Dictionary keys run from 1 to 20, so a tower already at level 20 is not
+            // upgraded past it.
             mySave.save.TowerCardsNeeded[index] = TowerCardCost[index][mySave.save.TowerLevel[index]];
 
             mySave.save.Save();

@@ -564,6 +564,9 @@ public class ShopTests : PlayerTest
         save.ImperialCredits = 399;
         bars[5].LevelUpTower(5);
         Assert.Equal((2, 1, 399), (save.TowerLevel[3], save.TowerLevel[5], save.ImperialCredits));
+        (save.TowerLevel[5], save.TowerCardsOwned[5], save.ImperialCredits) = (20, 400, 30000);
+        bars[5].LevelUpTower(5);
+        Assert.Equal((20, 30000), (save.TowerLevel[5], save.ImperialCredits));
     }
 
     Outfits outfits;
