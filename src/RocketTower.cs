@@ -71,6 +71,8 @@ public class RocketTower : TowerBase
     {
         base.OnDisable();
         itBurns = false;
+        stunchance = 0f;
+        modifierAOE = 0;
         angleDegreeToTarget = 0f;
         if (currentShootRocketCooldownCoroutine != null)
         {
@@ -225,7 +227,7 @@ public class RocketTower : TowerBase
     }
 
     /// <summary>
-    /// Variant B's stun chance is not reset here, so it stays after the upgrades are removed.
+    /// Variant B's stun chance is reset here as well, so it does not stay after the upgrades are removed.
     /// </summary>
     public override void RemoveTowerUpgrades()
     {
@@ -272,6 +274,9 @@ public class RocketTower : TowerBase
                         {
                             AddToModifierRange(-20);
                         }
+                        break;
+                    case Lvl4Type.B:
+                        stunchance = 0f;
                         break;
                 }
                 break;
