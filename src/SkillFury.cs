@@ -15,6 +15,7 @@ public class SkillFury : SkillBase
     {
         // Five shots 0.2 seconds apart give a cooldown of 1 second.
         actionCoolDownDuration = durationBetweenShots * amountOfShots;
+        SetupDamage();
         UpgradeRage();
     }
 
