@@ -7,6 +7,7 @@ using UnityEngine;
 public class SkillRage : SkillBase
 {
     private Damage damage = new Damage();
+    private bool isFury;
     public int amountOfShots;
     public float durationBetweenShots;
 
@@ -27,8 +28,11 @@ public class SkillRage : SkillBase
         }
 
         // Integer halving rounds down, so 15 becomes 7.
-        damage.damageLow = self.effectiveDamage.damageLow / 2;
-        damage.damageHigh = self.effectiveDamage.damageHigh / 2;
+        if (!isFury)
+        {
+            damage.damageLow = self.effectiveDamage.damageLow / 2;
+            damage.damageHigh = self.effectiveDamage.damageHigh / 2;
+        }
 
         StartCoroutine(FireShots());
     }
@@ -66,5 +70,6 @@ public class SkillRage : SkillBase
     {
         // The object is shared, so later changes to the fury damage show up here.
         damage = furyDamage;
+        isFury = true;
     }
 }
