@@ -81,14 +81,18 @@ public class SkillSpecialAncestors : SkillBase
     private void SpawnClones()
     {
         //set stats
-        stats = new UnitStats();
-        stats.damage.damageHigh = self.effectiveDamage.damageHigh;
-        stats.damage.damageLow = self.effectiveDamage.damageLow;
-        stats.damage.isVoid = true;
-        stats.maxHealth = self.effectiveMaxHealth / 2;
+        UnitStats cloneStats = stats;
+        if (cloneStats == null)
+        {
+            cloneStats = new UnitStats();
+            cloneStats.damage.damageHigh = self.effectiveDamage.damageHigh;
+            cloneStats.damage.damageLow = self.effectiveDamage.damageLow;
+            cloneStats.damage.isVoid = true;
+            cloneStats.maxHealth = self.effectiveMaxHealth / 2;
 
-        stats.armor = 40;
-        stats.voidResistance = 40;
+            cloneStats.armor = 40;
+            cloneStats.voidResistance = 40;
+        }
 
         for (int i = 0; i < numberOfClones; i++)
         {
@@ -131,7 +135,7 @@ public class SkillSpecialAncestors : SkillBase
                 Quaternion.Euler(self.animator.gameObject.transform.forward);
 
             // The clones get the cooldown duration as their own lifetime value.
-            rangerCloneScript.SetReady(self, newRallyObject, stats, skillCoolDownDuration);
+            rangerCloneScript.SetReady(self, newRallyObject, cloneStats, skillCoolDownDuration);
         }
     }
 }
