@@ -35,12 +35,13 @@ public class SkillSpecialDisentegrationShield : SkillSpecialSkillBase
 
     private void OnDisable()
     {
-        if (self != null)
+        if (self != null && DamageDealing)
         {
-            // Sets both stats to zero rather than removing only the shield bonus.
-            self.stats.armor = 0;
-            self.stats.voidResistance = 0;
+            // Removes only the shield bonus while the shield is active.
+            self.stats.armor -= DamageReduction;
+            self.stats.voidResistance -= DamageReduction;
         }
+        DamageDealing = false;
 
     }
 

@@ -394,6 +394,21 @@ public class HeroTests : PlayerTest
     }
 
     [Fact]
+    public void AHeroThatDiesWithItsDisintegrationShieldOffKeepsItsArmour()
+    {
+        Level();
+        mySave.save.XterminateLevel = 1;
+        HeroBase xterminate = Heroes(HeroPrefab<HeroBase>(HeroName.XTerminate, h =>
+        {
+            Object.DestroyImmediate(h.specialSkill.GetComponent<SkillBase>());
+            h.specialSkill.AddComponent<SkillSpecialDisentegrationShield>();
+        }))[0];
+        xterminate.TakeHitAndCheckIfKilled(100000);
+        PlayerHost.Frame();
+        Assert.Equal(20, xterminate.Stats.armor);
+    }
+
+    [Fact]
     public void TheReinforcementButtonThenATapOnThePathCallsUpgradedUnitsThatLiveTheirTime()
     {
         Level();
