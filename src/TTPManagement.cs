@@ -237,7 +237,7 @@ public class TTPManagement : Singleton<TTPManagement> {
 			}
 
 			if (m_events [m_eventIndex].isDynamicButtonOverTag)
-				while (m_events [m_eventIndex].targetButton == null || m_events [m_eventIndex].targetEventTrigger == null)
+				while (m_events [m_eventIndex].targetButton == null && m_events [m_eventIndex].targetEventTrigger == null)
 					yield return new WaitForFixedUpdate ();
 
 			// delay is added to schow Target not directly
@@ -277,6 +277,7 @@ public class TTPManagement : Singleton<TTPManagement> {
 			// ResetInteractableButtons can restore them.
 			foreach (Selectable button in Selectable.allSelectables) {
 				if (button != _targetButton && 
+					button.interactable &&
 					button != m_yesButton &&
 					button != m_noButton && 	
 					button.gameObject.layer != LayerMask.NameToLayer ("PopupManager") &&
@@ -305,7 +306,7 @@ public class TTPManagement : Singleton<TTPManagement> {
 	/// </summary>
 	public void ButtonListener () {
 		if (m_popupManager != null)
-			if (m_popupManager.m_popupActive && !(bool)m_popupManager)
+			if (m_popupManager.m_popupActive && !m_iAmPopupManager)
 				return;
 			
 		if (m_events [m_eventIndex].timeFreeze)
@@ -339,7 +340,7 @@ public class TTPManagement : Singleton<TTPManagement> {
 	/// </summary>
 	public void ButtonListener (BaseEventData baseEvent) {
 		if (m_popupManager != null)
-			if (m_popupManager.m_popupActive && !(bool)m_popupManager)
+			if (m_popupManager.m_popupActive && !m_iAmPopupManager)
 				return;
 
 		if (m_events [m_eventIndex].timeFreeze)
