@@ -146,6 +146,8 @@ public class TowerInterface : MonoBehaviour {
 
     private bool descriptionBoxRight;
 
+    private float? descriptionBoxBaseX;
+
     /// <summary>
     /// Sets the branch A and B icons for the tower type, then applies the branch rule set in the
     /// level settings. Tower types not listed here keep the sprites from the last tower shown.
@@ -199,12 +201,16 @@ public class TowerInterface : MonoBehaviour {
                 // Every case turns lvl4Interface on. SetReady then calls SwitchInterface(Basic),
                 // which hides it again, so the basic menu is what shows.
                 lvl4Interface.SetActive(true);
+                lvl4A.baseObject.SetActive(true);
+                lvl4A.locked.SetActive(false);
                 lvl4B.baseObject.SetActive(false);
                 lvl4B.locked.SetActive(true);
                 break;
 
             case Lvl4Type.B:
                 lvl4Interface.SetActive(true);
+                lvl4B.baseObject.SetActive(true);
+                lvl4B.locked.SetActive(false);
                 lvl4A.baseObject.SetActive(false);
                 lvl4A.locked.SetActive(true);
                 break;
@@ -252,8 +258,7 @@ public class TowerInterface : MonoBehaviour {
 
         this.descriptionBoxRight = descriptionBoxRight;
 
-        // Call this once per SetReady. A second call with descriptionBoxRight set would mirror the
-        // box back.
+        // Places the box on the side given by descriptionBoxRight.
         SetupDescriptionBox();
 
         SetupUpgradeCost();
@@ -309,14 +314,15 @@ public class TowerInterface : MonoBehaviour {
 
     private void SetupDescriptionBox()
     {
-        // Mirrors the box across the menu's origin by negating its local x, for example 120
-        // becomes -120. Applying it twice restores the original position.
-        if (descriptionBoxRight)
+        // Places the box at its original local x, or mirrors it across the menu's origin by
+        // negating that x when descriptionBoxRight is set, for example 120 becomes -120.
+        if (!descriptionBoxBaseX.HasValue)
         {
-            Vector3 towerMenuPosition = towerDescriptionBox.transform.localPosition;
-            towerMenuPosition.x = towerMenuPosition.x * -1;
-            towerDescriptionBox.transform.localPosition = towerMenuPosition;
+            descriptionBoxBaseX = towerDescriptionBox.transform.localPosition.x;
         }
+        Vector3 towerMenuPosition = towerDescriptionBox.transform.localPosition;
+        towerMenuPosition.x = descriptionBoxRight ? descriptionBoxBaseX.Value * -1 : descriptionBoxBaseX.Value;
+        towerDescriptionBox.transform.localPosition = towerMenuPosition;
     }
 
     private void SetupTowerIcons()
@@ -795,6 +801,7 @@ public class TowerInterface : MonoBehaviour {
     public void SetUpgradeValidation(SelectedTowerIcon _icon)
     {
         bool enoughMoneyCheck = false;
+        bool maxed = false;
 
         switch (_icon)
         {
@@ -815,11 +822,13 @@ public class TowerInterface : MonoBehaviour {
 
             case SelectedTowerIcon.Skill1:
                 enoughMoneyCheck = relatedTower.EnoughMoneyToUpgradeSkill(TowerSkillNumber.Skill1);
+                maxed = relatedTower.currentSkillpoints >= 3;
                 tooExpensiveIcons[3] = skill1;
                 break;
 
             case SelectedTowerIcon.Skill2:
                 enoughMoneyCheck = relatedTower.EnoughMoneyToUpgradeSkill(TowerSkillNumber.Skill2);
+                maxed = relatedTower.currentSkillpoints2 >= 3;
                 tooExpensiveIcons[4] = skill2;
                 break;
 
@@ -829,10 +838,10 @@ public class TowerInterface : MonoBehaviour {
                 break;
         }
 
-        // When currentSkillpoints reaches 3 or more, the maxed sprite replaces both the highlight
-        // and the price background, whatever the money check returned. Icons with no case above
-        // keep enoughMoneyCheck false.
-        if (relatedTower.currentSkillpoints < 3)
+        // When the selected skill's points reach 3 or more, the maxed sprite replaces both the
+        // highlight and the price background, whatever the money check returned. Icons with no
+        // case above keep enoughMoneyCheck false.
+        if (!maxed)
         {
             if (enoughMoneyCheck)
             {
@@ -884,6 +893,7 @@ public class TowerInterface : MonoBehaviour {
             string _attack = "";
 
             towerDescriptionBox.SetActive(true);
+            towerAttackText.transform.parent.gameObject.SetActive(true);
             switch (_icon)
             {
                 case SelectedTowerIcon.Upgrade:
