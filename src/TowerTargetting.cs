@@ -78,8 +78,8 @@ public class TowerTargetting : MonoBehaviour
         // it is being enumerated.
         foreach(EnemyAI enemy in enemiesInRange)
         {
-            // A null entry passes this test and reaches GetComponent in the next branch.
-            if(enemy != null && !enemy.IsAlive)
+            // Null or destroyed entries are gathered with the dead ones and never reach GetComponent.
+            if(enemy == null || !enemy.IsAlive)
             {
                 this.deadEntriesToRemove.Add(enemy);
             }
