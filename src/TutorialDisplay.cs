@@ -10,6 +10,7 @@ public class TutorialDisplay : Singleton<TutorialDisplay>
     List<TutorialSteps> m_loadedTutorialSteps;
     private bool initalize = true;
     TutorialStep tutStep;
+    private bool tutStepClosed = false;
     public GameObject comic = null;
 
     /// <summary>
@@ -36,7 +37,10 @@ public class TutorialDisplay : Singleton<TutorialDisplay>
         if(mode == LoadSceneMode.Additive)
         {
             this.initalize = true;
-            ActivePanel(this.tutStep);
+            if (!this.tutStepClosed)
+            {
+                ActivePanel(this.tutStep);
+            }
         }
     }
 
@@ -81,6 +85,7 @@ public class TutorialDisplay : Singleton<TutorialDisplay>
     public bool ActivePanel(TutorialStep _step)
     {
         tutStep = _step;
+        tutStepClosed = false;
 
         var panel = m_loadedTutorialSteps.Find(e => e.m_currentTutorialStep == _step);
         if (panel != null && initalize)
@@ -104,6 +109,7 @@ public class TutorialDisplay : Singleton<TutorialDisplay>
     public bool DeactivePanel(TutorialStep _step)
     {
         tutStep = _step;
+        tutStepClosed = true;
 
         // Only an active panel matches, so closing an already hidden step returns false and
         // changes nothing.
@@ -162,7 +168,11 @@ public class TutorialDisplay : Singleton<TutorialDisplay>
                 if (obj != instance)
                 {
                     obj.tutStep = instance.tutStep;
-                    obj.ActivePanel(obj.tutStep);
+                    obj.tutStepClosed = instance.tutStepClosed;
+                    if (!obj.tutStepClosed)
+                    {
+                        obj.ActivePanel(obj.tutStep);
+                    }
                     instance.DestroySingleton();
                 }
             }
