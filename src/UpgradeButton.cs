@@ -51,7 +51,7 @@ public class UpgradeButton : MonoBehaviour
             GetComponent<Button>().interactable = false;
         }
 
-        // Clicks reach TryToUnlockUpgrade through this listener and also through OnMouseDown.
+        // Clicks reach TryToUnlockUpgrade through this listener; OnMouseDown only handles them when no Button is present.
         GetComponent<Button>().onClick.AddListener(TryToUnlockUpgrade);
     }
 
@@ -62,7 +62,8 @@ public class UpgradeButton : MonoBehaviour
 
     void OnMouseDown()
     {
-        TryToUnlockUpgrade();
+        if (GetComponent<Button>() == null)
+            TryToUnlockUpgrade();
     }
 
     /// <summary>

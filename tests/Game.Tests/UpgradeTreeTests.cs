@@ -199,6 +199,13 @@ public class UpgradeTreeTests : PlayerTest
         Assert.False(Open(UpgradeType.GTUp_Range));
         Click(UpgradeType.GTUp_Range);
         Assert.Equal((0, 100), (Points(UpgradeType.GTUp_Range), UpgradeMenu.Instance.CreditSpendSoFar));
+        // A tap on a node's collider and the button's click it gives pick one tier.
+        Transform node = nodes[UpgradeType.GTUp_Damage].transform;
+        (node.gameObject.AddComponent<BoxCollider>().size, node.position) = (Vector3.one, new Vector3(0, 0, 5));
+        Input.SetTouches(new Touch { phase = TouchPhase.Began, position = Camera.main.WorldToScreenPoint(node.position) });
+        PlayerHost.Frame();
+        Click(UpgradeType.GTUp_Damage);
+        Assert.Equal((2, 300), (Points(UpgradeType.GTUp_Damage), UpgradeMenu.Instance.CreditSpendSoFar));
 
         Click(UpgradeType.GTUp_Damage);
         Click(UpgradeType.GTUp_Damage);
