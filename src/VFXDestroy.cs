@@ -23,8 +23,8 @@ public class VFXDestroy : MonoBehaviour {
         SpriteRenderer spriteRenderer = decal.GetComponent<SpriteRenderer>();
         if (spriteRenderer != null)
         {
-            // sharedMaterial: the fade applies to every renderer that uses this material.
-            material = spriteRenderer.sharedMaterial;
+            // material: the fade applies only to this renderer's own material instance.
+            material = spriteRenderer.material;
             color = material.GetColor("_Color");
         }
     }
