@@ -198,6 +198,7 @@ public class bulletShot : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        other.gameObject.GetComponent<EnemyAI>().TakeHitAndCheckIfKilled(Random.Range(damage.damageLow, damage.damageHigh), null);
+        if (other.gameObject.GetComponent<EnemyAI>() != null)
+            other.gameObject.GetComponent<EnemyAI>().TakeHitAndCheckIfKilled(Random.Range(damage.damageLow, damage.damageHigh), null);
     }
 }
