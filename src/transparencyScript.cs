@@ -25,9 +25,9 @@ public class transparencyScript : EnemyAI
     private void OnTriggerExit(Collider col)
     {
         TriggerAnimation("Fade");
-        // Dissolve goes to 0 when something leaves; LooseDisolve lowers it by 0.6 per second from
+        // Dissolve starts from 1 when something leaves; LooseDisolve lowers it by 0.6 per second from
         // whichever value it holds.
-        disolve = 0;
+        disolve = 1;
         weapons.SetActive(false);
         shadow.SetActive(false);
     }

@@ -612,7 +612,7 @@ public class ToolsTests : PlayerTest
         var passer = new GameObject("Passer").AddComponent<SphereCollider>();
         ghost.SendMessage("OnTriggerExit", passer);
         Assert.False(ghost.weapons.activeSelf || ghost.shadow.activeSelf);
-        Assert.Equal(0f, ghost.disolve);
+        Assert.Equal(1f, ghost.disolve);
         Assert.True(ghostModel.GetComponent<Animator>().GetBool("Fade"));
         ghost.SendMessage("OnTriggerEnter", passer);
         Assert.True(ghost.weapons.activeSelf && ghost.shadow.activeSelf);
