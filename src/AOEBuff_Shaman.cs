@@ -8,6 +8,7 @@ public class AOEBuff_Shaman : AOEBuffBase
 {
     public int attackSpeedUpgrade;
     public int WalkingSpeedUpgrade;
+    bool buffApplied;
 
 
     public override void SetReady(MonoBehaviour _source, MonoBehaviour _target, float _AOERadius)
@@ -29,16 +30,18 @@ public class AOEBuff_Shaman : AOEBuffBase
 
         enemy.AddToModifierAttackFrequency(attackSpeedUpgrade);
         enemy.AddToModifierSpeed(WalkingSpeedUpgrade);
+        buffApplied = true;
     }
 
     protected override void RemoveBuffFromEnemy()
     {
         EnemyAI enemy = target.GetComponent<EnemyAI>();
 
-        if (enemy == null)
+        if (enemy == null || !buffApplied)
             return;
 
         enemy.AddToModifierAttackFrequency(-attackSpeedUpgrade);
         enemy.AddToModifierSpeed(-WalkingSpeedUpgrade);
+        buffApplied = false;
     }
 }
