@@ -86,6 +86,8 @@ public class Technomancer : TowerBase
         hasMelt = false;
         melt = null;
         hasIgnite = false;
+        hasSlowChance = false;
+        hasArmorDegeneration = false;
         slowChance = 0.0f;
 
         // Coroutine handles are set back to null here so that the null checks in Shoot and in the
