@@ -284,20 +284,20 @@ public class GunTower : TowerBase
 
     private void RotateTowardsTarget()
     {
-        Vector3 vector;
+        Vector3 targetPosition;
         if (!Overridetargetting)
         {
-            vector = towerTargetting.target.transform.position;
+            targetPosition = towerTargetting.target.transform.position;
         }
         else
         {
-            vector = OverrideTarget;
+            targetPosition = OverrideTarget;
         }
         // Both positions are flattened to y = 0 so the head turns only around the vertical axis.
-        vector.y = 0f;
-        Vector3 vector2 = objectGunhead.transform.position;
-        vector2.y = 0f;
-        Quaternion to = Quaternion.LookRotation(vector - vector2, Vector3.up);
+        targetPosition.y = 0f;
+        Vector3 headPosition = objectGunhead.transform.position;
+        headPosition.y = 0f;
+        Quaternion to = Quaternion.LookRotation(targetPosition - headPosition, Vector3.up);
         to.z = 0f;
         // Slerps at 16 per second of scaled game time; the remaining angle sets whether Update may
         // fire.
@@ -401,14 +401,14 @@ public class GunTower : TowerBase
     {
         int bulletSpawnPoint = GetBulletSpawnPoint();
         Vector3 position = UnityEngine.Random.insideUnitSphere * 0.15f + bulletSpawnPoints[bulletSpawnPoint].transform.position;
-        bulletShot component = PoolingManager.spawn(currentTowerProjectile, position, bulletSpawnPoints[bulletSpawnPoint].transform.rotation).GetComponent<bulletShot>();
-        component.speed = storedProjectileSpeed;
-        component.massacreBullet = true;
+        bulletShot bullet = PoolingManager.spawn(currentTowerProjectile, position, bulletSpawnPoints[bulletSpawnPoint].transform.rotation).GetComponent<bulletShot>();
+        bullet.speed = storedProjectileSpeed;
+        bullet.massacreBullet = true;
         // Random.value is in [0,1], so instantDeathChance is a fraction: 0.05 means about a 5%
         // chance of the oversized damage shot.
         if (UnityEngine.Random.value > instantDeathChance)
         {
-            component.SetReady(towerTargetting.target, effectiveDamage, base.gameObject, false);
+            bullet.SetReady(towerTargetting.target, effectiveDamage, base.gameObject, false);
         }
         else
         {
@@ -418,7 +418,7 @@ public class GunTower : TowerBase
             damage.damageLow = 10000000;
             damage.damageHigh = 10000000;
             damage.alliance = effectiveDamage.alliance;
-            component.SetReady(towerTargetting.target, damage, base.gameObject, false);
+            bullet.SetReady(towerTargetting.target, damage, base.gameObject, false);
         }
         PoolingManager.despawnAfterDelay(PoolingManager.spawn(currentTowerVFX, position, bulletSpawnPoints[bulletSpawnPoint].transform.rotation), 0.15f);
     }
@@ -455,9 +455,9 @@ public class GunTower : TowerBase
             }
             // Scales base damage, not modified damage: with percentOfDmg 50 and dmgLow 40,
             // damageLow becomes 20.
-            float num = massacreScript.percentOfDmg / 100f;
-            effectiveDamage.damageLow = (int)Math.Round((double)num * (double)dmgLow);
-            effectiveDamage.damageHigh = (int)Math.Round((double)num * (double)dmgHigh);
+            float damageShare = massacreScript.percentOfDmg / 100f;
+            effectiveDamage.damageLow = (int)Math.Round((double)damageShare * (double)dmgLow);
+            effectiveDamage.damageHigh = (int)Math.Round((double)damageShare * (double)dmgHigh);
             if (Lvl4SkillType.Massacre != skillType)
             {
                 skillType = Lvl4SkillType.Massacre;
@@ -486,12 +486,12 @@ public class GunTower : TowerBase
         GameGlobals.AudioManager.PlaySoundOnce(currentTowerShot);
         int bulletSpawnPoint = GetBulletSpawnPoint();
         Vector3 position = UnityEngine.Random.insideUnitSphere * 0.15f + bulletSpawnPoints[bulletSpawnPoint].transform.position;
-        bulletShot component = PoolingManager.spawn(currentTowerProjectile, position, bulletSpawnPoints[bulletSpawnPoint].transform.rotation).GetComponent<bulletShot>();
-        component.speed = storedProjectileSpeed;
-        component.massacreBullet = false;
+        bulletShot bullet = PoolingManager.spawn(currentTowerProjectile, position, bulletSpawnPoints[bulletSpawnPoint].transform.rotation).GetComponent<bulletShot>();
+        bullet.speed = storedProjectileSpeed;
+        bullet.massacreBullet = false;
         if (UnityEngine.Random.value > instantDeathChance)
         {
-            component.SetReady(towerTargetting.target, effectiveDamage, base.gameObject, false);
+            bullet.SetReady(towerTargetting.target, effectiveDamage, base.gameObject, false);
         }
         else
         {
@@ -499,7 +499,7 @@ public class GunTower : TowerBase
             damage.damageLow = 10000000;
             damage.damageHigh = 10000000;
             damage.alliance = effectiveDamage.alliance;
-            component.SetReady(towerTargetting.target, damage, base.gameObject, false);
+            bullet.SetReady(towerTargetting.target, damage, base.gameObject, false);
         }
         // The B model spawns its muzzle flash exactly at the spawn point; the others use the
         // jittered bullet position.
@@ -593,44 +593,44 @@ public class GunTower : TowerBase
     {
         dmgLow = stats.damage.damageLow;
         dmgHigh = stats.damage.damageHigh;
-        int num = 1;
+        int savedLevel = 1;
         if (lvl == 1)
         {
-            num = mySave.save.TowerLevel[5];
+            savedLevel = mySave.save.TowerLevel[5];
         }
         if (lvl == 2)
         {
-            num = mySave.save.TowerLevel[6];
+            savedLevel = mySave.save.TowerLevel[6];
         }
         if (lvl == 3)
         {
-            num = mySave.save.TowerLevel[7];
+            savedLevel = mySave.save.TowerLevel[7];
         }
         if (lvl == 4 && lvl4Type == Lvl4Type.A)
         {
-            num = mySave.save.TowerLevel[8];
+            savedLevel = mySave.save.TowerLevel[8];
         }
         if (lvl == 4 && lvl4Type == Lvl4Type.B)
         {
-            num = mySave.save.TowerLevel[9];
+            savedLevel = mySave.save.TowerLevel[9];
         }
         // At level 1 or below the method returns early, so effectiveDamage keeps whatever value it
         // already had.
-        if (num <= 1)
+        if (savedLevel <= 1)
         {
             return;
         }
-        float num2 = dmgLow;
-        float num3 = dmgHigh;
-        for (int i = 1; i < num; i++)
+        float scaledLow = dmgLow;
+        float scaledHigh = dmgHigh;
+        for (int i = 1; i < savedLevel; i++)
         {
-            float num4 = num2 * mySave.save.TowerLevelUpMultiplyer;
-            float num5 = num3 * mySave.save.TowerLevelUpMultiplyer;
-            num2 = num4;
-            num3 = num5;
+            float num4 = scaledLow * mySave.save.TowerLevelUpMultiplyer;
+            float num5 = scaledHigh * mySave.save.TowerLevelUpMultiplyer;
+            scaledLow = num4;
+            scaledHigh = num5;
         }
-        dmgLow = Mathf.CeilToInt(num2);
-        dmgHigh = Mathf.CeilToInt(num3);
+        dmgLow = Mathf.CeilToInt(scaledLow);
+        dmgHigh = Mathf.CeilToInt(scaledHigh);
         effectiveDamage.damageLow = dmgLow + (int)Math.Round((double)(dmgLow / 100f) * (double)modifierDamage);
         effectiveDamage.damageHigh = dmgHigh + (int)Math.Round((double)(dmgHigh / 100f) * (double)modifierDamage);
     }
