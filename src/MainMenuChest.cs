@@ -62,21 +62,21 @@ public class MainMenuChest : MonoBehaviour
 
     private int GetActiveCards(List<GameObject> list, int maxCount)
     {
-        int num = 0;
+        int activeCount = 0;
         for (int i = 0; i < list.Count; i++)
         {
             if (cards[i].activeSelf)
             {
-                num++;
+                activeCount++;
                 // Counting stops at the cap because the caller only needs to know whether it is
                 // reached.
-                if (num >= maxCount)
+                if (activeCount >= maxCount)
                 {
-                    return num;
+                    return activeCount;
                 }
             }
         }
-        return num;
+        return activeCount;
     }
 
     private bool ReadyToSpawn(DateTime currentTime)
@@ -112,175 +112,175 @@ public class MainMenuChest : MonoBehaviour
     /// <summary>
     /// If this world already shows maxCardCountPerWorld cards, nothing is activated.
     /// </summary>
-    private void ActivateCard(List<GameObject> list)
+    private void ActivateCard(List<GameObject> worldCards)
     {
-        List<GameObject> list2 = new List<GameObject>();
-        int num = 0;
-        for (int i = 0; i < list.Count; i++)
+        List<GameObject> candidates = new List<GameObject>();
+        int activeCount = 0;
+        for (int i = 0; i < worldCards.Count; i++)
         {
-            if (!list[i].activeSelf)
+            if (!worldCards[i].activeSelf)
             {
-                list2.Add(list[i]);
+                candidates.Add(worldCards[i]);
             }
             else
             {
-                num++;
+                activeCount++;
             }
-            if (num >= maxCardCountPerWorld)
+            if (activeCount >= maxCardCountPerWorld)
             {
                 return;
             }
         }
-        if (list2.Count == 0)
+        if (candidates.Count == 0)
         {
             return;
         }
         // Random.Range with ints excludes the upper bound, so any index from 0 to Count-1 can be
         // picked.
-        list2[UnityEngine.Random.Range(0, list2.Count)].SetActive(true);
+        candidates[UnityEngine.Random.Range(0, candidates.Count)].SetActive(true);
     }
 
     /// <summary>
     /// A world already at its per-world cap contributes no candidates; with a cap of 2 and two
     /// world-1 cards active, only world-2 cards can appear.
     /// </summary>
-    private void ActivateCard(List<GameObject> list1, List<GameObject> list2)
+    private void ActivateCard(List<GameObject> world1Cards, List<GameObject> world2Cards)
     {
-        List<GameObject> list3 = new List<GameObject>();
-        int num = 0;
-        for (int i = 0; i < list1.Count; i++)
+        List<GameObject> candidates = new List<GameObject>();
+        int world1ActiveCount = 0;
+        for (int i = 0; i < world1Cards.Count; i++)
         {
-            if (!list1[i].activeSelf)
+            if (!world1Cards[i].activeSelf)
             {
-                list3.Add(list1[i]);
+                candidates.Add(world1Cards[i]);
             }
             else
             {
-                num++;
+                world1ActiveCount++;
             }
             // Reaching the cap drops every card of this world already added as a candidate.
-            if (num >= maxCardCountPerWorld)
+            if (world1ActiveCount >= maxCardCountPerWorld)
             {
-                for (int j = 0; j < list1.Count; j++)
+                for (int j = 0; j < world1Cards.Count; j++)
                 {
-                    if (list3.Contains(list1[j]))
+                    if (candidates.Contains(world1Cards[j]))
                     {
-                        list3.Remove(list1[j]);
+                        candidates.Remove(world1Cards[j]);
                     }
                 }
                 break;
             }
         }
-        int num2 = 0;
-        for (int k = 0; k < list2.Count; k++)
+        int world2ActiveCount = 0;
+        for (int k = 0; k < world2Cards.Count; k++)
         {
-            if (!list2[k].activeSelf)
+            if (!world2Cards[k].activeSelf)
             {
-                list3.Add(list2[k]);
+                candidates.Add(world2Cards[k]);
             }
             else
             {
-                num2++;
+                world2ActiveCount++;
             }
-            if (num2 >= maxCardCountPerWorld)
+            if (world2ActiveCount >= maxCardCountPerWorld)
             {
-                for (int l = 0; l < list2.Count; l++)
+                for (int l = 0; l < world2Cards.Count; l++)
                 {
-                    if (list3.Contains(list2[l]))
+                    if (candidates.Contains(world2Cards[l]))
                     {
-                        list3.Remove(list2[l]);
+                        candidates.Remove(world2Cards[l]);
                     }
                 }
                 break;
             }
         }
         // Nothing happens when every world is at its cap or all cards are active.
-        if (list3.Count == 0)
+        if (candidates.Count == 0)
         {
             return;
         }
-        list3[UnityEngine.Random.Range(0, list3.Count)].SetActive(true);
+        candidates[UnityEngine.Random.Range(0, candidates.Count)].SetActive(true);
     }
 
     /// <summary>
     /// Same rule as the two-world version, applied to three worlds.
     /// </summary>
-    private void ActivateCard(List<GameObject> list1, List<GameObject> list2, List<GameObject> list3)
+    private void ActivateCard(List<GameObject> world1Cards, List<GameObject> world2Cards, List<GameObject> world3Cards)
     {
-        List<GameObject> list4 = new List<GameObject>();
-        int num = 0;
-        for (int i = 0; i < list1.Count; i++)
+        List<GameObject> candidates = new List<GameObject>();
+        int world1ActiveCount = 0;
+        for (int i = 0; i < world1Cards.Count; i++)
         {
-            if (!list1[i].activeSelf)
+            if (!world1Cards[i].activeSelf)
             {
-                list4.Add(list1[i]);
+                candidates.Add(world1Cards[i]);
             }
             else
             {
-                num++;
+                world1ActiveCount++;
             }
-            if (num >= maxCardCountPerWorld)
+            if (world1ActiveCount >= maxCardCountPerWorld)
             {
-                for (int j = 0; j < list1.Count; j++)
+                for (int j = 0; j < world1Cards.Count; j++)
                 {
-                    if (list4.Contains(list1[j]))
+                    if (candidates.Contains(world1Cards[j]))
                     {
-                        list4.Remove(list1[j]);
+                        candidates.Remove(world1Cards[j]);
                     }
                 }
                 break;
             }
         }
-        int num2 = 0;
-        for (int k = 0; k < list2.Count; k++)
+        int world2ActiveCount = 0;
+        for (int k = 0; k < world2Cards.Count; k++)
         {
-            if (!list2[k].activeSelf)
+            if (!world2Cards[k].activeSelf)
             {
-                list4.Add(list2[k]);
+                candidates.Add(world2Cards[k]);
             }
             else
             {
-                num2++;
+                world2ActiveCount++;
             }
-            if (num2 >= maxCardCountPerWorld)
+            if (world2ActiveCount >= maxCardCountPerWorld)
             {
-                for (int l = 0; l < list2.Count; l++)
+                for (int l = 0; l < world2Cards.Count; l++)
                 {
-                    if (list4.Contains(list2[l]))
+                    if (candidates.Contains(world2Cards[l]))
                     {
-                        list4.Remove(list2[l]);
+                        candidates.Remove(world2Cards[l]);
                     }
                 }
                 break;
             }
         }
-        int num3 = 0;
-        for (int m = 0; m < list3.Count; m++)
+        int world3ActiveCount = 0;
+        for (int m = 0; m < world3Cards.Count; m++)
         {
-            if (!list3[m].activeSelf)
+            if (!world3Cards[m].activeSelf)
             {
-                list4.Add(list3[m]);
+                candidates.Add(world3Cards[m]);
             }
             else
             {
-                num3++;
+                world3ActiveCount++;
             }
-            if (num3 >= maxCardCountPerWorld)
+            if (world3ActiveCount >= maxCardCountPerWorld)
             {
-                for (int n = 0; n < list3.Count; n++)
+                for (int n = 0; n < world3Cards.Count; n++)
                 {
-                    if (list4.Contains(list3[n]))
+                    if (candidates.Contains(world3Cards[n]))
                     {
-                        list4.Remove(list3[n]);
+                        candidates.Remove(world3Cards[n]);
                     }
                 }
                 break;
             }
         }
-        if (list4.Count == 0)
+        if (candidates.Count == 0)
         {
             return;
         }
-        list4[UnityEngine.Random.Range(0, list4.Count)].SetActive(true);
+        candidates[UnityEngine.Random.Range(0, candidates.Count)].SetActive(true);
     }
 }
