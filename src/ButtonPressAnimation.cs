@@ -33,10 +33,10 @@ public class ButtonPressAnimation : MonoBehaviour
 		int childCount = base.transform.GetChild(0).childCount;
 		for (int i = 0; i < childCount; i++)
 		{
-			GameObject gameObject = base.transform.GetChild(0).GetChild(i).gameObject;
-			if (!(gameObject.name == "Hero_First") && !(gameObject.name == "CoolDownPic1") && !(gameObject.name == "Hero_Secound") && !(gameObject.name == "CoolDownPic2"))
+			GameObject child = base.transform.GetChild(0).GetChild(i).gameObject;
+			if (!(child.name == "Hero_First") && !(child.name == "CoolDownPic1") && !(child.name == "Hero_Secound") && !(child.name == "CoolDownPic2"))
 			{
-				skillPic = gameObject;
+				skillPic = child;
 				break;
 			}
 		}

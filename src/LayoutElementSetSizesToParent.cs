@@ -186,25 +186,25 @@ public class LayoutElementSetSizesToParent : LayoutElement, IOnRectTransformDime
 		Vector2 sizeDelta = parentRectTransform.sizeDelta;
 		RectOffset padding = parentLayoutGroup.padding;
 		// Example: parent rect width 400, sizeDelta.x 0, horizontal padding 20 gives 380.
-		float num = setWidth ? (rect.width - sizeDelta.x - Convert.ToSingle(padding.horizontal)) : 0f;
-		float num2 = setHeight ? (rect.height - sizeDelta.y - Convert.ToSingle(padding.vertical)) : 0f;
+		float width = setWidth ? (rect.width - sizeDelta.x - Convert.ToSingle(padding.horizontal)) : 0f;
+		float height = setHeight ? (rect.height - sizeDelta.y - Convert.ToSingle(padding.vertical)) : 0f;
 		// Aspect lock only applies when both axes are driven; the leading axis's size is copied to
 		// the other, giving a square.
 		if (setWidth && setHeight && fixedAspectRatio)
 		{
 			if (aspectRatioLeadingSize == AspectRatioLeadingSizeEnum.Width)
 			{
-				num2 = num;
+				height = width;
 			}
 			else
 			{
-				num = num2;
+				width = height;
 			}
 		}
-		base.minWidth = num;
-		base.preferredWidth = num;
-		base.minHeight = num2;
-		base.preferredHeight = num2;
+		base.minWidth = width;
+		base.preferredWidth = width;
+		base.minHeight = height;
+		base.preferredHeight = height;
 	}
 
 	int IOnRectTransformDimensionsChangeListener.GetCachedHashCode()

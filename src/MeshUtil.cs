@@ -8,23 +8,23 @@ public class MeshUtil
     /// </summary>
     public static Mesh createBox(Vector2 size, Vector2 zero, Rect textureCoords)
 	{
-		Vector3[] array = new Vector3[]
+		Vector3[] vertices = new Vector3[]
 		{
 			new Vector3(0f, 0f, 0f),
 			new Vector3(0f, size.y, 0f),
 			new Vector3(size.x, size.y, 0f),
 			new Vector3(size.x, 0f, 0f)
 		};
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < vertices.Length; i++)
 		{
 			// Shifts every corner so that zero becomes the pivot. For example, size (2,1) with
 			// zero (1,0.5) spans -1..1 by -0.5..0.5.
-			array[i].x -= zero.x;
-			array[i].y -= zero.y;
+			vertices[i].x -= zero.x;
+			vertices[i].y -= zero.y;
 		}
 		// The V axis is flipped (1 - y), so textureCoords are read with y counted down from the
 		// top.
-		Vector2[] array2 = new Vector2[]
+		Vector2[] uvs = new Vector2[]
 		{
 			new Vector2(textureCoords.xMin, 1f - textureCoords.yMax),
 			new Vector2(textureCoords.xMin, 1f - textureCoords.yMin),
@@ -42,8 +42,8 @@ public class MeshUtil
 			3
 		};
 		Mesh mesh = new Mesh();
-		mesh.vertices = array;
-		mesh.uv = array2;
+		mesh.vertices = vertices;
+		mesh.uv = uvs;
 		mesh.triangles = triangles;
 		Vector3[] normals = new Vector3[]
 		{

@@ -147,17 +147,17 @@ public class ResizeToElement : UIBehaviour, ILayoutSelfController, ILayoutContro
 		Vector2 anchorMax = rectTransform.anchorMax;
 		// An axis stretched between anchors 0 and 1 takes its size from its parent, so it is
 		// neither driven nor resized; the tolerance is 0.01.
-		bool flag = Math.Abs(anchorMin.x) < 0.01f && Math.Abs(anchorMax.x - 1f) < 0.01f;
-		bool flag2 = Math.Abs(anchorMin.y) < 0.01f && Math.Abs(anchorMax.y - 1f) < 0.01f;
+		bool stretchedHorizontally = Math.Abs(anchorMin.x) < 0.01f && Math.Abs(anchorMax.x - 1f) < 0.01f;
+		bool stretchedVertically = Math.Abs(anchorMin.y) < 0.01f && Math.Abs(anchorMax.y - 1f) < 0.01f;
 		// Driven properties are recomputed on each pass so toggling settings or anchors takes
 		// effect.
 		drivenRectTransformTracker.Clear();
-		DrivenTransformProperties drivenTransformProperties = (!(resizeToWidth && !flag) ? DrivenTransformProperties.None : DrivenTransformProperties.SizeDeltaX) | ((!(resizeToHeight && !flag2)) ? DrivenTransformProperties.None : DrivenTransformProperties.SizeDeltaY);
+		DrivenTransformProperties drivenTransformProperties = (!(resizeToWidth && !stretchedHorizontally) ? DrivenTransformProperties.None : DrivenTransformProperties.SizeDeltaX) | ((!(resizeToHeight && !stretchedVertically)) ? DrivenTransformProperties.None : DrivenTransformProperties.SizeDeltaY);
 		if (drivenTransformProperties != 0)
 		{
 			drivenRectTransformTracker.Add(this, rectTransform, drivenTransformProperties);
 		}
-		if (resizeToWidth && !flag && axis == RectTransform.Axis.Horizontal)
+		if (resizeToWidth && !stretchedHorizontally && axis == RectTransform.Axis.Horizontal)
 		{
 			childAxisSize = elementToResizeTo.rect.width;
 			// Child sizes at or below 0.01, such as a collapsed child, and differences within 0.01
@@ -167,7 +167,7 @@ public class ResizeToElement : UIBehaviour, ILayoutSelfController, ILayoutContro
 				return true;
 			}
 		}
-		if (resizeToHeight && !flag2 && axis == RectTransform.Axis.Vertical)
+		if (resizeToHeight && !stretchedVertically && axis == RectTransform.Axis.Vertical)
 		{
 			childAxisSize = elementToResizeTo.rect.height;
 			if (childAxisSize > 0.01f && Math.Abs(rectTransform.rect.height - childAxisSize) > 0.01f)

@@ -45,10 +45,10 @@ public class SpriteRendererButton : Button
 		imageComponent.raycastTarget = false;
 		imageComponent.useGUILayout = false;
 		imageComponent.type = Image.Type.Simple;
-		CanvasRenderer component = GetComponent<CanvasRenderer>();
-		if (component != null)
+		CanvasRenderer canvasRenderer = GetComponent<CanvasRenderer>();
+		if (canvasRenderer != null)
 		{
-			component.hideFlags |= HideFlags.HideInInspector;
+			canvasRenderer.hideFlags |= HideFlags.HideInInspector;
 		}
 		spriteRendererComponent.sprite = defaultSprite;
 		imageComponent.sprite = defaultSprite;
