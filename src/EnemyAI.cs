@@ -145,41 +145,41 @@ public class EnemyAI : UnitBase
             var neighbours = Physics.OverlapSphere(transform.position, stats.healRange, 1 << 8);
             foreach (Collider neighbour in neighbours)
             {
-                EnemyAI passIndex = neighbour.GetComponent<EnemyAI>();
+                EnemyAI ally = neighbour.GetComponent<EnemyAI>();
                 // The caster's own collider is inside the sphere, so skip itself.
-                if (passIndex != this)
+                if (ally != this)
                 {
                     switch (type)
                     {
                         case EnemyType.KreesPriest:
-                            HealAllies(passIndex);
+                            HealAllies(ally);
                             continue;
                         case EnemyType.EpicKreesPriest:
-                            HealAllies(passIndex);
+                            HealAllies(ally);
                             continue;
                         case EnemyType.EpicKreesShaman:
-                            BuffAllies(passIndex);
+                            BuffAllies(ally);
                             continue;
                         case EnemyType.KreesShaman:
-                            BuffAllies(passIndex);
+                            BuffAllies(ally);
                             continue;
                         case EnemyType.EpicElysianOverseer:
-                            HealAllies(passIndex);
+                            HealAllies(ally);
                             continue;
                         case EnemyType.ElysianOverseer:
-                            HealAllies(passIndex);
+                            HealAllies(ally);
                             continue;
                         case EnemyType.ElysianEmperorDrone:
-                            BuffAllies(passIndex);
+                            BuffAllies(ally);
                             continue;
                         case EnemyType.EpicElysianEmperorDrone:
-                            BuffAllies(passIndex);
+                            BuffAllies(ally);
                             continue;
                         case EnemyType.ElysianShieldRelay:
-                            ShieldAllies(passIndex);
+                            ShieldAllies(ally);
                             continue;
                         case EnemyType.EpicElysianShieldRelay:
-                            ShieldAllies(passIndex);
+                            ShieldAllies(ally);
                             continue;
                     }
                 }
@@ -707,8 +707,8 @@ public class EnemyAI : UnitBase
     void TreatAction ()
     {
         // Viewport coordinates, with the depth component dropped by the Vector2 conversion.
-        Vector2 vector = Camera.main.WorldToViewportPoint(transform.position);
-        PoolingManager.spawn(GameGlobals.levelSession.GameController.energyTreatPrefab, transform.position, transform.rotation).GetComponent<TreatSymbol>().SetReady(vector);
+        Vector2 viewportPosition = Camera.main.WorldToViewportPoint(transform.position);
+        PoolingManager.spawn(GameGlobals.levelSession.GameController.energyTreatPrefab, transform.position, transform.rotation).GetComponent<TreatSymbol>().SetReady(viewportPosition);
     }
 
     /// <summary>

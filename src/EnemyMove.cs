@@ -59,13 +59,13 @@ public class EnemyMove : MonoBehaviour
             {
                 // Slerp factor grows with game speed; at 60 fps and scale 1 it is about 0.083, so
                 // the model turns a twelfth of the way each frame.
-                float num1 = Time.deltaTime * Singleton<TimeManager>.instance.GetSet_ScaleTimeGame * 5f;
+                float turnStep = Time.deltaTime * Singleton<TimeManager>.instance.GetSet_ScaleTimeGame * 5f;
                 var rotation = modelObject.transform.rotation;
                 var quaternion = Quaternion.LookRotation((pos - modelObject.transform.position).normalized);
 
                 Quaternion to = quaternion;
 
-                modelObject.transform.rotation = Quaternion.Slerp(rotation, to, num1);
+                modelObject.transform.rotation = Quaternion.Slerp(rotation, to, turnStep);
             }
 
             if (Frozen)
