@@ -204,17 +204,17 @@ public class Technomancer : TowerBase
     private void RotateTowardsTarget()
     {
         if (m_minionOnTower == null) return;
-        Quaternion oldQ;
+        Quaternion targetRotation;
         // Both positions are flattened to y = 0 so that the minion only turns around the vertical
         // axis and never tilts toward a target that sits higher or lower.
-        Vector3 a = towerTargetting.target.transform.position;
-        a.y = 0;
+        Vector3 targetPosition = towerTargetting.target.transform.position;
+        targetPosition.y = 0;
 
-        Vector3 b = m_minionOnTower.transform.position;
-        b.y = 0;
+        Vector3 minionPosition = m_minionOnTower.transform.position;
+        minionPosition.y = 0;
 
-        oldQ = Quaternion.LookRotation(a - b, Vector3.up);
-        oldQ.x = 0;
+        targetRotation = Quaternion.LookRotation(targetPosition - minionPosition, Vector3.up);
+        targetRotation.x = 0;
 
         // The Slerp factor scales with frame time and with the game time scale. At 60 fps and a
         // scale of 1 it is about 0.27, so the minion covers roughly a quarter of the remaining
@@ -222,7 +222,7 @@ public class Technomancer : TowerBase
         // minion snaps straight to the target.
         m_minionOnTower.transform.rotation = Quaternion.Slerp(
             m_minionOnTower.transform.rotation,
-            oldQ,
+            targetRotation,
             Time.deltaTime * 16 * TimeManager.instance.GetSet_ScaleTimeGame);
     }
 
