@@ -50,10 +50,10 @@ public class FreeChestManager : MonoBehaviour
 	{
 		// The stored values are the next times a chest becomes free, set to now plus the cooldown,
 		// so these spans are the time remaining.
-		TimeSpan timeSpan = mySave.save.LastFreeSailorChest - DateTime.UtcNow;
-		TimeSpan timeSpan2 = mySave.save.LastFreeEpicChest - DateTime.UtcNow;
-		SetTimeTxt(timeSpan, freeSailorChestTxt, freeButtonSailor, buyButtonSailor, buySailor, getFreeSailor);
-		SetTimeTxt(timeSpan2, freeEpicChestTxt, freeButtonEpic, buyButtonEpic, buyEpic, getFreeEpic);
+		TimeSpan sailorChestTimeLeft = mySave.save.LastFreeSailorChest - DateTime.UtcNow;
+		TimeSpan epicChestTimeLeft = mySave.save.LastFreeEpicChest - DateTime.UtcNow;
+		SetTimeTxt(sailorChestTimeLeft, freeSailorChestTxt, freeButtonSailor, buyButtonSailor, buySailor, getFreeSailor);
+		SetTimeTxt(epicChestTimeLeft, freeEpicChestTxt, freeButtonEpic, buyButtonEpic, buyEpic, getFreeEpic);
 	}
 
 	private void SetTimeTxt(TimeSpan timeSpan, Text txt, GameObject freeButton, GameObject buyButton, GameObject buyChest, GameObject freeChest)

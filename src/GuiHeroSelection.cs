@@ -62,13 +62,13 @@ public class GuiHeroSelection : MonoBehaviour
         for (int i = 0; i < this.heroToggles.heroTogglesInfo.Length; i++)
         {
             // The loop variable is copied so each listener captures its own index.
-            int temp = i;
+            int toggleIndex = i;
 
             this.heroToggles.heroTogglesInfo[i].hero = listOfNames[i];
             this.heroToggles.heroTogglesInfo[i].name = listOfNames[i].ToString();
             this.heroToggles.heroTogglesInfo[i].number = i;
 
-            this.heroToggles.heroTogglesInfo[i].toggle.onValueChanged.AddListener(delegate (bool condition) { HeroValueChanged(condition, temp); });
+            this.heroToggles.heroTogglesInfo[i].toggle.onValueChanged.AddListener(delegate (bool condition) { HeroValueChanged(condition, toggleIndex); });
         }
 
         this.onPointerClickFakeEvent = new PointerEventData(EventSystem.current);

@@ -53,9 +53,9 @@ public class SkillDeathSentence : SkillBase
             return;
         }
 
-        GameObject b = PoolingManager.spawn(this.bullet, self.bulletSpawnPoint.transform.position, self.bulletSpawnPoint.transform.rotation);
+        GameObject bulletObject = PoolingManager.spawn(this.bullet, self.bulletSpawnPoint.transform.position, self.bulletSpawnPoint.transform.rotation);
 
-        b.GetComponent<bulletShot>().SetReady(enemy, this.deathSentenceDamage, self.gameObject, false);
+        bulletObject.GetComponent<bulletShot>().SetReady(enemy, this.deathSentenceDamage, self.gameObject, false);
         PoolingManager.spawn(vfx, this.transform.position, Quaternion.identity);
     }
 

@@ -457,19 +457,19 @@ public class mySave : MonoBehaviour
     public void ApplyDictionary(int level, int starCount, DifficultEnum difficulty)
     {
         //temp value for star comparisson so that we know how many new stars we got
-        int temp = 0;
+        int previousStarCount = 0;
 
         switch (difficulty)
         {
             case DifficultEnum.Easy:
                 if (starsForLevelDictEasy.ContainsKey(level))
                 {
-                    temp = starsForLevelDictEasy[level];
+                    previousStarCount = starsForLevelDictEasy[level];
 
-                    if (temp < starCount)
+                    if (previousStarCount < starCount)
                     {
                         starsForLevelDictEasy[level] = starCount;
-                        StarCountForWinReward = starCount - temp;
+                        StarCountForWinReward = starCount - previousStarCount;
                     }
                     else
                     {
@@ -486,12 +486,12 @@ public class mySave : MonoBehaviour
             case DifficultEnum.Med:
                 if (starsForLevelDictMed.ContainsKey(level))
                 {
-                    temp = starsForLevelDictMed[level];
+                    previousStarCount = starsForLevelDictMed[level];
 
-                    if (temp < starCount)
+                    if (previousStarCount < starCount)
                     {
                         starsForLevelDictMed[level] = starCount;
-                        StarCountForWinReward = starCount - temp;
+                        StarCountForWinReward = starCount - previousStarCount;
                     }
                     else
                     {
@@ -507,12 +507,12 @@ public class mySave : MonoBehaviour
             case DifficultEnum.Hard:
                 if (starsForLevelDictHard.ContainsKey(level))
                 {
-                    temp = starsForLevelDictHard[level];
+                    previousStarCount = starsForLevelDictHard[level];
 
-                    if (temp < starCount)
+                    if (previousStarCount < starCount)
                     {
                         starsForLevelDictHard[level] = starCount;
-                        StarCountForWinReward = starCount - temp;
+                        StarCountForWinReward = starCount - previousStarCount;
                     }
                     else
                     {
