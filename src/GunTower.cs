@@ -144,7 +144,6 @@ public class GunTower : TowerBase
                 break;
             case 4:
                 {
-                    Lvl4Type lvl4Type = base.lvl4Type;
                     // lvl4Type != 0 is implied by the equality with B; only the B variant at saved
                     // level 3 or more gets the range bonus.
                     if (lvl4Type != 0 && lvl4Type == Lvl4Type.B && mySave.save.TowerLevel[9] >= 3)
@@ -199,7 +198,6 @@ public class GunTower : TowerBase
                 break;
             case 4:
                 {
-                    Lvl4Type lvl4Type = base.lvl4Type;
                     if (lvl4Type != 0 && lvl4Type == Lvl4Type.B && mySave.save.TowerLevel[9] >= 3)
                     {
                         AddToModifierRange(-20);
@@ -336,8 +334,7 @@ public class GunTower : TowerBase
                         // Jitters the head by up to 0.025 units for recoil shake; origin is
                         // restored after each shot.
                         objectGunhead.transform.position += UnityEngine.Random.insideUnitSphere * 0.025f;
-                        int num6 = bullets;
-                        bullets = num6 - 1;
+                        bullets--;
                         debugBullet = bullets;
                         FireShotMassacre();
                         yield return new WaitForSecondsTimeManager(burstShotDelay);
@@ -359,8 +356,7 @@ public class GunTower : TowerBase
                 {
                     while (bullets > 0 && !massacreSkillActive)
                     {
-                        int num8 = bullets;
-                        bullets = num8 - 1;
+                        bullets--;
                         debugBullet = bullets;
                         FireShot();
                         yield return new WaitForSecondsTimeManager(burstShotDelay);
@@ -624,10 +620,8 @@ public class GunTower : TowerBase
         float scaledHigh = dmgHigh;
         for (int i = 1; i < savedLevel; i++)
         {
-            float num4 = scaledLow * mySave.save.TowerLevelUpMultiplyer;
-            float num5 = scaledHigh * mySave.save.TowerLevelUpMultiplyer;
-            scaledLow = num4;
-            scaledHigh = num5;
+            scaledLow *= mySave.save.TowerLevelUpMultiplyer;
+            scaledHigh *= mySave.save.TowerLevelUpMultiplyer;
         }
         dmgLow = Mathf.CeilToInt(scaledLow);
         dmgHigh = Mathf.CeilToInt(scaledHigh);
