@@ -61,9 +61,7 @@ public class EnemyMove : MonoBehaviour
                 // the model turns a twelfth of the way each frame.
                 float turnStep = Time.deltaTime * Singleton<TimeManager>.instance.GetSet_ScaleTimeGame * 5f;
                 var rotation = modelObject.transform.rotation;
-                var quaternion = Quaternion.LookRotation((pos - modelObject.transform.position).normalized);
-
-                Quaternion to = quaternion;
+                Quaternion to = Quaternion.LookRotation((pos - modelObject.transform.position).normalized);
 
                 modelObject.transform.rotation = Quaternion.Slerp(rotation, to, turnStep);
             }

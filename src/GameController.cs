@@ -342,8 +342,7 @@ public class GameController : MonoBehaviour
     {
         // Winning is delayed two scaled seconds, so the last deaths can play out before the world
         // is frozen.
-        IEnumerator nameOfHowMuch = Wait(2f);
-        StartCoroutine(nameOfHowMuch);
+        StartCoroutine(Wait(2f));
     }
 
     IEnumerator Wait(float time)

@@ -148,8 +148,7 @@ public class LayoutElementSetSizesToParent : LayoutElement, IOnRectTransformDime
 		{
 			parentCallbackComponent = parentRectTransform.gameObject.AddComponent<OnRectTransformDimensionsChangeCallback>();
 		}
-		OnRectTransformDimensionsChangeCallback onRectTransformDimensionsChangeCallback = parentCallbackComponent;
-		onRectTransformDimensionsChangeCallback.onRectTransformDimensionsChangeListeners.Add(this);
+		parentCallbackComponent.onRectTransformDimensionsChangeListeners.Add(this);
 	}
 
 	private void RemoveChildCallback()

@@ -100,8 +100,7 @@ public class ResizeToElement : UIBehaviour, ILayoutSelfController, ILayoutContro
 		{
 			childCallbackComponent = elementToResizeTo.gameObject.AddComponent<OnRectTransformDimensionsChangeCallback>();
 		}
-		OnRectTransformDimensionsChangeCallback onRectTransformDimensionsChangeCallback = childCallbackComponent;
-		onRectTransformDimensionsChangeCallback.onRectTransformDimensionsChangeListeners.Add(this);
+		childCallbackComponent.onRectTransformDimensionsChangeListeners.Add(this);
 	}
 
 	private void RemoveChildCallback()

@@ -539,9 +539,7 @@ public class TowerPlacement : MonoBehaviour, IClickable
         var towerTemplate = TemplateHolder.instance.towerTemplateDict[_towerType];
 
         // Shows the level 1 price, since a placed tower always starts at level 1.
-        string localizedPrice = towerTemplate.level1Stats.price.ToString();
-
-        return localizedPrice;
+        return towerTemplate.level1Stats.price.ToString();
     }
 
 	private void RefreshTowerPrices()
