@@ -59,7 +59,7 @@ public sealed class BigBombBehaviour : ItemBehaviour
             
         float explosionRadiusBoost = System.Convert.ToSingle(radiusTierSettings.AdditionalExplosionRadiusPercentage);
         // Example: radius 4 with a 25 percent tier gives 5.
-        this.explosionRadius = (float)this.bigBombSettings.ExplosionRadius * (1 + (explosionRadiusBoost / 100));
+        this.explosionRadius = this.bigBombSettings.ExplosionRadius * (1 + (explosionRadiusBoost / 100));
            
         float resourceBoostPercentagePerKill = System.Convert.ToSingle(resourceBoostTierSettings.ResourceBoostPercentagePerKill);
         this.resourceBoostPerKillModifier = resourceBoostPercentagePerKill / 100.0f;

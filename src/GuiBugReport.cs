@@ -53,7 +53,7 @@ public class GuiBugReport : MonoBehaviour {
 		// and any SMTP failure throws before "success" is logged.
 		SmtpClient smtpServer = new SmtpClient(smtpHost);
         smtpServer.Port = smtpPort;
-        smtpServer.Credentials = new System.Net.NetworkCredential(sendingAddress , emailPassword ) as System.Net.ICredentialsByHost;
+        smtpServer.Credentials = new System.Net.NetworkCredential(sendingAddress , emailPassword );
         smtpServer.EnableSsl = true;
         
         smtpServer.Send(mail);

@@ -452,15 +452,15 @@ public class GunTower : TowerBase
             // Scales base damage, not modified damage: with percentOfDmg 50 and dmgLow 40,
             // damageLow becomes 20.
             float damageShare = massacreScript.percentOfDmg / 100f;
-            effectiveDamage.damageLow = (int)Math.Round((double)damageShare * (double)dmgLow);
-            effectiveDamage.damageHigh = (int)Math.Round((double)damageShare * (double)dmgHigh);
+            effectiveDamage.damageLow = (int)Math.Round((double)damageShare * dmgLow);
+            effectiveDamage.damageHigh = (int)Math.Round((double)damageShare * dmgHigh);
             if (Lvl4SkillType.Massacre != skillType)
             {
                 skillType = Lvl4SkillType.Massacre;
             }
             // Spreads the barrage evenly over the skill time: 3 seconds over 30 bullets gives 0.1
             // seconds between shots. massacreBullets must not be 0.
-            storedBurstShotDelay = massacreScript.skillDuration / (float)stats.gunTower.massacreBullets;
+            storedBurstShotDelay = massacreScript.skillDuration / stats.gunTower.massacreBullets;
             currentBulletsInTower = stats.gunTower.massacreBullets;
         }
         else
@@ -468,8 +468,8 @@ public class GunTower : TowerBase
             massacreSkillActive = false;
             // Rebuilds damage from the base plus modifierDamage percent: dmgLow 40 at +25 gives 40
             // + 10 = 50.
-            effectiveDamage.damageLow = dmgLow + (int)Math.Round((double)(dmgLow / 100f) * (double)modifierDamage);
-            effectiveDamage.damageHigh = dmgHigh + (int)Math.Round((double)(dmgHigh / 100f) * (double)modifierDamage);
+            effectiveDamage.damageLow = dmgLow + (int)Math.Round((double)(dmgLow / 100f) * modifierDamage);
+            effectiveDamage.damageHigh = dmgHigh + (int)Math.Round((double)(dmgHigh / 100f) * modifierDamage);
             storedBurstShotDelay = stats.burstShotDelay;
             effectiveAttackFrequency = stats.attackFrequency;
             storedBullets = stats.gunTower.bullets;
@@ -625,7 +625,7 @@ public class GunTower : TowerBase
         }
         dmgLow = Mathf.CeilToInt(scaledLow);
         dmgHigh = Mathf.CeilToInt(scaledHigh);
-        effectiveDamage.damageLow = dmgLow + (int)Math.Round((double)(dmgLow / 100f) * (double)modifierDamage);
-        effectiveDamage.damageHigh = dmgHigh + (int)Math.Round((double)(dmgHigh / 100f) * (double)modifierDamage);
+        effectiveDamage.damageLow = dmgLow + (int)Math.Round((double)(dmgLow / 100f) * modifierDamage);
+        effectiveDamage.damageHigh = dmgHigh + (int)Math.Round((double)(dmgHigh / 100f) * modifierDamage);
     }
 }

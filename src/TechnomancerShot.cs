@@ -219,7 +219,7 @@ public class TechnomancerShot : MonoBehaviour
         // Jump count and chain flag are reset before despawn so a pooled shot starts fresh.
         MaxJumps = 3;
 
-        GameObject impact = (GameObject)PoolingManager.spawn(hitImpactObject, transform.position, Quaternion.identity);
+        GameObject impact = PoolingManager.spawn(hitImpactObject, transform.position, Quaternion.identity);
         GlobalFunctions.Sortfunktions.MakeObjParentToSortingObj(impact);
 
         PoolingManager.despawn(gameObject);

@@ -242,7 +242,7 @@ public abstract class TowerBase : MonoBehaviour, IClickable
 
     private static int PercentOf(int value, int percent)
     {
-        return (int)Math.Round((double)(value / 100f) * (double)percent);
+        return (int)Math.Round((double)(value / 100f) * percent);
     }
 
     private void CalculateAttackFrequency()

@@ -116,7 +116,7 @@ public static class UpgradeFunctions
         int tier = GetUpgradeTierZeroIndexed(type);
 
         if (CheckIfBought(type))
-            ((TowerUpgrade)upgradeBase).Apply(tower, (int)tier);
+            ((TowerUpgrade)upgradeBase).Apply(tower, tier);
     }
 
     //---------------------------------------------UI---------------------------------------------//

@@ -53,7 +53,7 @@ public class VisibleRadius : MonoBehaviour
 
             this.line.SetPosition(i, new Vector3(x, y, z));
 
-            angle += (360f/(float)this.segments);
+            angle += (360f/this.segments);
         }
     }
 
