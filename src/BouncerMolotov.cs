@@ -85,8 +85,8 @@ public class BouncerMolotov : MonoBehaviour
 
     private void ApplyBurn()
     {
-        // Only layer 8 is searched within the 3-unit radius.
-        Collider[] enemiesWithinRange = Physics.OverlapSphere(molotovObject.transform.position, radius, 256);
+        // Only the enemy layer is searched within the 3-unit radius.
+        Collider[] enemiesWithinRange = Physics.OverlapSphere(molotovObject.transform.position, radius, GlobalConstants.enemyLayerMask);
         if (enemiesWithinRange == null)
         {
             return;

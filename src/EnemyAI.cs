@@ -141,8 +141,8 @@ public class EnemyAI : UnitBase
             StartCoroutine(StopMovement(1.5f));
 
             SphereCollider healingArea = GetComponent<SphereCollider>();
-            // Mask selects layer 8 only.
-            var neighbours = Physics.OverlapSphere(transform.position, stats.healRange, 1 << 8);
+            // Mask selects the enemy layer only.
+            var neighbours = Physics.OverlapSphere(transform.position, stats.healRange, GlobalConstants.enemyLayerMask);
             foreach (Collider neighbour in neighbours)
             {
                 EnemyAI ally = neighbour.GetComponent<EnemyAI>();

@@ -153,8 +153,8 @@ public class Rocket : MonoBehaviour
 
     void StunTargets()
     {
-        // Layer mask 256 is bit 8, so only colliders on layer 8 are found.
-        Collider[] units = Physics.OverlapSphere(targetPosition, damage.AOERadius, 256);
+        // Only colliders on the enemy layer are found.
+        Collider[] units = Physics.OverlapSphere(targetPosition, damage.AOERadius, GlobalConstants.enemyLayerMask);
 
         if (units == null)
         {

@@ -42,8 +42,8 @@ public class SkillCleaver : SkillBase
 
     public override bool CheckIfReady()
     {
-        // The skill is ready only when an enemy on layer 8 is within 2 units.
-        Collider[] hit = Physics.OverlapSphere(transform.position, 2, 1 << 8); //8 is my enemy layer
+        // The skill is ready only when something on the enemy layer is within 2 units.
+        Collider[] hit = Physics.OverlapSphere(transform.position, 2, GlobalConstants.enemyLayerMask);
         return hit != null && hit.Length != 0 && base.CheckIfReady();
     }
 }

@@ -61,8 +61,8 @@ public class SkillDeathSentence : SkillBase
 
     public override bool CheckIfReady()
     {
-        // The skill is ready only when an enemy on layer 8 is within radius.
-        Collider[] hit = Physics.OverlapSphere(transform.position, radius, 1 << 8); //8 is my enemy layer
+        // The skill is ready only when something on the enemy layer is within radius.
+        Collider[] hit = Physics.OverlapSphere(transform.position, radius, GlobalConstants.enemyLayerMask);
 
         return hit != null && hit.Length != 0 && base.CheckIfReady();
     }

@@ -72,7 +72,7 @@ public class SkillDevestate : SkillBase
     public override bool CheckIfReady()
     {
         Collider[] listOfDetectedObjects =
-            Physics.OverlapSphere(transform.position, BeamRange, 1 << 8);
+            Physics.OverlapSphere(transform.position, BeamRange, GlobalConstants.enemyLayerMask);
         if (listOfDetectedObjects != null && listOfDetectedObjects.Length > 0)
         {
 

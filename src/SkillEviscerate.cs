@@ -25,7 +25,7 @@ public class SkillEviscerate : SkillBase
     private void Whirlwind()
     {
         Collider[] detectedColliders =
-            Physics.OverlapSphere(transform.position, radius, 1 << 8);
+            Physics.OverlapSphere(transform.position, radius, GlobalConstants.enemyLayerMask);
         if (detectedColliders == null)
         {
             return;
@@ -53,9 +53,9 @@ public class SkillEviscerate : SkillBase
     public override bool CheckIfReady()
     {
         Collider[] listOfDetectedObjects =
-            Physics.OverlapSphere(transform.position, radius, 1 << 8);
-        // More than three colliders on layer 8 must be inside the radius, so four or more are
-        // needed.
+            Physics.OverlapSphere(transform.position, radius, GlobalConstants.enemyLayerMask);
+        // More than three colliders on the enemy layer must be inside the radius, so four or more
+        // are needed.
         if (listOfDetectedObjects != null && listOfDetectedObjects.Length > 3)
         {
 

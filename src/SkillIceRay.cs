@@ -67,7 +67,7 @@ public class SkillIceRay : SkillBase
     public override bool CheckIfReady()
     {
         Collider[] listOfDetectedObjects =
-            Physics.OverlapSphere(transform.position, BeamRange, 1 << 8);
+            Physics.OverlapSphere(transform.position, BeamRange, GlobalConstants.enemyLayerMask);
         if (listOfDetectedObjects != null && listOfDetectedObjects.Length > 0)
         {
 

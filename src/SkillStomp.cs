@@ -20,7 +20,7 @@ public class SkillStomp : SkillBase
     {
         Debug.Log("STOMP!");
         Collider[] detectedColliders =
-            Physics.OverlapSphere(transform.position, radius, 1 << 8);
+            Physics.OverlapSphere(transform.position, radius, GlobalConstants.enemyLayerMask);
         if (detectedColliders == null)
         {
             return;

@@ -722,7 +722,7 @@ public class UnitBase : MonoBehaviour
             switch (stats.alliance)
             {
                 case Alliance.Defender:
-                    mask = (1 << 8);
+                    mask = GlobalConstants.enemyLayerMask;
                     break;
                 case Alliance.Enemy:
                     mask = (1 << 10) | (1 << 16);
@@ -812,7 +812,7 @@ public class UnitBase : MonoBehaviour
             switch (stats.alliance)
             {
                 case Alliance.Defender:
-                    mask = 1 << 8;
+                    mask = GlobalConstants.enemyLayerMask;
                     break;
                 case Alliance.Enemy:
                     mask = (1 << 10) | (1 << 16);
