@@ -299,8 +299,8 @@ public class AskarianBoss : EnemyBoss
             return;
         }
 
-        // Layers 16 and 10 are units and formations, as the mask name says.
-        int unitAndFormationMask = 1 << 16 | 1 << 10;
+        // The hero and defender layers are the units and formations of the mask name.
+        int unitAndFormationMask = GlobalConstants.HeroAndDefenderLayerMask;
         float unitRadius = shootingRange.GetComponent<SphereCollider>().radius;
         Collider[] hitColliders = Physics.OverlapSphere(transform.position, 50f, unitAndFormationMask);
 
@@ -340,7 +340,7 @@ public class AskarianBoss : EnemyBoss
         float closestDistance = Mathf.Infinity; 
         Vector3 selfPosition = transform.position; 
         
-        int unitAndFormationMask = 1 << 16 | 1 << 10;
+        int unitAndFormationMask = GlobalConstants.HeroAndDefenderLayerMask;
         float unitRadius = shootingRange.GetComponent<SphereCollider>().radius;
         Collider[] hitColliders = Physics.OverlapSphere(transform.position, 50f, unitAndFormationMask);
 

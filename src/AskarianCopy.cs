@@ -99,7 +99,7 @@ public class AskarianCopy : EnemyBoss
         float closestDistance = Mathf.Infinity;
         Vector3 selfPosition = transform.position;
         
-        int unitAndFormationMask = 1 << 16 | 1 << 10;
+        int unitAndFormationMask = GlobalConstants.HeroAndDefenderLayerMask;
         // Searches 4x the shooting range radius instead of the boss's fixed 50 units.
         float unitRadius = shootingRange.GetComponent<SphereCollider>().radius * 4;
         Collider[] hitColliders = Physics.OverlapSphere(transform.position, unitRadius, unitAndFormationMask);

@@ -58,9 +58,9 @@ public class BigFleye_AI : EnemyAI
 
     void ReleaseCloud()
     {
-        // Uses the same layers 16 and 10 that the boss scripts name as units and formations,
+        // Uses the hero and defender layers, which the boss scripts name units and formations,
         // within this object's sphere collider radius.
-        if (Physics.OverlapSphere(transform.position, GetComponent<SphereCollider>().radius, 1 << 16 | 1 << 10).Length > 0)
+        if (Physics.OverlapSphere(transform.position, GetComponent<SphereCollider>().radius, GlobalConstants.HeroAndDefenderLayerMask).Length > 0)
             enemyfound = true;
     }
 

@@ -183,7 +183,7 @@ public class EnemyBossSpider : EnemyBoss
 
     public virtual void FindRandomTarget()
     {
-        var searchLayermask = 66560;
+        var searchLayermask = GlobalConstants.HeroAndDefenderLayerMask;
         Collider[] targetsInRadius = Physics.OverlapSphere(transform.position, longShotRadius, searchLayermask);
         if (targetsInRadius == null)
         {

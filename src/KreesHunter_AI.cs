@@ -42,9 +42,10 @@ public class KreesHunter_AI : EnemyAI
     {
         if (IsAlive)
         {
-            // Any collider on layers 10 or 16 within VisibilityRange keeps the hunter visible.
+            // Any collider on the defender or hero layer within VisibilityRange keeps the hunter
+            // visible.
             var nearBys = Physics.OverlapSphere(transform.position, VisibilityRange,
-                (1 << 10) | (1 << 16));
+                GlobalConstants.HeroAndDefenderLayerMask);
 
             if (shotat)
             {

@@ -211,7 +211,7 @@ public class KressBoss : EnemyBoss
         {
             return;
         }
-        var searchLayermask = 66560;
+        var searchLayermask = GlobalConstants.HeroAndDefenderLayerMask;
         // Six times the shooting range, so the stomp reaches well beyond the tower-stun radius.
         float searchRadius = shootingRange.GetComponent<SphereCollider>().radius * 6;
         Collider[] targetsInRadius = Physics.OverlapSphere(transform.position, searchRadius, searchLayermask);

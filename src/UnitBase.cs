@@ -725,7 +725,7 @@ public class UnitBase : MonoBehaviour
                     mask = GlobalConstants.enemyLayerMask;
                     break;
                 case Alliance.Enemy:
-                    mask = (1 << 10) | (1 << 16);
+                    mask = GlobalConstants.HeroAndDefenderLayerMask;
                     break;
             }
             // Colliders are gathered with the shooting range sphere's radius, so the range set by
@@ -815,7 +815,7 @@ public class UnitBase : MonoBehaviour
                     mask = GlobalConstants.enemyLayerMask;
                     break;
                 case Alliance.Enemy:
-                    mask = (1 << 10) | (1 << 16);
+                    mask = GlobalConstants.HeroAndDefenderLayerMask;
                     break;
             }
 
