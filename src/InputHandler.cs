@@ -3,9 +3,9 @@ using UnityEngine;
 public class InputHandler : Singleton<InputHandler>
 {
     /// <summary>
-    /// Raycast layer mask covering layers 9, 16 and 19.
+    /// Raycast layer mask covering the clickable, hero and second clickable layers.
     /// </summary>
-    public const int Combinedmask = 1 << 9 | 1 << 16 | 1 << 19;
+    public const int Combinedmask = GlobalConstants.clickableLayerMask | GlobalConstants.heroLayerMask | GlobalConstants.clickable2layerMask;
     public IClickable selectedClickable;
     public GameObject selectedObject;
     private float clickdelay;
