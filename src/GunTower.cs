@@ -144,9 +144,9 @@ public class GunTower : TowerBase
                 break;
             case 4:
                 {
-                    // lvl4Type != 0 is implied by the equality with B; only the B variant at saved
-                    // level 3 or more gets the range bonus.
-                    if (lvl4Type != 0 && lvl4Type == Lvl4Type.B && mySave.save.TowerLevel[9] >= 3)
+                    // lvl4Type != Lvl4Type.None is implied by the equality with B; only the B
+                    // variant at saved level 3 or more gets the range bonus.
+                    if (lvl4Type != Lvl4Type.None && lvl4Type == Lvl4Type.B && mySave.save.TowerLevel[9] >= 3)
                     {
                         AddToModifierRange(20);
                     }
@@ -198,7 +198,7 @@ public class GunTower : TowerBase
                 break;
             case 4:
                 {
-                    if (lvl4Type != 0 && lvl4Type == Lvl4Type.B && mySave.save.TowerLevel[9] >= 3)
+                    if (lvl4Type != Lvl4Type.None && lvl4Type == Lvl4Type.B && mySave.save.TowerLevel[9] >= 3)
                     {
                         AddToModifierRange(-20);
                     }

@@ -152,7 +152,7 @@ public class ResizeToElement : UIBehaviour, ILayoutSelfController, ILayoutContro
 		// effect.
 		drivenRectTransformTracker.Clear();
 		DrivenTransformProperties drivenTransformProperties = (!(resizeToWidth && !stretchedHorizontally) ? DrivenTransformProperties.None : DrivenTransformProperties.SizeDeltaX) | ((!(resizeToHeight && !stretchedVertically)) ? DrivenTransformProperties.None : DrivenTransformProperties.SizeDeltaY);
-		if (drivenTransformProperties != 0)
+		if (drivenTransformProperties != DrivenTransformProperties.None)
 		{
 			drivenRectTransformTracker.Add(this, rectTransform, drivenTransformProperties);
 		}
