@@ -148,13 +148,13 @@ public class RocketTower : TowerBase
             StopCoroutine(currentShootRocketCooldownCoroutine);
         }
         currentShootRocketCooldownCoroutine = StartCoroutine(coolDown());
-        Rocket component = UnityEngine.Object.Instantiate(currentTowerProjectile, rocketSpawnPoint.transform.position, rocketSpawnPoint.transform.rotation).GetComponent<Rocket>();
+        Rocket rocket = UnityEngine.Object.Instantiate(currentTowerProjectile, rocketSpawnPoint.transform.position, rocketSpawnPoint.transform.rotation).GetComponent<Rocket>();
         // Only the newest rocket is told when the target leaves range; earlier rockets lose this
         // callback.
-        towerTargetting.onOutOfRange = component.TargetOutOfRange;
-        component.speed = storedProjectileSpeed;
-        component.stunChance = stunchance;
-        component.SetReady(towerTargetting.target, effectiveDamage);
+        towerTargetting.onOutOfRange = rocket.TargetOutOfRange;
+        rocket.speed = storedProjectileSpeed;
+        rocket.stunChance = stunchance;
+        rocket.SetReady(towerTargetting.target, effectiveDamage);
     }
 
     private IEnumerator coolDown()
@@ -317,55 +317,51 @@ public class RocketTower : TowerBase
         dmgHigh = stats.damage.damageHigh;
         dmgLowAOE = stats.damage.damageAOELow;
         dmgHighAOE = stats.damage.damageAOEHigh;
-        int num = 1;
+        int savedLevel = 1;
         if (lvl == 1)
         {
-            num = mySave.save.TowerLevel[15];
+            savedLevel = mySave.save.TowerLevel[15];
         }
         if (lvl == 2)
         {
-            num = mySave.save.TowerLevel[16];
+            savedLevel = mySave.save.TowerLevel[16];
         }
         if (lvl == 3)
         {
-            num = mySave.save.TowerLevel[17];
+            savedLevel = mySave.save.TowerLevel[17];
         }
         if (lvl == 4 && lvl4Type == Lvl4Type.A)
         {
-            num = mySave.save.TowerLevel[18];
+            savedLevel = mySave.save.TowerLevel[18];
         }
         if (lvl == 4 && lvl4Type == Lvl4Type.B)
         {
-            num = mySave.save.TowerLevel[19];
+            savedLevel = mySave.save.TowerLevel[19];
         }
-        if (num <= 1)
+        if (savedLevel <= 1)
         {
             return;
         }
-        float num2 = dmgLow;
-        float num3 = dmgHigh;
-        float num4 = dmgLowAOE;
-        float num5 = dmgHighAOE;
-        for (int i = 1; i < num; i++)
+        float scaledLow = dmgLow;
+        float scaledHigh = dmgHigh;
+        float scaledAoeLow = dmgLowAOE;
+        float scaledAoeHigh = dmgHighAOE;
+        for (int i = 1; i < savedLevel; i++)
         {
-            float num6 = num2 * mySave.save.TowerLevelUpMultiplyer;
-            float num7 = num3 * mySave.save.TowerLevelUpMultiplyer;
-            float num8 = num4 * mySave.save.TowerLevelUpMultiplyer;
-            float num9 = num5 * mySave.save.TowerLevelUpMultiplyer;
-            num2 = num6;
-            num3 = num7;
-            num4 = num8;
-            num5 = num9;
+            scaledLow *= mySave.save.TowerLevelUpMultiplyer;
+            scaledHigh *= mySave.save.TowerLevelUpMultiplyer;
+            scaledAoeLow *= mySave.save.TowerLevelUpMultiplyer;
+            scaledAoeHigh *= mySave.save.TowerLevelUpMultiplyer;
         }
-        dmgLow = Mathf.CeilToInt(num2);
-        dmgHigh = Mathf.CeilToInt(num3);
-        dmgLowAOE = Mathf.CeilToInt(num4);
-        dmgHighAOE = Mathf.CeilToInt(num5);
-        effectiveDamage.damageLow = dmgLow + (int)Math.Round((double)(dmgLow / 100f) * (double)modifierDamage);
-        effectiveDamage.damageHigh = dmgHigh + (int)Math.Round((double)(dmgHigh / 100f) * (double)modifierDamage);
+        dmgLow = Mathf.CeilToInt(scaledLow);
+        dmgHigh = Mathf.CeilToInt(scaledHigh);
+        dmgLowAOE = Mathf.CeilToInt(scaledAoeLow);
+        dmgHighAOE = Mathf.CeilToInt(scaledAoeHigh);
+        effectiveDamage.damageLow = dmgLow + (int)Math.Round((double)(dmgLow / 100f) * modifierDamage);
+        effectiveDamage.damageHigh = dmgHigh + (int)Math.Round((double)(dmgHigh / 100f) * modifierDamage);
         // AOE damage gets both the damage modifier and the AOE modifier as separate percentages of
         // the base: 100 at +20 and +30 gives 100 + 20 + 30 = 150.
-        effectiveDamage.damageAOELow = dmgLowAOE + (int)Math.Round((double)(dmgLowAOE / 100f) * (double)modifierDamage) + (int)Math.Round((double)(dmgLowAOE / 100f) * (double)modifierAOE);
-        effectiveDamage.damageAOEHigh = dmgHighAOE + (int)Math.Round((double)(dmgHighAOE / 100f) * (double)modifierDamage) + (int)Math.Round((double)(dmgHighAOE / 100f) * (double)modifierAOE);
+        effectiveDamage.damageAOELow = dmgLowAOE + (int)Math.Round((double)(dmgLowAOE / 100f) * modifierDamage) + (int)Math.Round((double)(dmgLowAOE / 100f) * modifierAOE);
+        effectiveDamage.damageAOEHigh = dmgHighAOE + (int)Math.Round((double)(dmgHighAOE / 100f) * modifierDamage) + (int)Math.Round((double)(dmgHighAOE / 100f) * modifierAOE);
     }
 }
