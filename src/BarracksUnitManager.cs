@@ -287,25 +287,17 @@ public class BarracksUnitManager : MonoBehaviour {
 
         float dAOELow = dmgLowAOE;
         float dAOEHigh = dmgHighAOE;
-        float h = health;
+        float scaledHealth = health;
 
         for (int i = 1; i < lvl; i++)
         {
-            float dLow2 = dLow * mySave.save.TowerLevelUpMultiplyer;
-            float dHigh2 = dHigh * mySave.save.TowerLevelUpMultiplyer;
+            dLow *= mySave.save.TowerLevelUpMultiplyer;
+            dHigh *= mySave.save.TowerLevelUpMultiplyer;
 
-            float dAOELow2 = dAOELow * mySave.save.TowerLevelUpMultiplyer;
-            float dAOEHigh2 = dAOEHigh * mySave.save.TowerLevelUpMultiplyer;
+            dAOELow *= mySave.save.TowerLevelUpMultiplyer;
+            dAOEHigh *= mySave.save.TowerLevelUpMultiplyer;
 
-            float h2 = h * mySave.save.TowerLevelUpMultiplyer;
-
-            dLow = dLow2;
-            dHigh = dHigh2;
-
-            dAOELow = dAOELow2;
-            dAOEHigh = dAOEHigh2;
-
-            h = h2;
+            scaledHealth *= mySave.save.TowerLevelUpMultiplyer;
         }
 
 
@@ -314,7 +306,7 @@ public class BarracksUnitManager : MonoBehaviour {
 
         dmgLowAOE = Mathf.CeilToInt(dAOELow);
         dmgHighAOE = Mathf.CeilToInt(dAOEHigh);
-        health = Mathf.CeilToInt(h);
+        health = Mathf.CeilToInt(scaledHealth);
 
         objectSoldier1.BarrackSoldierStats.damage.damageLow = objectSoldier2.BarrackSoldierStats.damage.damageLow = objectSoldier3.BarrackSoldierStats.damage.damageLow = dmgLow;
         objectSoldier1.BarrackSoldierStats.damage.damageHigh = objectSoldier2.BarrackSoldierStats.damage.damageHigh = objectSoldier3.BarrackSoldierStats.damage.damageHigh = dmgHigh;
@@ -384,7 +376,7 @@ public class BarracksUnitManager : MonoBehaviour {
 	    // barracksUnitPrefab is indexed by barracks.lvl, so index 0 is skipped and the list needs
 	    // lvl + 1 entries.
 	    BarrackUnit barrackUnit = 
-                    ((GameObject) PoolingManager.spawn(barracksUnitPrefab[barracks.lvl], barracksUnitSpawnpoint.transform.position, Quaternion.identity)).GetComponent<BarrackUnit>();
+                    PoolingManager.spawn(barracksUnitPrefab[barracks.lvl], barracksUnitSpawnpoint.transform.position, Quaternion.identity).GetComponent<BarrackUnit>();
 
         barrackUnit.transform.SetParent(transform);
 		return barrackUnit;
@@ -396,11 +388,11 @@ public class BarracksUnitManager : MonoBehaviour {
 		switch (barracks.lvl4Type) {
 		    case Lvl4Type.A:
                 barrackUnit = 
-                    ((GameObject) PoolingManager.spawn(lvl4AUnitPrefab, barracksUnitSpawnpoint.transform.position, Quaternion.identity)).GetComponent<BarrackUnit>();
+                    PoolingManager.spawn(lvl4AUnitPrefab, barracksUnitSpawnpoint.transform.position, Quaternion.identity).GetComponent<BarrackUnit>();
                 break;
 		    case Lvl4Type.B:
                 barrackUnit =
-                    ((GameObject) PoolingManager.spawn(lvl4BUnitPrefab, barracksUnitSpawnpoint.transform.position, Quaternion.identity)).GetComponent<BarrackUnit>();
+                    PoolingManager.spawn(lvl4BUnitPrefab, barracksUnitSpawnpoint.transform.position, Quaternion.identity).GetComponent<BarrackUnit>();
                 break;
             default:
                 // Only reached if lvl4Type is None, which InstantiateBarracksUnit routes
