@@ -219,7 +219,7 @@ public class LootPool : MonoBehaviour
 
 
             //Obtain the name and the level needed
-            int num = GetHero(HeroNumber, HeroUpgrades[it]);
+            int cardsNeeded = GetHero(HeroNumber, HeroUpgrades[it]);
 
 
             //send information to the card
@@ -230,9 +230,9 @@ public class LootPool : MonoBehaviour
 
 
             //Initialize containerand Fill cards amount
-            int StackSize = Mathf.CeilToInt(UnityEngine.Random.Range(num * cardPercentageMin, num * cardPercentageMax));
-            // Rounded up from num * 0.2..0.5 with the default range. For num 10 that is 2.0..5.0,
-            // giving 2 to 5 cards. A hero needing 0 cards gets a stack of 0.
+            int StackSize = Mathf.CeilToInt(UnityEngine.Random.Range(cardsNeeded * cardPercentageMin, cardsNeeded * cardPercentageMax));
+            // Rounded up from cardsNeeded * 0.2..0.5 with the default range. For cardsNeeded 10
+            // that is 2.0..5.0, giving 2 to 5 cards. A hero needing 0 cards gets a stack of 0.
             HeroUpgrades[it].GetComponent<cardBehaviourScript>().StackSize = StackSize;
         }
 
@@ -292,7 +292,7 @@ public class LootPool : MonoBehaviour
 
 
             //Obtain the name and the level needed
-            int num = GetTower(TowerNumber, Upgrades[it]);
+            int cardsNeeded = GetTower(TowerNumber, Upgrades[it]);
 
 
             //send information to the card
@@ -303,7 +303,7 @@ public class LootPool : MonoBehaviour
 
 
             //Initialize containerand Fill cards amount
-            int StackSize = Mathf.CeilToInt(UnityEngine.Random.Range(num * cardPercentageMin, num * cardPercentageMax));
+            int StackSize = Mathf.CeilToInt(UnityEngine.Random.Range(cardsNeeded * cardPercentageMin, cardsNeeded * cardPercentageMax));
             // Every tower needs 5 cards, so the range is 1.0..2.5 and the stack is 1, 2 or 3.
             Upgrades[it].GetComponent<cardBehaviourScript>().StackSize = StackSize;
         }
@@ -333,7 +333,7 @@ public class LootPool : MonoBehaviour
 
 
             //Obtain the name and the amount
-            int num = GetConsumable(ConsumableNumber, Loots[it]);
+            int stackSize = GetConsumable(ConsumableNumber, Loots[it]);
 
 
             //send information to the card
@@ -341,7 +341,7 @@ public class LootPool : MonoBehaviour
             Loots[it].GetComponent<cardBehaviourScript>().ConsumableRef = ConsumableNumber; // related card type number
             // Consumable stacks are the amount from GetConsumable, not scaled by cardPercentageMin
             // or cardPercentageMax.
-            Loots[it].GetComponent<cardBehaviourScript>().StackSize = num; // how many cards
+            Loots[it].GetComponent<cardBehaviourScript>().StackSize = stackSize; // how many cards
         }
 
         //Return all settled containers
@@ -444,12 +444,12 @@ public class LootPool : MonoBehaviour
     }
 
     //Hero card varables & Objet name
-    private int GetHero(int num, GameObject card)
+    private int GetHero(int heroNumber, GameObject card)
     {
         //needed card amount
         int Cardsneeded = 0;
         // Card counts come from the save. An index past 4 returns 0 and leaves the clone's name.
-        switch (num)
+        switch (heroNumber)
         {
             case 0:
                 
@@ -481,11 +481,11 @@ public class LootPool : MonoBehaviour
     }
 
     //Tower card varables & Objet name
-    private int GetTower(int num, GameObject card)
+    private int GetTower(int towerNumber, GameObject card)
     {
         int Cardsneeded = 0;
         // Every tower needs 5 cards. An index past 19 returns 0 and leaves the name.
-        switch (num)
+        switch (towerNumber)
         {
             case 0:
                 Cardsneeded = 5;
@@ -573,12 +573,12 @@ public class LootPool : MonoBehaviour
     }
 
     // Consumable card varables & Objet name
-    private int GetConsumable(int num, GameObject card)
+    private int GetConsumable(int consumableNumber, GameObject card)
     {
         int amount = 0;
         // Max is exclusive: Energy and Reinforcements give 1-2, ImperialCredits 200-999,
         // PirateCoins 5-19.
-        switch (num)
+        switch (consumableNumber)
         {
             case 0:
                 amount = UnityEngine.Random.Range(1, 3);

@@ -174,8 +174,8 @@ public class UpgradeButton : MonoBehaviour
     void AddPointToButton()
     {
         // The count minus one gives the index of the point just added.
-        int num = points + unlockedPoints - 1;
-        pointObjects[num].SetActive(true);
+        int lastPointIndex = points + unlockedPoints - 1;
+        pointObjects[lastPointIndex].SetActive(true);
     }
 
     void UnlockNextButtons(bool onReset = false)
@@ -285,9 +285,9 @@ public class UpgradeButton : MonoBehaviour
     {
         for (int i = 0; i < amount; i++)
         {
-            int num = fromPoint + i;
+            int pointIndex = fromPoint + i;
 
-            ChangePointToBought(num);
+            ChangePointToBought(pointIndex);
 
             yield return new WaitForSecondsTimeManager(0.2f);
         }
