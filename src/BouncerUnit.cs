@@ -156,7 +156,7 @@ public class BouncerUnit : BarrackUnit
     {
         // Total damage spread over the burn time and rounded, e.g. 100 over 3 seconds gives 33 per
         // second, so 99 in all.
-        return (int)Mathf.Round((float)molotovCoctailDamage[pointsInMolotovCoctail - 1] / (float)molotovCoctailStats.amountOfSeconds);
+        return (int)Mathf.Round((float)molotovCoctailDamage[pointsInMolotovCoctail - 1] / molotovCoctailStats.amountOfSeconds);
     }
 
     #endregion

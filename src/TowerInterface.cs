@@ -822,13 +822,13 @@ public class TowerInterface : MonoBehaviour {
 
             case SelectedTowerIcon.Skill1:
                 enoughMoneyCheck = relatedTower.EnoughMoneyToUpgradeSkill(TowerSkillNumber.Skill1);
-                maxed = relatedTower.currentSkillpoints >= 3;
+                maxed = relatedTower.currentSkillpoints >= GlobalFunctions.TemplateLoader.maxSkillPoints;
                 tooExpensiveIcons[3] = skill1;
                 break;
 
             case SelectedTowerIcon.Skill2:
                 enoughMoneyCheck = relatedTower.EnoughMoneyToUpgradeSkill(TowerSkillNumber.Skill2);
-                maxed = relatedTower.currentSkillpoints2 >= 3;
+                maxed = relatedTower.currentSkillpoints2 >= GlobalFunctions.TemplateLoader.maxSkillPoints;
                 tooExpensiveIcons[4] = skill2;
                 break;
 
