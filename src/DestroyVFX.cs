@@ -11,13 +11,10 @@ public class DestroyVFX : MonoBehaviour
 
     }
 
-    // Update is called once per frame
-    void Update()
+    // Queues one delayed despawn for each activation.
+    void OnEnable()
     {
-        // Runs every frame, but only queues a delayed despawn when none is pending for this
-        // activation.
-        if (!IsInvoking("DespawnIt"))
-            Invoke("DespawnIt", destroyAfterTime);
+        Invoke("DespawnIt", destroyAfterTime);
     }
 
     void OnDisable()
