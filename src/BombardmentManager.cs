@@ -103,6 +103,7 @@ public class BombardmentManager : MonoBehaviour
         // dropped.
         lastTimeStamp = System.DateTime.UtcNow.Ticks / System.TimeSpan.TicksPerSecond / 60;
 
+        mySave.save.LastBombardmentTimeStamp = lastTimeStamp;
         mySave.save.CurrentBombardmentAmmo = laserCount;
 
         // Capped at 5 and the saved timestamp zeroed once full; the unclamped count was already

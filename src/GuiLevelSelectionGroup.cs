@@ -13,9 +13,7 @@ public sealed class GuiLevelSelectionGroup : MonoBehaviour
     public void OnLevelUnlocked(uint levelId, PlayerProfileData.UniqueGameData.CampaignProgress.LevelProgress levelProgress)
     {
         Debug.Log("levelID" + levelId + " levelProgress " + levelProgress);
-        // Lookups fail while the dictionary is still null; it is only built in
-        // TryGetGuiLevelSelectionForLevelId.
-        if (guiLevelSelectionDictionary.TryGetValue(levelId, out GuiLevelSelection guiLevelSelection) == false)
+        if (TryGetGuiLevelSelectionForLevelId(levelId, out GuiLevelSelection guiLevelSelection) == false)
             return;
 
         // A level unlocked through this event is always treated as the latest, which moves the
@@ -25,7 +23,7 @@ public sealed class GuiLevelSelectionGroup : MonoBehaviour
 
     public void OnLevelProgress(uint levelId, PlayerProfileData.UniqueGameData.CampaignProgress.LevelProgress levelProgress)
     {
-        if (guiLevelSelectionDictionary.TryGetValue(levelId, out GuiLevelSelection guiLevelSelection) == false)
+        if (TryGetGuiLevelSelectionForLevelId(levelId, out GuiLevelSelection guiLevelSelection) == false)
             return;
 
         guiLevelSelection.UpdateLevelProgress(levelProgress);
@@ -33,13 +31,13 @@ public sealed class GuiLevelSelectionGroup : MonoBehaviour
 
     public void LockLevelSelection(uint levelId)
     {
-        if (guiLevelSelectionDictionary.TryGetValue(levelId, out GuiLevelSelection guiLevelSelection))
+        if (TryGetGuiLevelSelectionForLevelId(levelId, out GuiLevelSelection guiLevelSelection))
             guiLevelSelection.LockLevel();
     }
 
     public void UnlockLevelSelection(uint levelId, PlayerProfileData.UniqueGameData.CampaignProgress.LevelProgress levelProgress, bool isLatestUnlockedLevel)
     {
-        if (guiLevelSelectionDictionary.TryGetValue(levelId, out GuiLevelSelection guiLevelSelection))
+        if (TryGetGuiLevelSelectionForLevelId(levelId, out GuiLevelSelection guiLevelSelection))
             guiLevelSelection.UnlockLevel(levelProgress, isLatestUnlockedLevel);
     }
 

@@ -383,7 +383,7 @@ public class GunTower : TowerBase
 
     /// <summary>
     /// Splash is dealt only for hits that land while Massacre is active, using the cone angle set
-    /// at skill point 1.
+    /// when it starts.
     /// </summary>
     public void BulletHitTrigger()
     {
@@ -431,14 +431,12 @@ public class GunTower : TowerBase
         if (enabled)
         {
             massacreSkillActive = true;
+            massacreAngle = massacreScript.splashAngle;
             switch (currentSkillpoints)
             {
                 case 1:
                     stats.gunTower.massacreBullets = massacreScript.bulletsForPoint1;
                     currentBulletsInTower = stats.gunTower.massacreBullets;
-                    // The splash angle is set only for skill point 1; at higher points the value
-                    // stays as it was already set.
-                    massacreAngle = massacreScript.splashAngle;
                     break;
                 case 2:
                     stats.gunTower.massacreBullets = massacreScript.bulletsForPoint2;

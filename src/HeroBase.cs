@@ -79,10 +79,8 @@ public class HeroBase : Defender, IClickable
         {
             button = Singleton<HeroIngameManager>.instance.m_heroSec.gameObject;
         }
-        // This reads Stats before SetReady replaces them with the computed stats, so it still
-        // holds the value from before the hero's stats are computed.
-        attackSpeedFrequency = Stats.attackFrequency;
         SetReady();
+        attackSpeedFrequency = Stats.attackFrequency;
         base.Start();
     }
 

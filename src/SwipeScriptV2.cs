@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Pans the camera by the screen movement of a single finger between Moved events.
+/// Pans the camera by the screen movement of a single finger since its last pan.
 /// </summary>
 public class SwipeScriptV2 : MonoBehaviour
 {
@@ -58,16 +58,16 @@ public class SwipeScriptV2 : MonoBehaviour
                     break;
                 case TouchPhase.Moved:
                     m_secondPressPos = new Vector2(touch0.position.x, touch0.position.y);
-                    // Delta since the last Moved event. For example, from (100, 50) to (104, 47)
-                    // gives (4, -3) with magnitude 5, which is above the 2.15 dead zone.
+                    // Delta since the touch-down or the last pan. For example, from (100, 50) to
+                    // (104, 47) gives (4, -3) with magnitude 5, which is above the 2.15 dead zone.
                     m_currentSwipe = new Vector2(m_secondPressPos.x - m_firstPressPos.x, m_secondPressPos.y - m_firstPressPos.y);
                     if (Vector2.Distance(m_secondPressPos, m_firstPressPos) > m_touchDeadZone)
                     {
                         m_camMovement.MoveCamera(m_currentSwipe, m_currentSwipe.magnitude);
+                        // The reference moves only after a pan, so small steps add up until they
+                        // pass the dead zone.
+                        m_firstPressPos = new Vector2(touch0.position.x, touch0.position.y);
                     }
-                    // The reference resets on every Moved event, even below the dead zone. A
-                    // finger moving 2.15 px or less per event therefore never pans.
-                    m_firstPressPos = new Vector2(touch0.position.x, touch0.position.y);
                     break;
                 case TouchPhase.Stationary:
                     break;

@@ -163,7 +163,7 @@ public class Technomancer : TowerBase
 
     public void FrequencyUpgrade()
     {
-        switch (range_upgrade_state)
+        switch (frequency_upgrade_state)
         {
             case 1:
                 myAttackSpeed += (myAttackSpeed / 100) * 2;

@@ -206,12 +206,12 @@ public class BKUp_ExplosiveDesign : UpgradeBase, TowerUpgrade
        //No Changes In Upgrade
     }
     /// <summary>
-    /// Fills the placeholder %1 with the damage increase and %2 with the life decrease for the
-    /// given tier.
+    /// Fills the placeholder %1 of the localized tooltip with the damage increase and %2 with the
+    /// life decrease for the given tier.
     /// </summary>
     public override string GetTooltip(int tier)
     {
-        string result = tooltip.Replace("%1", damageIncrease[tier].ToString());
+        string result = SmartLocalization.LanguageManager.Instance.GetTextValue("Tooltip." + tooltip).Replace("%1", damageIncrease[tier].ToString());
         return result.Replace("%2",lifeDecrease[tier].ToString());
     }
 

@@ -1525,12 +1525,13 @@ namespace PlayerProfileData
                 }
 
                 /// <summary>
-                /// Resets only the level, to 1. Experience, skill points and skin keep their
-                /// values.
+                /// Back to level 1 with no experience, skill points or skin.
                 /// </summary>
                 public void Reset(bool onCreate = false)
                 {
                     Level = 1;
+                    internal_experience = internal_unspentSkillPoints = internal_offensiveSkillPoints = internal_defensiveSkillPoints = 0;
+                    internal_specialSkillPoints = internal_spentSkillPoints = internal_ReinLifePoint = alari_currentSkin = 0;
 
                     isDirty = !onCreate;
                 }

@@ -174,9 +174,12 @@ public class BootAndSaveTests : PlayerTest
         var slots = new GameObject("Slots").AddComponent<PlayerProfileActions>();
         Func<int, uint> switchTo = slot => { slots.LoadUniqueGameData(slot); return WaitForSave(profile).uniqueGameData.StandardCurrency; };
         profile.uniqueGameData.StandardCurrency = 123;
+        var ragnar = profile.uniqueGameData.heroesProgress.GetProgressForHero(PlayerProfileData.UniqueGameData.HeroesProgress.Hero.Ragnar);
+        ragnar.internal_experience = ragnar.internal_spentSkillPoints = 40;
         Assert.Equal(123u, switchTo(1)); // the slot already chosen: nothing happens
 
         Assert.Equal(0u, switchTo(2));
+        Assert.Equal((1, 0, 0), (ragnar.Level, ragnar.internal_experience, ragnar.internal_spentSkillPoints));
         Assert.Equal(1, selection.ActiveUniqueGameData);
         Assert.True(selection.IsUniqueGameDataIndexOccupied(1));
         profile.uniqueGameData.StandardCurrency = 55;

@@ -486,6 +486,7 @@ public class HeroTests : PlayerTest
         UnitStats stats = ragnar.Stats;
         Assert.Equal((22, 31, 644, 30), (stats.damage.damageLow, stats.damage.damageHigh, stats.maxHealth, stats.armor));
         Assert.Equal(1.44f, stats.attackFrequency, 4);
+        Assert.Equal(1.44f, ragnar.attackSpeedFrequency, 4);
         Assert.Equal(6f, stats.regenTime, 4);
         Assert.Equal((644, 22), (ragnar.life, ragnar.effectiveDamage.damageLow));
         stats = larry.Stats;

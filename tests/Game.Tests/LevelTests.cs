@@ -334,6 +334,8 @@ public class LevelTests : PlayerTest
         Assert.Equal(x - 40 * 0.02f, cam.transform.position.x, 3);
         Touch(new Vector2(542, 500), TouchPhase.Moved); // inside the dead zone
         Assert.Equal(x - 40 * 0.02f, cam.transform.position.x, 3);
+        Touch(new Vector2(544, 500), TouchPhase.Moved); // small steps add up
+        Assert.Equal(x - 44 * 0.02f, cam.transform.position.x, 3);
 
         Touch[] Pinch(float step) => new[] { new Touch { position = new Vector2(110, 500), deltaPosition = new Vector2(step, 0), phase = TouchPhase.Moved },
                                               new Touch { position = new Vector2(390, 500), deltaPosition = new Vector2(-step, 0), phase = TouchPhase.Moved } };
@@ -402,6 +404,7 @@ public class LevelTests : PlayerTest
         var strike = Object.FindObjectOfType<BombardmentManager>();
         var camera = Object.FindObjectOfType<CameraMovement>();
         Assert.Equal("3", strike.laserCountText.text); // 45 minutes refilled two charges
+        Assert.InRange(DateTime.UtcNow.Ticks / TimeSpan.TicksPerMinute - mySave.save.LastBombardmentTimeStamp, 0, 1); // and the next start counts from now
         EnemyAI near = Enemy(new Vector3(5, 0, 5)), far = Enemy(new Vector3(-15, 0, -15));
 
         strike.Bombard();

@@ -385,6 +385,12 @@ public class MainMenuTests : PlayerTest
 
         Click(icons[1]);
         Assert.True(icons[1].GetComponent<Animator>().GetBool("NewLevel"));
+
+        // A group that no selector has looked into yet still shows an unlock.
+        var later = Make<GuiLevelSelectionGroup>("LaterLevels");
+        GuiLevelSelection icon = MakeIcon(later, icons[0].levelSelector, 3);
+        later.OnLevelUnlocked(3, campaign.GetLevelProgressForLevel(3));
+        Assert.True(icon.levelUnlocked.activeSelf);
     }
 
     [Fact]

@@ -578,8 +578,8 @@ public class TowerTests : PlayerTest
         Assert.Empty(targetting.enemiesInRange);
     }
 
-    [Fact]
-    public void MassacreFiresABarrageThatSplashesEnemiesInItsCone()
+    [Theory, InlineData(1), InlineData(2)]
+    public void MassacreFiresABarrageThatSplashesEnemiesInItsCone(int skillPoints)
     {
         Level(5000);
         var tower = Placed<GunTower>(Vector3.zero, prefab =>
@@ -591,7 +591,7 @@ public class TowerTests : PlayerTest
         tower.TryToUpgradeBasic();
         tower.TryToUpgradeBasic();
         tower.TryToUpgradeLvl4(Lvl4Type.A);
-        tower.TryToUpgradeSkill(TowerSkillNumber.Skill1);
+        for (int i = 0; i < skillPoints; i++) tower.TryToUpgradeSkill(TowerSkillNumber.Skill1);
         EnemyAI[] enemies = { Enemy(new Vector3(0, 0, 4)), Enemy(new Vector3(0.5f, 0, 4.5f)) };
         PlayerHost.Frames(3);
         Assert.True(tower.massacreSkillActive);

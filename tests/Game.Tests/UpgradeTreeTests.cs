@@ -147,6 +147,8 @@ public class UpgradeTreeTests : PlayerTest
         Click(UpgradeType.GTUp_Damage);
         Assert.Equal("Guntower Damage", tooltip.tooltipName.text);
         Assert.Equal("Guntower Damage: <color=#00FF0CFF>10</color>", tooltip.tooltip.text);
+        tooltip.ChangeText(UpgradeType.BKUp_ExplosiveDesign, 1);
+        Assert.Equal("Increased Damage: 10, Decreased Life: 10", tooltip.tooltip.text);
         PlayerHost.Frames(5);
         Assert.True(Open(UpgradeType.GTUp_Range));
         Click(UpgradeType.GTUp_Range);
